@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
-public delegate void StateServiceEvent(Neuron eData);
-
 /**
  * Use this class to get the state.
  */

@@ -165,10 +165,27 @@ public partial class GUIDragger : Neuron
 	}
 	#endregion
 	
+	/// <summary>
+	/// How far the dragee can move inside its container, in pixels on each axis.
+	/// </summary>
+	void GetDragBounds(out Vector2 dragBounds)
+	{
+		Rect container = _container.screenBounds;
+		Rect dragee = _dragee.screenBounds;
+		dragBounds = new Vector2(container.width - dragee.width, container.height - dragee.height);
+	}
+	
 	#region Input
 	void ProcessInput(Rect? bounds)
 	{
-		ProcessTouches(_dragee.screenBounds);		
+		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			ProcessTouches(_dragee.screenBounds);
+		}
+		else
+		{
+			ProcessMouse(_dragee.screenBounds);
+		}
 	}
 	
 	void ProcessMouse(Rect? bounds)

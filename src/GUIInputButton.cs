@@ -308,7 +308,8 @@ public class GUIInputButton : NeuronEx {
 	#region ProcessInput
 	void ProcessInput(Rect? bounds)
 	{
-		_interaction = ProcessTouches(bounds);
+		// Touch devices use their touches, other players the mouse.
+		_interaction = (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) ? ProcessTouches(bounds) : ProcessMouse(bounds);
 		
 		// A tick with no interaction gives up ownership.
 		if (IsCurrentButton && _interaction == InteractionType.None)

@@ -559,7 +559,7 @@ public class ScreenManagerUpgradeScreen : ScreenManagerBase
 
         case UpgradePages.P_SPORTS_PACK:
             Facades<PlayerDataFacade>.Instance.unlockWeaponCategory(Weapon.WEAPON_CATEGORY_STRINGS[4]);
-            Facades<PlayerDataFacade>.Instance.unlockLevelCategory("levelPackTwo");
+            Facades<PlayerDataFacade>.Instance.unlockLevelCategory("levelPackThree");
             break;
         }
         

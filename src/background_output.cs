@@ -57,10 +57,8 @@ public class BluetoothController {
 		
 		for(int i = 0; i < allButtons.Length; ++i) {
 			allButtons[i] = new ControllerButton();
-			// Character 0 (press) goes into upKey and character 1 (release) into downKey, and
-			// Update treats downKey as the press.
-			allButtons[i].upKey = pressAndReleaseKeys[i][PRESS_KEY];
-			allButtons[i].downKey = pressAndReleaseKeys[i][RELEASE_KEY];
+			allButtons[i].upKey = pressAndReleaseKeys[i][RELEASE_KEY];
+			allButtons[i].downKey = pressAndReleaseKeys[i][PRESS_KEY];
 		}
 	}
 	

@@ -1,0 +1,5 @@
+public enum FadeType
+{
+	FADE_IN,
+	FADE_OUT
+}

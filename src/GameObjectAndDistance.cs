@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameObjectAndDistance {
+	public GameObject objectInQuestion;
+	public float squareDistanceToObject;
+}

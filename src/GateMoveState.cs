@@ -1,0 +1,6 @@
+public enum GateMoveState {
+	OUT,
+	MOVING_IN,
+	IN,
+	MOVING_OUT
+}

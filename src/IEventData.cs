@@ -1,0 +1,5 @@
+public interface IEventData
+{
+	string ErrorText { get; set; }
+	string ResponseText { get; set; }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// A laid-out element of the GUI tree: a screen dock or one of its objects.
+/// </summary>
+public interface IGUIObject
+{
+	IGUIObject uiGroup { get; }
+	GameObject gameObject { get; }
+	IGUIAnchor anchor { get; }
+	GUIRect bounds { get; }
+	Rect screenBounds { get; }
+	float depth { get; }
+	string localisationRoot { get; }
+	bool active { get; set; }
+	bool interactive { get; set; }
+	Rect GetNormalizedScreenRect(ScreenSpace screenSpace);
+}

@@ -1,0 +1,5 @@
+public interface ILocalisationProvider
+{
+	string GetString(string path);
+	string GetStringOrEmpty(string path);
+}

@@ -1,0 +1,8 @@
+public enum NotificationDisplayState
+{
+	NOT_ACTIVE,
+	MOVING_IN,
+	IN,
+	MOVING_OUT,
+	OUT
+}

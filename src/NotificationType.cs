@@ -1,0 +1,6 @@
+public enum NotificationType
+{
+	NOT_SPECIFIED,
+	ACHIEVEMENT,
+	ITEM
+}

@@ -1,0 +1,10 @@
+public enum PurchasePlatformId
+{
+	None,
+	Internal,
+	Android,
+	iOS,
+	Windows,
+	SamsungStore,
+	AmazonStore
+}

@@ -1,0 +1,7 @@
+public enum QuestionPopUpText
+{
+	LOCAL_PROGRESS,
+	LEGOID_PROGRESS,
+	LOCAL_POINTS,
+	LEGOID_POINTS
+}

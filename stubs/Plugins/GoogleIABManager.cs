@@ -1,0 +1,33 @@
+// Stand-in for the Google Play billing plug-in's event hub: GoogleIAB raises these with the stand-in's answers.
+using System;
+using System.Collections.Generic;
+
+public static class GoogleIABManager
+{
+	public static event Action billingSupportedEvent;
+	public static event Action<string> billingNotSupportedEvent;
+	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
+	public static event Action<string> queryInventoryFailedEvent;
+	public static event Action<GooglePurchase> purchaseSucceededEvent;
+	public static event Action<string> purchaseFailedEvent;
+
+	internal static void billingSupported()
+	{
+		if (billingSupportedEvent != null) billingSupportedEvent();
+	}
+
+	internal static void queryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus)
+	{
+		if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus);
+	}
+
+	internal static void purchaseSucceeded(GooglePurchase purchase)
+	{
+		if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase);
+	}
+
+	internal static void purchaseFailed(string error)
+	{
+		if (purchaseFailedEvent != null) purchaseFailedEvent(error);
+	}
+}

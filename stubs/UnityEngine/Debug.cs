@@ -1,0 +1,40 @@
+// Part of the engine stand-in: Debug, writing the log to standard output.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class Debug
+	{
+		static readonly object gate = new object();
+
+		public static bool isDebugBuild { get { return false; } }
+		public static bool developerConsoleVisible { get; set; }
+
+		static void Write(string prefix, object message)
+		{
+			lock (gate)
+			{
+				Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
+				Console.Out.Flush();
+			}
+		}
+
+		public static void Log(object message) { Write("", message); }
+		public static void Log(object message, Object context) { Write("", message); }
+		public static void LogWarning(object message) { Write("Warning: ", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+		public static void LogError(object message) { Write("Error: ", message); }
+		public static void LogError(object message, Object context) { Write("Error: ", message); }
+		public static void LogException(Exception exception) { Write("Exception: ", exception); }
+		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
+
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+		public static void Break() { }
+		public static void ClearDeveloperConsole() { }
+	}
+}

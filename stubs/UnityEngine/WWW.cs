@@ -1,0 +1,212 @@
+// Part of the engine stand-in: WWW and WWWForm, real HTTP through System.Net.Http.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IDisposable
+	{
+		static readonly HttpClient client = new HttpClient();
+
+		readonly string m_Url;
+		readonly Task<Result> request;
+
+		class Result
+		{
+			public byte[] bytes = new byte[0];
+			public string error;
+			public Dictionary<string, string> headers = new Dictionary<string, string>();
+		}
+
+		/// <summary>A GET of the URL.</summary>
+		public WWW(string url) : this(url, null, null, false)
+		{
+		}
+
+		/// <summary>A POST of the bytes.</summary>
+		public WWW(string url, byte[] postData) : this(url, postData, null, true)
+		{
+		}
+
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers, true)
+		{
+		}
+
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, postData != null)
+		{
+		}
+
+		WWW(string url, byte[] postData, Dictionary<string, string> headers, bool post)
+		{
+			m_Url = url;
+			HttpRequestMessage message;
+			try
+			{
+				message = new HttpRequestMessage(post ? HttpMethod.Post : HttpMethod.Get, url);
+			}
+			catch (Exception e)
+			{
+				request = Task.FromResult(new Result { error = e.Message });
+				return;
+			}
+			if (post)
+			{
+				ByteArrayContent content = new ByteArrayContent(postData ?? new byte[0]);
+				content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+				message.Content = content;
+			}
+			if (headers != null)
+			{
+				foreach (KeyValuePair<string, string> header in headers)
+				{
+					if (message.Content != null && header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+					{
+						message.Content.Headers.Remove(header.Key);
+						message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+					}
+					else message.Headers.TryAddWithoutValidation(header.Key, header.Value);
+				}
+			}
+			request = Send(message);
+		}
+
+		static async Task<Result> Send(HttpRequestMessage message)
+		{
+			Result result = new Result();
+			try
+			{
+				using (HttpResponseMessage response = await client.SendAsync(message).ConfigureAwait(false))
+				{
+					result.bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+					result.headers["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
+					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers) result.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers) result.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					if ((int)response.StatusCode >= 400) result.error = (int)response.StatusCode + " " + response.ReasonPhrase;
+				}
+			}
+			catch (Exception e)
+			{
+				result.error = e.InnerException != null ? e.InnerException.Message : e.Message;
+			}
+			finally
+			{
+				message.Dispose();
+			}
+			return result;
+		}
+
+		Result Done { get { return request.IsCompleted ? request.Result : null; } }
+
+		public string url { get { return m_Url; } }
+		public bool isDone { get { return request.IsCompleted; } }
+		public float progress { get { return request.IsCompleted ? 1f : 0f; } }
+		public float uploadProgress { get { return request.IsCompleted ? 1f : 0f; } }
+		public ThreadPriority threadPriority { get; set; }
+		public string error { get { return Done == null ? null : Done.error; } }
+		public byte[] bytes { get { return Done == null ? new byte[0] : Done.bytes; } }
+		public int bytesDownloaded { get { return bytes.Length; } }
+		public Dictionary<string, string> responseHeaders { get { return Done == null ? new Dictionary<string, string>() : Done.headers; } }
+
+		public string text
+		{
+			get
+			{
+				string s = Encoding.UTF8.GetString(bytes);
+				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+			}
+		}
+
+		public Texture2D texture { get { return new Texture2D(1, 1); } }
+
+		public void Dispose()
+		{
+		}
+
+		public static string EscapeURL(string s)
+		{
+			return WebUtility.UrlEncode(s);
+		}
+
+		public static string UnEscapeURL(string s)
+		{
+			return WebUtility.UrlDecode(s);
+		}
+	}
+
+	public sealed class WWWForm
+	{
+		readonly List<KeyValuePair<string, byte[]>> fields = new List<KeyValuePair<string, byte[]>>();
+		readonly List<string> fileNames = new List<string>();
+		readonly List<string> mimeTypes = new List<string>();
+		readonly string boundary = "----stand-in-" + Guid.NewGuid().ToString("N");
+		bool multipart;
+
+		public void AddField(string fieldName, string value)
+		{
+			AddEntry(fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null);
+		}
+
+		public void AddField(string fieldName, int i)
+		{
+			AddField(fieldName, i.ToString());
+		}
+
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+		{
+			multipart = true;
+			AddEntry(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream");
+		}
+
+		public void AddBinaryData(string fieldName, byte[] contents)
+		{
+			AddBinaryData(fieldName, contents, null, null);
+		}
+
+		void AddEntry(string name, byte[] value, string fileName, string mimeType)
+		{
+			fields.Add(new KeyValuePair<string, byte[]>(name, value));
+			fileNames.Add(fileName);
+			mimeTypes.Add(mimeType);
+		}
+
+		public Dictionary<string, string> headers
+		{
+			get
+			{
+				Dictionary<string, string> h = new Dictionary<string, string>();
+				h["Content-Type"] = multipart ? "multipart/form-data; boundary=\"" + boundary + "\"" : "application/x-www-form-urlencoded";
+				return h;
+			}
+		}
+
+		public byte[] data
+		{
+			get
+			{
+				List<byte> body = new List<byte>();
+				for (int i = 0; i < fields.Count; i++)
+				{
+					if (multipart)
+					{
+						string head = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fields[i].Key + "\"" +
+							(fileNames[i] != null ? "; filename=\"" + fileNames[i] + "\"\r\nContent-Type: " + mimeTypes[i] : "") + "\r\n\r\n";
+						body.AddRange(Encoding.UTF8.GetBytes(head));
+						body.AddRange(fields[i].Value);
+						body.AddRange(Encoding.UTF8.GetBytes("\r\n"));
+					}
+					else
+					{
+						if (i > 0) body.Add((byte)'&');
+						body.AddRange(Encoding.UTF8.GetBytes(WebUtility.UrlEncode(fields[i].Key) + "=" + WebUtility.UrlEncode(Encoding.UTF8.GetString(fields[i].Value))));
+					}
+				}
+				if (multipart) body.AddRange(Encoding.UTF8.GetBytes("--" + boundary + "--\r\n"));
+				return body.ToArray();
+			}
+		}
+	}
+}

@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using DeepThought;
+using UnityEngine;
+using Xunit;
+
+public class GameplayWaveTests
+{
+	private static WaveGroup MakeGroup(GameObject prefab, int numToSpawn, WaveEntryPoint entryPoint, bool doWait)
+	{
+		WaveGroup group = new WaveGroup();
+		group.spawnPrefab = prefab;
+		group.numToSpawn = numToSpawn;
+		group.potentialEntryPoints = new WaveEntryPoint[] { entryPoint };
+		group.waveEntry = EEntryType.ALL_IN_ONE_RANDOM;
+		group.doWaitTillPreviousGroupFinished = doWait;
+		return group;
+	}
+
+	private static void KillAll(string tag)
+	{
+		foreach (GameObject enemy in PrefabSpawner.FindGameObjectsWithTag(tag))
+		{
+			enemy.GetComponent<Actor>().takeDamage(10000, null, Vector3.forward);
+		}
+	}
+
+	[Fact]
+	public void WaveSpawnsItsGroupsCountsKillsAndEnds()
+	{
+		FrameDriver.Reset();
+		GameObject host = new GameObject("DeepThought");
+		GameApplicationBinder binder = host.AddComponent<GameApplicationBinder>();
+		binder.fonts = new List<FontPack>();
+		binder.SendMessage("BindApplicationNeurons");
+		DeepThoughtRoot root = Neuron.generate((Resources.Load("DeepThoughtRoot") as TextAsset).text) as DeepThoughtRoot;
+		root.Initialise(null);
+		Facades<GameFacade>.Instance.setLevelName("City");
+
+		GameObject grunt = new GameObject("Grunt");
+		grunt.tag = "Enemy";
+		grunt.AddComponent<Actor>();
+		WaveEntryPoint entryPoint = new GameObject("Entry").AddComponent<WaveEntryPoint>();
+		entryPoint.transform.position = new Vector3(5, 0, 5);
+		EnemyWaveManager waveManager = new GameObject("Waves").AddComponent<EnemyWaveManager>();
+		waveManager.levelName = "City";
+		waveManager.potentialEntryPoints = new WaveEntryPoint[] { entryPoint };
+		waveManager.isInitialised = true;
+		waveManager.waveDefinitions = new EnemyWaveDefinition[1];
+		waveManager.waves = new Wave[2];
+		waveManager.waves[0] = new Wave();
+		// The second group waits for the first to be dead, however early its time.
+		waveManager.waves[0].waveGroups = new WaveGroup[] { MakeGroup(grunt, 2, entryPoint, false), MakeGroup(grunt, 1, entryPoint, true) };
+		new GameObject("Hero").AddComponent<PlayerController>().init();
+		FrameDriver.Step(0.1f);
+		ScreenManagerSavingScreen.PostSaveLink = null;
+
+		waveManager.startNextWave();
+		for (int i = 0; i < 20; i++)
+		{
+			FrameDriver.Step(0.1f);
+		}
+		Assert.True(waveManager.isActive);
+		Assert.Equal(3, waveManager.totalNumber);
+		Assert.Equal(2, waveManager.numSpawnedAlive);
+		Assert.Equal(1, waveManager.numUnspawned);
+		Assert.Equal(new Vector3(5, 0, 5), PrefabSpawner.FindGameObjectsWithTag("Enemy")[0].transform.position);
+
+		KillAll("Enemy");
+		FrameDriver.Step(0.1f);
+		FrameDriver.Step(0.1f);
+		Assert.Equal(2, waveManager.numSpawnedDead);
+		Assert.Equal(1, waveManager.numSpawnedAlive);
+		Assert.False(waveManager.hasInformedHudOfWin);
+
+		KillAll("Enemy");
+		FrameDriver.Step(0.1f);
+		Assert.Equal(3, waveManager.numSpawnedDead);
+		Assert.True(waveManager.hasInformedHudOfWin);
+		for (int i = 0; i < 25; i++)
+		{
+			FrameDriver.Step(0.1f);
+		}
+
+		Assert.False(waveManager.isActive);
+		Assert.Equal("EndOfWave", ScreenManagerSavingScreen.PostSaveLink);
+		Assert.InRange(waveManager.lastWaveCompleteTime, 2f, 3f);
+	}
+
+	[Fact]
+	public void PoolHandsBackADespawnedObjectAndKeepsTheTagIndex()
+	{
+		FrameDriver.Reset();
+		PrefabSpawner.DestroyCache();
+		GameObject prefab = new GameObject("Brain");
+		prefab.tag = "Brain";
+
+		GameObject first = PrefabSpawner.Spawn(prefab, Vector3.zero, Quaternion.identity);
+		Assert.Equal(new[] { first }, PrefabSpawner.FindGameObjectsWithTag("Brain"));
+		PrefabSpawner.Destroy(first);
+		Assert.False(first.activeSelf);
+		Assert.Empty(PrefabSpawner.FindGameObjectsWithTag("Brain"));
+
+		GameObject second = PrefabSpawner.Spawn(prefab, new Vector3(1, 2, 3), Quaternion.identity);
+		Assert.Same(first, second);
+		Assert.True(second.activeSelf);
+		Assert.Equal(new Vector3(1, 2, 3), second.transform.position);
+		Assert.NotSame(second, PrefabSpawner.Spawn(prefab, Vector3.zero, Quaternion.identity));
+	}
+
+	[Fact]
+	public void UsedPickupAppliesItsEffectForItsTime()
+	{
+		FrameDriver.Reset();
+		PickupManager.ClearInstance();
+		Actor hero = new GameObject("Hero").AddComponent<Actor>();
+		hero.init();
+		float speed = hero.currentSpeed;
+		hero.currentHealth = 10;
+
+		PickupManager.Instance.setItemStored("HealthPickup");
+		PickupManager.Instance.useStoredItem(hero.gameObject);
+		Assert.Equal(hero.startingHealth, hero.currentHealth);
+		Assert.Equal("noItem", PickupManager.Instance.getCurrentItemName());
+
+		PickupManager.Instance.setItemStored("SpeedPickup");
+		PickupManager.Instance.useStoredItem(hero.gameObject);
+		Assert.True(hero.currentSpeed > speed);
+		for (int i = 0; i < 11; i++)
+		{
+			FrameDriver.Step(1f);
+		}
+		Assert.Equal(speed, hero.currentSpeed);
+	}
+}

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using DeepThought;
+using StateServiceStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Account, online save, codes, purchases and tracking, with sign-in switched on and the
+/// state-service stand-in answering on the address the account settings give.
+/// </summary>
+public class OnlineTests : IDisposable
+{
+	private static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "OnlineTests.prefs");
+
+	private readonly bool[] _flags = { GameFacade.DO_ENABLE_SIGN_IN, GameFacade.DO_ENABLE_ANALYTICS, GameFacade.DO_ENABLE_UPGRADES, GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT };
+	private readonly StateServer _server = new StateServer();
+
+	public OnlineTests()
+	{
+		GameFacade.DO_ENABLE_SIGN_IN = true;
+		GameFacade.DO_ENABLE_ANALYTICS = true;
+		GameFacade.DO_ENABLE_UPGRADES = false;
+		GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false;
+		File.Delete(PrefsFile);
+		StartGame();
+		LUFConfig config = Facades<LEGOIDFacade>.Instance.GetConfigFromNeuron(Facades<UserAccountFacade>.Instance.checkSignInCallback);
+		_server.Start(new Uri(config.url).Port);
+	}
+
+	public void Dispose()
+	{
+		_server.Dispose();
+		GameFacade.DO_ENABLE_SIGN_IN = _flags[0];
+		GameFacade.DO_ENABLE_ANALYTICS = _flags[1];
+		GameFacade.DO_ENABLE_UPGRADES = _flags[2];
+		GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = _flags[3];
+	}
+
+	/// <summary>
+	/// A start of the game on this device: the root tree as DeepThoughtBehaviour builds it, then the
+	/// device bridge; nothing cached from an earlier start.
+	/// </summary>
+	private static void StartGame()
+	{
+		FrameDriver.Reset();
+		FrameDriver.PlayerPrefsPath = PrefsFile;
+		StateService.clearCache();
+		GameObject host = new GameObject("DeepThought");
+		GameApplicationBinder binder = host.AddComponent<GameApplicationBinder>();
+		binder.fonts = new List<FontPack>();
+		binder.SendMessage("BindApplicationNeurons");
+		DeepThoughtRoot root = Neuron.generate((Resources.Load("DeepThoughtRoot") as TextAsset).text) as DeepThoughtRoot;
+		root.Initialise(null);
+		new GameObject("ExternalMessageHandler").AddComponent<ExternalMessageHandler>();
+	}
+
+	private static void RunUntil(Func<bool> done)
+	{
+		for (int frame = 0; frame < 500 && !done(); frame++)
+		{
+			FrameDriver.Step(0.02f);
+			Thread.Sleep(10);
+		}
+		Assert.True(done());
+	}
+
+	/// <summary>
+	/// Signs in, or only checks the sign-in, as the screens do, and tells which callback answered.
+	/// </summary>
+	private static bool SignIn(bool checkOnly)
+	{
+		bool? signedIn = null;
+		BrainUserAccountFacade account = Facades<BrainUserAccountFacade>.Instance;
+		if (checkOnly)
+		{
+			account.CheckSignIn(() => signedIn = true, () => signedIn = false);
+		}
+		else
+		{
+			account.SignIn(() => signedIn = true, () => signedIn = false);
+		}
+		RunUntil(() => signedIn != null);
+		return signedIn.Value;
+	}
+
+	[Fact]
+	public void SignInOpensASessionTheCheckThenFinds()
+	{
+		Assert.False(SignIn(true));
+
+		Assert.True(SignIn(false));
+		Assert.True(Facades<BrainUserAccountFacade>.Instance.isSignedIn);
+		Assert.Equal("player", StateService.Username);
+
+		Assert.True(SignIn(true));
+	}
+
+	[Fact]
+	public void SavedStateLoadsBackIntoAFreshTree()
+	{
+		Assert.True(SignIn(false));
+		Facades<PlayerDataFacade>.Instance.currentArmour = "Armour_07";
+		bool? saved = null;
+		Facades<BrainUserAccountFacade>.Instance.SaveGame(success => saved = success);
+		RunUntil(() => saved != null);
+		Assert.True(saved.Value);
+
+		StartGame();
+		Assert.NotEqual("Armour_07", Facades<PlayerDataFacade>.Instance.currentArmour);
+		Assert.True(SignIn(true));
+		Assert.Equal("Armour_07", Facades<PlayerDataFacade>.Instance.currentArmour);
+	}
+
+	/// <summary>
+	/// Redeems as the code screen does and gives the pop-up the result sets up.
+	/// </summary>
+	private static QuestionPopUpType Redeem(string code)
+	{
+		FieldInfo popUp = typeof(ScreenManagerQuestionPopUp).GetField("popUpType", BindingFlags.NonPublic | BindingFlags.Static);
+		ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.WAITING);
+		Facades<BrainUserAccountFacade>.Instance.RedeemCode(code, null);
+		RunUntil(() => (QuestionPopUpType)popUp.GetValue(null) != QuestionPopUpType.WAITING);
+		return (QuestionPopUpType)popUp.GetValue(null);
+	}
+
+	[Fact]
+	public void AKnownCodeGivesItsPointsAndAWrongOneIsRefused()
+	{
+		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
+		Assert.Equal(QuestionPopUpType.REDEEM_CODE_FAIL, Redeem("HEROPOINTS500"));
+		Assert.True(SignIn(false));
+		int points = player.getCurrency();
+
+		Assert.Equal(QuestionPopUpType.REDEEM_CODE_SUCESS, Redeem("HEROPOINTS500"));
+		Assert.Equal(points + 500, player.getCurrency());
+
+		Assert.Equal(QuestionPopUpType.REDEEM_CODE_FAIL, Redeem("NOSUCHCODE"));
+		Assert.Equal(QuestionPopUpType.REDEEM_CODE_FAIL, Redeem("NOT A CODE"));
+		Assert.Equal(points + 500, player.getCurrency());
+	}
+
+	[Fact]
+	public void OnlyAPurchaseTheStoreLetsThroughUnlocksItsCategories()
+	{
+		GameFacade.DO_ENABLE_UPGRADES = true;
+		StartGame();
+		BrainPurchaseFacade shop = Facades<BrainPurchaseFacade>.Instance;
+		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
+		shop.setValue("storeCredentials/googlePlay/api_key", "test-store-key");
+		shop.onInternetAvalible(true);
+		Assert.True(shop.HasGotProductData);
+
+		shop.purchase(BrainPurchaseFacade.COMBO_PACK_INTERNAL_ID);
+		Assert.DoesNotContain("levelPackOne", player.getLevelCategories(true));
+		Assert.DoesNotContain(Armour.ARMOUR_CATEGORY_STRINGS[2], player.getArmourCategories(true));
+		Assert.DoesNotContain(Weapon.WEAPON_CATEGORY_STRINGS[2], player.getWeaponCategories(true));
+
+		GoogleIAB.letNextPurchaseSucceed("p_combo_pack_one");
+		shop.purchase(BrainPurchaseFacade.COMBO_PACK_INTERNAL_ID);
+		Assert.Contains("levelPackOne", player.getLevelCategories(true));
+		Assert.Contains(Armour.ARMOUR_CATEGORY_STRINGS[2], player.getArmourCategories(true));
+		Assert.Contains(Weapon.WEAPON_CATEGORY_STRINGS[2], player.getWeaponCategories(true));
+	}
+
+	[Fact]
+	public void MetricsReachTheTrackersWhileAnalyticsAreOn()
+	{
+		TrackingFacade tracking = Facades<TrackingFacade>.Instance;
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			tracking.setMetricData("level", "City");
+			tracking.LogCustomMetric("StartLevel");
+			GameFacade.DO_ENABLE_ANALYTICS = false;
+			tracking.LogCustomMetric("EndLevel");
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Contains("Tracking: StartLevel level=City", log.ToString());
+		Assert.Contains("Flurry: logEvent(\"StartLevel\", {\"level\": \"City\"})", log.ToString());
+		Assert.DoesNotContain("EndLevel", log.ToString());
+	}
+}
