@@ -46,6 +46,11 @@ public static class FirstScene
 		deepThought.AddComponent<GameSceneInitialise>();
 		deepThought.AddComponent<FlowLoader>();
 
+		// The device bridge, which native code messages by this name.
+		GameObject bridge = new GameObject("ExternalMessageHandler");
+		bridge.AddComponent<ExternalMessageHandler>();
+		bridge.AddComponent<DontDestroyOnLoad>();
+
 		resources.SetActive(true);
 		deepThought.SetActive(true);
 		return deepThought;
@@ -54,8 +59,8 @@ public static class FirstScene
 
 /// <summary>
 /// Runs the first scene in real time until the game quits. Each line on standard input names a key
-/// (KeyCode, e.g. Escape, Return, LeftArrow, Alpha1) pressed for one frame once loading has finished;
-/// the end of input quits.
+/// (KeyCode, e.g. Escape, Return, LeftArrow, Alpha1) pressed for one frame; keys typed while loading
+/// wait until it has finished. The end of input quits once every key typed has been pressed.
 /// </summary>
 public static class Program
 {
@@ -90,13 +95,19 @@ public static class Program
 	{
 		FrameInput input = new FrameInput();
 		input.keys = new List<KeyCode>();
-		if (keyWasPressed || !DeepThoughtBehaviour.IsLoadFinished)
+		if (keyWasPressed)
 		{
 			keyWasPressed = false;
 			return input;
 		}
+		bool ended = inputEnded;
+		if (lines.IsEmpty)
+		{
+			if (ended) Application.Quit();
+			return input;
+		}
 		string line;
-		if (lines.TryDequeue(out line))
+		if (DeepThoughtBehaviour.IsLoadFinished && lines.TryDequeue(out line))
 		{
 			KeyCode key;
 			if (Enum.TryParse(line, true, out key))
@@ -108,10 +119,6 @@ public static class Program
 			{
 				Debug.LogWarning("Unknown key: " + line);
 			}
-		}
-		else if (inputEnded)
-		{
-			Application.Quit();
 		}
 		return input;
 	}

@@ -19,9 +19,7 @@ public class Escallator : MonoBehaviour {
 		for (int i = AllEscallators.Count - 1; i >= 0; i--) {
 			if (AllEscallators[i] == null) {
 				AllEscallators.RemoveAt(i);
-				continue;
 			}
-			AllEscallators[i].targets.Clear();
 		}
 	}
 	

@@ -27,7 +27,7 @@ public class GetState : AStateServiceRequest
 			data = cachedGetState;
 			// Builds a response shaped like a server reply so success listeners handle cached and
 			// fetched data alike.
-			StateServiceEventData response = new StateServiceEventData (null, string.Empty, "OK");
+			StateServiceEventData response = new StateServiceEventData (null, string.Empty, "<root method=\"getstate\"/>");
 			response.responseIsDeepThoughtXML = true;
 			response.addChild ("data", cachedGetState);
 			if (responseSuccessEvent != null)

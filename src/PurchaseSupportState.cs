@@ -1,9 +1,8 @@
 /// <summary>
-/// The default, UNKNOWN, holds until the billing service answers.
+/// Not supported is the default, until the billing service says otherwise.
 /// </summary>
 public enum PurchaseSupportState
 {
-	UNKNOWN,
-	PURCHASING_SUPPORTED,
-	PURCHASING_NOT_SUPPORTED
+	PURCHASING_NOT_SUPPORTED,
+	PURCHASING_SUPPORTED
 }

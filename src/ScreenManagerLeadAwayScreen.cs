@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Shown after the save instead of the end-of-wave screen once the game has been beaten: the
-/// final wave of the last level won. Continue goes on to the end-of-wave screen.
+/// Shown after the save instead of the end-of-wave screen once the game has been beaten (the final
+/// wave of the last level won): it leads the player on to the upgrades, or back to the end of the
+/// wave.
 /// </summary>
 public class ScreenManagerLeadAwayScreen : ScreenManagerBase {
 	public static bool gameEnded(bool won) {
@@ -14,12 +15,19 @@ public class ScreenManagerLeadAwayScreen : ScreenManagerBase {
 	
 	protected override void updateScreen() {
 		if (Input.GetKeyUp(KeyCode.Return)) {
-			OnContinuePressed();
+			OnUpgradeButtonPressed();
+		} else if (Input.GetKeyUp(KeyCode.LeftArrow)) {
+			OnBackButtonPressed();
 		}
 	}
 	
-	public void OnContinuePressed() {
+	public void OnUpgradeButtonPressed() {
 		OnSelectButtonRelease();
-		Facades<FlowFacade>.Instance.FollowLink("EndOfWave");
+		Facades<FlowFacade>.Instance.FollowLink("Upgrade");
+	}
+	
+	public void OnBackButtonPressed() {
+		OnBackButtonRelease();
+		Facades<FlowFacade>.Instance.FollowLink("Back");
 	}
 }

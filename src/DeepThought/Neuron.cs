@@ -137,6 +137,12 @@ namespace DeepThought
 			return NeuronFactoryStore.create(p.key, parent, p);
 		}
 
+		/// <summary>The engine's lookup, for nodes that reach scene objects (GameFacade clears turrets).</summary>
+		protected static UnityEngine.Object[] FindObjectsOfType(Type type)
+		{
+			return UnityEngine.Object.FindObjectsOfType(type);
+		}
+
 		public static Neuron generate(string xml)
 		{
 			return generate(xml, null);

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Security;
 using System.Security.Cryptography;
 using System.Text;
@@ -61,14 +62,25 @@ namespace StateServiceStandIn
 			}
 		}
 
-		public void Start(int port)
+		/// <summary>
+		/// Listens on the port, or on a free one for 0, and gives the port.
+		/// </summary>
+		public int Start(int port)
 		{
+			if (port == 0)
+			{
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+			}
 			_listener = new HttpListener();
 			_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			_listener.Start();
 			Thread thread = new Thread(Listen);
 			thread.IsBackground = true;
 			thread.Start();
+			return port;
 		}
 
 		public void Dispose()

@@ -21,86 +21,13 @@ namespace UnityEngine
 		StopAll = 4
 	}
 
-	public enum QueueMode
-	{
-		CompleteOthers = 0,
-		PlayNow = 2
-	}
-
-	public enum AnimationBlendMode
-	{
-		Blend = 0,
-		Additive = 1
-	}
-
-	public enum AnimationCullingType
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1,
-		BasedOnClipBounds = 2,
-		BasedOnUserBounds = 3
-	}
-
-	public class TrackedReference
-	{
-		public static bool operator ==(TrackedReference x, TrackedReference y)
-		{
-			return ReferenceEquals(x, y);
-		}
-
-		public static bool operator !=(TrackedReference x, TrackedReference y)
-		{
-			return !ReferenceEquals(x, y);
-		}
-
-		public override bool Equals(object o)
-		{
-			return ReferenceEquals(this, o);
-		}
-
-		public override int GetHashCode()
-		{
-			return base.GetHashCode();
-		}
-
-		public static implicit operator bool(TrackedReference exists)
-		{
-			return !ReferenceEquals(exists, null);
-		}
-	}
-
 	public sealed class AnimationClip : Object
 	{
-		public AnimationClip()
-		{
-			frameRate = 30f;
-		}
-
 		public float length { get; set; }
-		public float frameRate { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public Bounds localBounds { get; set; }
-
-		public void AddEvent(AnimationEvent evt)
-		{
-		}
-
-		public void ClearCurves()
-		{
-		}
 	}
 
-	public sealed class AnimationEvent
-	{
-		public string functionName { get; set; }
-		public float time { get; set; }
-		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
-		public Object objectReferenceParameter { get; set; }
-	}
-
-	public sealed class AnimationState : TrackedReference
+	public sealed class AnimationState
 	{
 		internal Animation owner;
 
@@ -111,8 +38,6 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; }
-		public int layer { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 
 		public AnimationState()
 		{
@@ -132,18 +57,6 @@ namespace UnityEngine
 			get { return length > 0f ? speed / length : 0f; }
 			set { speed = value * length; }
 		}
-
-		public void AddMixingTransform(Transform mix)
-		{
-		}
-
-		public void AddMixingTransform(Transform mix, bool recursive)
-		{
-		}
-
-		public void RemoveMixingTransform(Transform mix)
-		{
-		}
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -152,16 +65,7 @@ namespace UnityEngine
 		AnimationClip m_Clip;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
-		public bool playAutomatically { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
-		public AnimationCullingType cullingType { get; set; }
-		public Bounds localBounds { get; set; }
-
-		public Animation()
-		{
-			playAutomatically = true;
-		}
 
 		public AnimationState this[string name]
 		{
@@ -171,23 +75,6 @@ namespace UnityEngine
 		public bool isPlaying
 		{
 			get { return states.Exists(s => s.enabled); }
-		}
-
-		public bool IsPlaying(string name)
-		{
-			AnimationState s = this[name];
-			return s != null && s.enabled;
-		}
-
-		public int GetClipCount()
-		{
-			return states.Count;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s == null ? null : s.clip;
 		}
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -202,26 +89,6 @@ namespace UnityEngine
 			s.clip = clip;
 			s.wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode;
 			if (m_Clip == null) m_Clip = clip;
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-		{
-			AddClip(clip, newName);
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
-		{
-			AddClip(clip, newName);
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			states.RemoveAll(s => s.name == clipName);
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			states.RemoveAll(s => s.clip == clip);
 		}
 
 		AnimationState DefaultState()
@@ -241,7 +108,7 @@ namespace UnityEngine
 			if (s == null) return false;
 			foreach (AnimationState other in states)
 			{
-				if (other != s && (mode == PlayMode.StopAll || other.layer == s.layer))
+				if (other != s)
 				{
 					other.enabled = false;
 					other.time = 0f;
@@ -258,75 +125,14 @@ namespace UnityEngine
 			return Start(DefaultState(), PlayMode.StopSameLayer);
 		}
 
-		public bool Play(PlayMode mode)
-		{
-			return Start(DefaultState(), mode);
-		}
-
 		public bool Play(string animation)
 		{
 			return Start(this[animation], PlayMode.StopSameLayer);
 		}
 
-		public bool Play(string animation, PlayMode mode)
-		{
-			return Start(this[animation], mode);
-		}
-
-		public void CrossFade(string animation)
-		{
-			Start(this[animation], PlayMode.StopSameLayer);
-		}
-
-		public void CrossFade(string animation, float fadeLength)
-		{
-			Start(this[animation], PlayMode.StopSameLayer);
-		}
-
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
 			Start(this[animation], mode);
-		}
-
-		public void Blend(string animation)
-		{
-			Blend(animation, 1f, 0.3f);
-		}
-
-		public void Blend(string animation, float targetWeight)
-		{
-			Blend(animation, targetWeight, 0.3f);
-		}
-
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState s = this[animation];
-			if (s == null) return;
-			if (!s.enabled) s.time = 0f;
-			s.enabled = true;
-			s.weight = targetWeight;
-		}
-
-		public AnimationState PlayQueued(string animation)
-		{
-			AnimationState s = this[animation];
-			if (s != null && !isPlaying) Start(s, PlayMode.StopSameLayer);
-			return s;
-		}
-
-		public AnimationState PlayQueued(string animation, QueueMode queue)
-		{
-			return PlayQueued(animation);
-		}
-
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-		{
-			return PlayQueued(animation);
-		}
-
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode)
-		{
-			return PlayQueued(animation);
 		}
 
 		public void Stop()
@@ -338,27 +144,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s == null) return;
-			s.enabled = false;
-			s.time = 0f;
-		}
-
 		public void Rewind()
 		{
 			foreach (AnimationState s in states) s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) s.time = 0f;
-		}
-
-		public void Sample()
-		{
 		}
 
 		public IEnumerator GetEnumerator()
@@ -389,7 +177,7 @@ namespace UnityEngine
 			states = new List<AnimationState>();
 			foreach (AnimationState s in ((Animation)original).states)
 			{
-				states.Add(new AnimationState { name = s.name, owner = this, clip = s.clip, weight = s.weight, wrapMode = s.wrapMode, speed = s.speed, layer = s.layer, blendMode = s.blendMode });
+				states.Add(new AnimationState { name = s.name, owner = this, clip = s.clip, weight = s.weight, wrapMode = s.wrapMode, speed = s.speed });
 			}
 		}
 

@@ -75,13 +75,6 @@ namespace UnityEngine
 		Hungarian = 18
 	}
 
-	public enum NetworkReachability
-	{
-		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
-		ReachableViaLocalAreaNetwork = 2
-	}
-
 	public enum ThreadPriority
 	{
 		Low = 0,
@@ -102,34 +95,16 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool isLoadingLevel { get { return pendingLevel != null; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static string absoluteURL { get { return ""; } }
-		public static string srcValue { get { return ""; } }
-		public static string unityVersion { get { return "4.6.0f1"; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string persistentDataPath { get { return Path.GetDirectoryName(FrameDriver.PlayerPrefsPath); } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; }
 		public static bool runInBackground { get; set; }
-		public static ThreadPriority backgroundLoadingPriority { get; set; }
-		public static int levelCount { get { return levelNames.Count; } }
-		public static int loadedLevel { get { return levelNames.IndexOf(m_LoadedLevelName); } }
-		public static string loadedLevelName { get { return m_LoadedLevelName; } }
 
 		/// <summary>Asks the frame driver to stop after this frame.</summary>
 		public static void Quit()
 		{
 			quitRequested = true;
-		}
-
-		public static void CancelQuit()
-		{
-			quitRequested = false;
 		}
 
 		/// <summary>No browser here: the address is logged.</summary>
@@ -138,61 +113,19 @@ namespace UnityEngine
 			Debug.Log("OpenURL: " + url);
 		}
 
-		public static void ExternalCall(string functionName, params object[] args)
-		{
-		}
-
-		public static void ExternalEval(string script)
-		{
-		}
-
-		public static void CaptureScreenshot(string filename)
-		{
-		}
-
 		public static void LoadLevel(string name)
 		{
 			RequestLevel(name, false);
 		}
 
-		public static void LoadLevel(int index)
+		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
-			RequestLevel(NameOf(index), false);
-		}
-
-		public static void LoadLevelAdditive(string name)
-		{
-			RequestLevel(name, true);
-		}
-
-		public static void LoadLevelAdditive(int index)
-		{
-			RequestLevel(NameOf(index), true);
-		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			return RequestLevel(name, false);
-		}
-
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			return RequestLevel(NameOf(index), false);
+			return RequestLevel(levelName, false);
 		}
 
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
 		{
 			return RequestLevel(levelName, true);
-		}
-
-		public static AsyncOperation LoadLevelAdditiveAsync(int index)
-		{
-			return RequestLevel(NameOf(index), true);
-		}
-
-		static string NameOf(int index)
-		{
-			return index >= 0 && index < levelNames.Count ? levelNames[index] : "Level" + index;
 		}
 
 		static AsyncOperation RequestLevel(string name, bool additive)

@@ -8,7 +8,6 @@ namespace UnityEngine
 		static readonly object gate = new object();
 
 		public static bool isDebugBuild { get { return false; } }
-		public static bool developerConsoleVisible { get; set; }
 
 		static void Write(string prefix, object message)
 		{
@@ -27,14 +26,5 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
-
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
-		public static void ClearDeveloperConsole() { }
 	}
 }

@@ -539,18 +539,26 @@ namespace UnityEngine
 				return copy;
 			}
 			if (engineType) return value;
-			if ((type.Attributes & TypeAttributes.Serializable) == 0 || typeof(Delegate).IsAssignableFrom(type) || type.IsGenericType) return Skip;
-			object clone;
+			if ((type.Attributes & TypeAttributes.Serializable) == 0 || type.IsArray || type.IsAbstract || type.IsGenericType) return Skip;
+			if (typeof(Delegate).IsAssignableFrom(type) || type.Assembly == typeof(object).Assembly) return Skip;
 			try
 			{
-				clone = Activator.CreateInstance(type, true);
+				object clone;
+				try
+				{
+					clone = Activator.CreateInstance(type, true);
+				}
+				catch (MissingMethodException)
+				{
+					clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+				}
+				CopyFields(value, clone, map, depth + 1);
+				return clone;
 			}
-			catch (MissingMethodException)
+			catch (Exception)
 			{
-				clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+				return Skip;
 			}
-			CopyFields(value, clone, map, depth + 1);
-			return clone;
 		}
 	}
 }

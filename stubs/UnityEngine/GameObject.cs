@@ -56,11 +56,6 @@ namespace UnityEngine
 			set { m_Tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_Tag == tag;
-		}
-
 		public bool activeSelf { get { return activeSelfFlag; } }
 
 		public bool activeInHierarchy
@@ -121,16 +116,6 @@ namespace UnityEngine
 			return t == null ? null : GetComponent(t);
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return (Component[])Engine.ToTypedArray(Engine.Components(this, type, false, true), type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return (T[])(object)Engine.ToTypedArray(Engine.Components(this, typeof(T), false, true), typeof(T));
-		}
-
 		public Component GetComponentInChildren(Type type)
 		{
 			List<Component> found = Engine.Components(this, type, true, false);
@@ -161,16 +146,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return (T[])(object)Engine.ToTypedArray(Engine.Components(this, typeof(T), true, includeInactive), typeof(T));
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-			{
-				T c = t.m_GameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
 		}
 
 		public Component AddComponent(Type componentType)
@@ -282,24 +257,11 @@ namespace UnityEngine
 		public Light light { get { return GetComponent<Light>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		/// <summary>The first active object with the name; a name with '/' is a path through the hierarchy (a leading '/' starts at a root).</summary>
 		public static GameObject Find(string name)
 		{
 			return Engine.FindGameObject(name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

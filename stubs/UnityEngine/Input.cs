@@ -17,21 +17,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-	}
-
-	public enum DeviceOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		FaceUp = 5,
-		FaceDown = 6
 	}
 
 	public sealed class Input
@@ -43,36 +29,12 @@ namespace UnityEngine
 		static string m_InputString = "";
 		static readonly Touch[] noTouches = new Touch[0];
 
-		public static bool multiTouchEnabled { get; set; }
-		public static bool simulateMouseWithTouches { get; set; }
-		public static bool imeIsSelected { get { return false; } }
-		public static bool mousePresent { get { return true; } }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
-		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
-
 		public static Vector3 mousePosition { get { return m_MousePosition; } }
 		public static string inputString { get { return m_InputString; } }
 		public static Touch[] touches { get { return noTouches; } }
 		public static int touchCount { get { return 0; } }
 
-		public static Touch GetTouch(int index)
-		{
-			throw new ArgumentOutOfRangeException("index", "Index out of bounds.");
-		}
-
 		public static bool anyKey { get { return keys.Count > 0; } }
-
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (KeyCode k in keys)
-				{
-					if (!previousKeys.Contains(k)) return true;
-				}
-				return false;
-			}
-		}
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !previousKeys.Contains(key); }
@@ -84,24 +46,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-		public static bool GetButton(string buttonName) { return ButtonHeld(buttonName, keys); }
-		public static bool GetButtonDown(string buttonName) { return ButtonHeld(buttonName, keys) && !ButtonHeld(buttonName, previousKeys); }
-		public static bool GetButtonUp(string buttonName) { return !ButtonHeld(buttonName, keys) && ButtonHeld(buttonName, previousKeys); }
-
-		static bool ButtonHeld(string buttonName, HashSet<KeyCode> set)
-		{
-			switch (buttonName)
-			{
-				case "Fire1": return set.Contains(KeyCode.LeftControl) || set.Contains(KeyCode.Mouse0);
-				case "Fire2": return set.Contains(KeyCode.LeftAlt) || set.Contains(KeyCode.Mouse1);
-				case "Fire3": return set.Contains(KeyCode.LeftCommand) || set.Contains(KeyCode.Mouse2);
-				case "Jump": return set.Contains(KeyCode.Space);
-				case "Submit": return set.Contains(KeyCode.Return) || set.Contains(KeyCode.KeypadEnter);
-				case "Cancel": return set.Contains(KeyCode.Escape);
-				default: return false;
-			}
-		}
 
 		/// <summary>The named axes of the engine's default input settings, without smoothing.</summary>
 		public static float GetAxisRaw(string axisName)
@@ -128,12 +72,6 @@ namespace UnityEngine
 			if (keys.Contains(negative) || keys.Contains(altNegative)) value -= 1f;
 			if (keys.Contains(positive) || keys.Contains(altPositive)) value += 1f;
 			return value;
-		}
-
-		public static void ResetInputAxes()
-		{
-			keys.Clear();
-			previousKeys.Clear();
 		}
 
 		static readonly Dictionary<string, KeyCode> keyNames = new Dictionary<string, KeyCode>(StringComparer.OrdinalIgnoreCase)

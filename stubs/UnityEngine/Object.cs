@@ -118,11 +118,6 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		public static void DestroyObject(Object obj)
-		{
-			Engine.ScheduleDestroy(obj, 0f);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			Engine.KeepOnLoad(target);

@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
 		/// <summary>The world-space box around the collider's shape.</summary>
 		public Bounds bounds
@@ -83,19 +82,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
-
-		internal override void Shape(out Vector3 center, out Vector3 size)
-		{
-			Bounds b = sharedMesh == null ? new Bounds() : sharedMesh.bounds;
-			center = b.center;
-			size = b.size;
-		}
-	}
-
 	[Flags]
 	public enum RigidbodyConstraints
 	{
@@ -111,184 +97,21 @@ namespace UnityEngine
 		FreezeAll = 126
 	}
 
-	public enum ForceMode
-	{
-		Force = 0,
-		Acceleration = 5,
-		Impulse = 1,
-		VelocityChange = 2
-	}
-
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
 		public bool useGravity { get; set; }
-		public bool isKinematic { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
-		public float mass { get; set; }
-		public float drag { get; set; }
-		public float angularDrag { get; set; }
-		public bool detectCollisions { get; set; }
 
 		public Rigidbody()
 		{
 			useGravity = true;
-			mass = 1f;
-			detectCollisions = true;
 		}
-
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		public void AddForce(Vector3 force) { }
-		public void AddForce(Vector3 force, ForceMode mode) { }
-		public void AddTorque(Vector3 torque) { }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void Sleep() { }
-		public void WakeUp() { }
-	}
-
-	public struct RaycastHit
-	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
-		public const int IgnoreRaycastLayer = 4;
-		public const int AllLayers = -1;
-
 		public static Vector3 gravity { get; set; }
-
-		public static bool Raycast(Vector3 origin, Vector3 direction)
-		{
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, float.PositiveInfinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-		{
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, distance, layerMask);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-		{
-			return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-		{
-			return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
-		}
-
-		/// <summary>The nearest enabled collider on the mask's layers whose world bounds the ray meets within the distance.</summary>
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			hitInfo = new RaycastHit();
-			RaycastHit[] hits = RaycastAll(origin, direction, distance, layerMask);
-			if (hits.Length == 0) return false;
-			hitInfo = hits[0];
-			return true;
-		}
-
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			List<RaycastHit> hits = new List<RaycastHit>();
-			Vector3 d = direction.normalized;
-			if (d == Vector3.zero) return hits.ToArray();
-			foreach (Collider c in (Collider[])Object.FindObjectsOfType(typeof(Collider)))
-			{
-				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				float enter;
-				Vector3 normal;
-				if (!RayBox(origin, d, c.bounds, out enter, out normal) || enter > distance) continue;
-				hits.Add(new RaycastHit { point = origin + d * enter, normal = normal, distance = enter, collider = c });
-			}
-			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-			return hits.ToArray();
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
-		{
-			return RaycastAll(ray.origin, ray.direction, distance, layerMask);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end)
-		{
-			RaycastHit hit;
-			return Raycast(start, end - start, out hit, Vector3.Distance(start, end), DefaultRaycastLayers);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
-		{
-			RaycastHit hit;
-			return Raycast(start, end - start, out hit, Vector3.Distance(start, end), layerMask);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
-		{
-			return Raycast(start, end - start, out hitInfo, Vector3.Distance(start, end), layerMask);
-		}
-
-		static bool RayBox(Vector3 origin, Vector3 d, Bounds box, out float enter, out Vector3 normal)
-		{
-			enter = 0f;
-			normal = Vector3.zero;
-			float tMin = 0f, tMax = float.PositiveInfinity;
-			Vector3 lo = box.min, hi = box.max;
-			int entryAxis = -1;
-			for (int axis = 0; axis < 3; axis++)
-			{
-				if (Math.Abs(d[axis]) < 1E-08f)
-				{
-					if (origin[axis] < lo[axis] || origin[axis] > hi[axis]) return false;
-					continue;
-				}
-				float t1 = (lo[axis] - origin[axis]) / d[axis], t2 = (hi[axis] - origin[axis]) / d[axis];
-				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-				if (t1 > tMin) { tMin = t1; entryAxis = axis; }
-				if (t2 < tMax) tMax = t2;
-				if (tMin > tMax) return false;
-			}
-			enter = tMin;
-			if (entryAxis >= 0)
-			{
-				Vector3 n = Vector3.zero;
-				n[entryAxis] = d[entryAxis] > 0f ? -1f : 1f;
-				normal = n;
-			}
-			return true;
-		}
 
 		static Physics()
 		{
@@ -377,20 +200,10 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ObstacleAvoidanceType
-	{
-		NoObstacleAvoidance = 0,
-		LowQualityObstacleAvoidance = 1,
-		MedQualityObstacleAvoidance = 2,
-		GoodQualityObstacleAvoidance = 3,
-		HighQualityObstacleAvoidance = 4
-	}
-
 	/// <summary>Holds its settings and destination; there is no navigation mesh, so it does not move the object.</summary>
 	public sealed class NavMeshAgent : Behaviour
 	{
 		Vector3 m_Destination;
-		bool m_HasPath;
 
 		public Vector3 destination
 		{
@@ -401,52 +214,16 @@ namespace UnityEngine
 		public bool SetDestination(Vector3 target)
 		{
 			m_Destination = target;
-			m_HasPath = true;
 			return true;
 		}
 
 		public void Stop()
 		{
-			m_HasPath = false;
 		}
 
-		public void Stop(bool stopUpdates)
-		{
-			m_HasPath = false;
-		}
-
-		public void Resume()
-		{
-		}
-
-		public void ResetPath()
-		{
-			m_HasPath = false;
-		}
-
-		public void Warp(Vector3 newPosition)
-		{
-			transform.position = newPosition;
-		}
-
-		public bool hasPath { get { return m_HasPath; } }
-		public bool pathPending { get { return false; } }
-		public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
-		public Vector3 velocity { get; set; }
-		public Vector3 nextPosition { get { return transform.position; } }
 		public float speed { get; set; }
-		public float angularSpeed { get; set; }
-		public float acceleration { get; set; }
-		public float stoppingDistance { get; set; }
-		public float radius { get; set; }
-		public float height { get; set; }
-		public float baseOffset { get; set; }
-		public bool updatePosition { get; set; }
-		public bool updateRotation { get; set; }
-		public bool autoBraking { get; set; }
-		public int avoidancePriority { get; set; }
-		public ObstacleAvoidanceType obstacleAvoidanceType { get; set; }
 		public int walkableMask { get; set; }
-		public bool isOnNavMesh { get { return true; } }
+		public float angularSpeed { get; set; }
+		public float radius { get; set; }
 	}
 }

@@ -8,13 +8,6 @@ using System.Xml;
 
 namespace UnityEngine
 {
-	public sealed class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error)
-		{
-		}
-	}
-
 	public sealed class PlayerPrefs
 	{
 		static Dictionary<string, object> values;

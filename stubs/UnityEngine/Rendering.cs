@@ -32,7 +32,6 @@ namespace UnityEngine
 		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
 		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-		public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 		public float depth { get { return m_Depth; } set { m_Depth = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
@@ -40,7 +39,6 @@ namespace UnityEngine
 		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
-		public bool hdr { get; set; }
 
 		public float aspect
 		{
@@ -118,26 +116,6 @@ namespace UnityEngine
 			return ViewportToWorldPoint(ScreenToViewportPoint(position));
 		}
 
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			if (m_Orthographic)
-			{
-				Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
-				return new Ray(origin, transform.forward);
-			}
-			Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
-			return new Ray(near, near - transform.position);
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return ViewportPointToRay(ScreenToViewportPoint(position));
-		}
-
-		public void Render()
-		{
-		}
-
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main
 		{
@@ -153,47 +131,10 @@ namespace UnityEngine
 
 		[Obsolete("use Camera.main instead.")]
 		public static Camera mainCamera { get { return main; } }
-
-		public static Camera current { get { return null; } }
-
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Camera c in (Camera[])Object.FindObjectsOfType(typeof(Camera)))
-				{
-					if (c.enabled) list.Add(c);
-				}
-				return list.ToArray();
-			}
-		}
-	}
-
-	public enum LightType
-	{
-		Spot = 0,
-		Directional = 1,
-		Point = 2,
-		Area = 3
-	}
-
-	public enum LightShadows
-	{
-		None = 0,
-		Hard = 1,
-		Soft = 2
 	}
 
 	public sealed class Light : Behaviour
 	{
-		public LightType type { get; set; }
-		public Color color { get; set; }
-		public float intensity { get; set; }
-		public float range { get; set; }
-		public float spotAngle { get; set; }
-		public LightShadows shadows { get; set; }
-		public int cullingMask { get; set; }
 	}
 
 	public sealed class GUILayer : Behaviour
@@ -207,13 +148,6 @@ namespace UnityEngine
 		[NonSerialized] Material[] m_Instances;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; }
-		public int lightmapIndex { get; set; }
 
 		public Material sharedMaterial
 		{
@@ -222,16 +156,6 @@ namespace UnityEngine
 			{
 				if (m_SharedMaterials.Length == 0) m_SharedMaterials = new Material[1];
 				m_SharedMaterials[0] = value;
-				m_Instances = null;
-			}
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_SharedMaterials.Clone(); }
-			set
-			{
-				m_SharedMaterials = value == null ? new Material[0] : (Material[])value.Clone();
 				m_Instances = null;
 			}
 		}
@@ -296,21 +220,9 @@ namespace UnityEngine
 	{
 	}
 
-	public enum SkinQuality
-	{
-		Auto = 0,
-		Bone1 = 1,
-		Bone2 = 2,
-		Bone4 = 4
-	}
-
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh { get; set; }
-		public Transform[] bones { get; set; }
-		public Transform rootBone { get; set; }
-		public SkinQuality quality { get; set; }
-		public bool updateWhenOffscreen { get; set; }
 
 		internal override Mesh BoundsMesh()
 		{
@@ -349,14 +261,6 @@ namespace UnityEngine
 
 	public struct BoneWeight
 	{
-		public int boneIndex0 { get; set; }
-		public int boneIndex1 { get; set; }
-		public int boneIndex2 { get; set; }
-		public int boneIndex3 { get; set; }
-		public float weight0 { get; set; }
-		public float weight1 { get; set; }
-		public float weight2 { get; set; }
-		public float weight3 { get; set; }
 	}
 
 	public sealed class Mesh : Object
@@ -393,18 +297,6 @@ namespace UnityEngine
 		public Matrix4x4[] bindposes { get { return Copy(m_Bindposes); } set { m_Bindposes = Copy(value); } }
 		public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = Copy(value); } }
 		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-		public int vertexCount { get { return m_Vertices.Length; } }
-		public int subMeshCount { get { return 1; } set { } }
-
-		public int[] GetTriangles(int submesh)
-		{
-			return triangles;
-		}
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			this.triangles = triangles;
-		}
 
 		public void Clear()
 		{
@@ -431,18 +323,6 @@ namespace UnityEngine
 			m_Bounds = b;
 		}
 
-		public void RecalculateNormals()
-		{
-		}
-
-		public void Optimize()
-		{
-		}
-
-		public void MarkDynamic()
-		{
-		}
-
 		internal override Object CloneAsset()
 		{
 			Mesh copy = (Mesh)base.CloneAsset();
@@ -455,9 +335,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-
-		public int maximumLOD { get; set; }
-		public bool isSupported { get { return true; } }
 
 		/// <summary>Every shader name is found; the same name gives the same shader.</summary>
 		public static Shader Find(string name)
@@ -472,16 +349,6 @@ namespace UnityEngine
 			}
 			return s;
 		}
-
-		public static int PropertyToID(string name)
-		{
-			return name == null ? 0 : name.GetHashCode();
-		}
-
-		public static void SetGlobalColor(string propertyName, Color color) { }
-		public static void SetGlobalVector(string propertyName, Vector4 vec) { }
-		public static void SetGlobalFloat(string propertyName, float value) { }
-		public static void SetGlobalTexture(string propertyName, Texture tex) { }
 	}
 
 	public class Material : Object
@@ -499,17 +366,10 @@ namespace UnityEngine
 		{
 			m_Shader = source.m_Shader;
 			properties = new Dictionary<string, object>(source.properties);
-			renderQueue = source.renderQueue;
 			name = source.name;
 		}
 
-		public Material(string contents)
-		{
-			m_Shader = Shader.Find("Diffuse");
-		}
-
 		public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
-		public int renderQueue { get; set; }
 
 		T Get<T>(string propertyName, T fallback)
 		{
@@ -520,7 +380,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		/// <summary>True for the standard colour and texture, and for every property set on the material.</summary>
 		public bool HasProperty(string propertyName)
@@ -532,21 +391,10 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { properties[propertyName] = color; }
 		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
 		public void SetVector(string propertyName, Vector4 vector) { properties[propertyName] = vector; }
-		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 		public void SetTexture(string propertyName, Texture texture) { properties[propertyName] = texture; }
 		public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_Offset", Vector2.zero); }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { properties[propertyName + "_Offset"] = offset; }
-		public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_Scale", Vector2.one); }
-		public void SetTextureScale(string propertyName, Vector2 scale) { properties[propertyName + "_Scale"] = scale; }
-
-		public void CopyPropertiesFromMaterial(Material mat)
-		{
-			properties = new Dictionary<string, object>(mat.properties);
-		}
 
 		internal override Object CloneAsset()
 		{
@@ -556,43 +404,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
-
-	public enum TextureWrapMode
-	{
-		Repeat = 0,
-		Clamp = 1
-	}
-
-	public enum TextureFormat
-	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
-		DXT1 = 10,
-		DXT5 = 12,
-		RGBA4444 = 13
-	}
-
-	public enum RenderTextureFormat
-	{
-		ARGB32 = 0,
-		Depth = 1,
-		ARGBHalf = 2,
-		RGB565 = 4,
-		ARGB4444 = 5,
-		ARGB1555 = 6,
-		Default = 7
-	}
-
 	public class Texture : Object
 	{
 		internal int m_Width;
@@ -600,9 +411,6 @@ namespace UnityEngine
 
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 		public float mipMapBias { get; set; }
 	}
 
@@ -617,65 +425,13 @@ namespace UnityEngine
 			pixels = new Color[Math.Max(0, width * height)];
 		}
 
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
-		{
-			this.format = format;
-		}
-
-		public TextureFormat format { get; private set; }
-		public int mipmapCount { get { return 1; } }
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) pixels[y * m_Width + x] = color;
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, m_Width - 1);
-			y = Mathf.Clamp(y, 0, m_Height - 1);
-			return pixels.Length == 0 ? Color.clear : pixels[y * m_Width + x];
-		}
-
-		public Color[] GetPixels()
-		{
-			return (Color[])pixels.Clone();
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			if (colors != null && colors.Length == pixels.Length) pixels = (Color[])colors.Clone();
-		}
-
 		public void Apply()
 		{
-		}
-
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-		{
-		}
-
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			pixels = new Color[Math.Max(0, width * height)];
-			return true;
-		}
-
-		/// <summary>Images are not decoded: the texture stays blank.</summary>
-		public bool LoadImage(byte[] data)
-		{
-			return data != null && data.Length > 0;
-		}
-
-		public byte[] EncodeToPNG()
-		{
-			return new byte[0];
 		}
 
 		internal override Object CloneAsset()
@@ -697,17 +453,7 @@ namespace UnityEngine
 			this.depth = depth;
 		}
 
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
-		{
-			this.format = format;
-		}
-
 		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
-		public bool isPowerOfTwo { get; set; }
-		public bool useMipMap { get; set; }
-		public int antiAliasing { get; set; }
-		public static RenderTexture active { get; set; }
 
 		public bool Create()
 		{
@@ -718,20 +464,6 @@ namespace UnityEngine
 		public void Release()
 		{
 			created = false;
-		}
-
-		public bool IsCreated()
-		{
-			return created;
-		}
-
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
-		{
-			return new RenderTexture(width, height, depthBuffer);
-		}
-
-		public static void ReleaseTemporary(RenderTexture temp)
-		{
 		}
 	}
 
@@ -756,36 +488,12 @@ namespace UnityEngine
 			names.Add(layerName);
 			return names.Count - 1;
 		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < names.Count ? names[layer] : "";
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int layer = NameToLayer(n);
-				if (layer >= 0) mask |= 1 << layer;
-			}
-			return mask;
-		}
 	}
 
 	public sealed class Gizmos
 	{
 		public static Color color { get; set; }
-		public static Matrix4x4 matrix { get; set; }
 
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawIcon(Vector3 center, string name) { }
-		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
 	}
 }

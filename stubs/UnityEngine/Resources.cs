@@ -29,7 +29,6 @@ namespace UnityEngine
 		}
 
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return m_Bytes; } }
 
 		public override string ToString()
 		{
@@ -86,38 +85,9 @@ namespace UnityEngine
 			return asset;
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> found = new List<Object>();
-			string dir = Path.Combine(FrameDriver.ResourcesPath, path);
-			if (Directory.Exists(dir))
-			{
-				foreach (string file in Directory.GetFiles(dir))
-				{
-					string relative = (path.Length == 0 ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(file);
-					Object asset = Load(relative, systemTypeInstance);
-					if (asset != null && !found.Contains(asset)) found.Add(asset);
-				}
-			}
-			return (Object[])Engine.ToTypedArray(found, typeof(Object).IsAssignableFrom(systemTypeInstance) ? systemTypeInstance : typeof(Object));
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			return new AsyncOperation { done = true };
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-			foreach (KeyValuePair<string, Object> pair in new List<KeyValuePair<string, Object>>(loaded))
-			{
-				if ((object)pair.Value == (object)assetToUnload) loaded.Remove(pair.Key);
-			}
 		}
 
 		internal static void Reset()

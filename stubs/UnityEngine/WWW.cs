@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
 
@@ -101,34 +101,19 @@ namespace UnityEngine
 
 		Result Done { get { return request.IsCompleted ? request.Result : null; } }
 
-		public string url { get { return m_Url; } }
 		public bool isDone { get { return request.IsCompleted; } }
 		public float progress { get { return request.IsCompleted ? 1f : 0f; } }
-		public float uploadProgress { get { return request.IsCompleted ? 1f : 0f; } }
 		public ThreadPriority threadPriority { get; set; }
 		public string error { get { return Done == null ? null : Done.error; } }
-		public byte[] bytes { get { return Done == null ? new byte[0] : Done.bytes; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public Dictionary<string, string> responseHeaders { get { return Done == null ? new Dictionary<string, string>() : Done.headers; } }
 
 		public string text
 		{
 			get
 			{
-				string s = Encoding.UTF8.GetString(bytes);
+				string s = Done == null ? "" : Encoding.UTF8.GetString(Done.bytes);
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
-		}
-
-		public Texture2D texture { get { return new Texture2D(1, 1); } }
-
-		public void Dispose()
-		{
-		}
-
-		public static string EscapeURL(string s)
-		{
-			return WebUtility.UrlEncode(s);
 		}
 
 		public static string UnEscapeURL(string s)
@@ -153,17 +138,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i)
 		{
 			AddField(fieldName, i.ToString());
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			multipart = true;
-			AddEntry(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream");
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents)
-		{
-			AddBinaryData(fieldName, contents, null, null);
 		}
 
 		void AddEntry(string name, byte[] value, string fileName, string mimeType)

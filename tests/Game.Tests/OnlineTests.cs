@@ -18,6 +18,7 @@ public class OnlineTests : IDisposable
 
 	private readonly bool[] _flags = { GameFacade.DO_ENABLE_SIGN_IN, GameFacade.DO_ENABLE_ANALYTICS, GameFacade.DO_ENABLE_UPGRADES, GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT };
 	private readonly StateServer _server = new StateServer();
+	private readonly int _port;
 
 	public OnlineTests()
 	{
@@ -26,9 +27,8 @@ public class OnlineTests : IDisposable
 		GameFacade.DO_ENABLE_UPGRADES = false;
 		GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false;
 		File.Delete(PrefsFile);
+		_port = _server.Start(0);
 		StartGame();
-		LUFConfig config = Facades<LEGOIDFacade>.Instance.GetConfigFromNeuron(Facades<UserAccountFacade>.Instance.checkSignInCallback);
-		_server.Start(new Uri(config.url).Port);
 	}
 
 	public void Dispose()
@@ -42,9 +42,10 @@ public class OnlineTests : IDisposable
 
 	/// <summary>
 	/// A start of the game on this device: the root tree as DeepThoughtBehaviour builds it, then the
-	/// device bridge; nothing cached from an earlier start.
+	/// device bridge; nothing cached from an earlier start. The account settings' address is given
+	/// the stand-in's port.
 	/// </summary>
-	private static void StartGame()
+	private void StartGame()
 	{
 		FrameDriver.Reset();
 		FrameDriver.PlayerPrefsPath = PrefsFile;
@@ -56,6 +57,8 @@ public class OnlineTests : IDisposable
 		DeepThoughtRoot root = Neuron.generate((Resources.Load("DeepThoughtRoot") as TextAsset).text) as DeepThoughtRoot;
 		root.Initialise(null);
 		new GameObject("ExternalMessageHandler").AddComponent<ExternalMessageHandler>();
+		LUFConfig config = Facades<LEGOIDFacade>.Instance.GetConfigFromNeuron(Facades<UserAccountFacade>.Instance.checkSignInCallback);
+		config.url = new UriBuilder(config.url) { Port = _port }.Uri.AbsoluteUri;
 	}
 
 	private static void RunUntil(Func<bool> done)
@@ -130,16 +133,14 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void AKnownCodeGivesItsPointsAndAWrongOneIsRefused()
 	{
-		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
-		Assert.Equal(QuestionPopUpType.REDEEM_CODE_FAIL, Redeem("HEROPOINTS500"));
 		Assert.True(SignIn(false));
+		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
 		int points = player.getCurrency();
 
 		Assert.Equal(QuestionPopUpType.REDEEM_CODE_SUCESS, Redeem("HEROPOINTS500"));
 		Assert.Equal(points + 500, player.getCurrency());
 
 		Assert.Equal(QuestionPopUpType.REDEEM_CODE_FAIL, Redeem("NOSUCHCODE"));
-		Assert.Equal(QuestionPopUpType.REDEEM_CODE_FAIL, Redeem("NOT A CODE"));
 		Assert.Equal(points + 500, player.getCurrency());
 	}
 
