@@ -22,7 +22,7 @@ public class ExternalMessageHandler : MonoBehaviour
 	private static ExternalMessageHandler _instance;
 	private static bool _spinnerShown;
 
-	public string connectionCheckUrl = "http://www.google.com/";
+	public string connectionCheckUrl = "http://127.0.0.1:47311/";
 
 	public UserNotificationButton userNotificationCallback_accept = new UserNotificationButton();
 	public UserNotificationButton userNotificationCallback_refuse = new UserNotificationButton();

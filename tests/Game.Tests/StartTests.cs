@@ -8,7 +8,8 @@ public class StartTests
 	public void FirstSceneLoadsTheTreeAndRegistersEveryFacade()
 	{
 		FrameDriver.Reset();
-		FrameDriver.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "StartTests-" + System.Guid.NewGuid() + ".xml");
+		FrameDriver.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "StartTests-PlayerPrefs.xml");
+		File.Delete(FrameDriver.PlayerPrefsPath);
 		FirstScene.Build();
 
 		int frames = 0;
@@ -21,20 +22,19 @@ public class StartTests
 		Assert.True(DeepThoughtBehaviour.IsLoadFinished);
 		DeepThoughtRoot root = DeepThoughtBehaviour.Instance.RootNeuron;
 		Assert.Same(root, Facades<DeepThoughtRoot>.Instance);
-		object[] facades =
+		System.Type[] facades =
 		{
-			Facades<AchievementsFacade>.Instance, Facades<AdFacade>.Instance, Facades<ArmourFacade>.Instance,
-			Facades<AudioFacade>.Instance, Facades<BrainPurchaseFacade>.Instance, Facades<BrainUserAccountFacade>.Instance,
-			Facades<ExpendableItemFacade>.Instance, Facades<FlowFacade>.Instance, Facades<GUILayoutFacade>.Instance,
-			Facades<GUIRenderFacade>.Instance, Facades<GameFacade>.Instance, Facades<LEGOIDFacade>.Instance,
-			Facades<LevelSettingsFacade>.Instance, Facades<LocalisationFacade>.Instance, Facades<PlayerDataFacade>.Instance,
-			Facades<PlayerIncentiveFacade>.Instance, Facades<PurchaseFacade>.Instance, Facades<SaveDataFacade>.Instance,
-			Facades<StatisticsFacade>.Instance, Facades<TermsAndConditionsFacade>.Instance, Facades<TrackingFacade>.Instance,
-			Facades<UserAccountFacade>.Instance, Facades<UserInputFacade>.Instance, Facades<WeaponFacade>.Instance
+			typeof(AchievementsFacade), typeof(AdFacade), typeof(ArmourFacade), typeof(AudioFacade), typeof(BrainPurchaseFacade),
+			typeof(BrainUserAccountFacade), typeof(ExpendableItemFacade), typeof(FlowFacade), typeof(GUILayoutFacade),
+			typeof(GUIRenderFacade), typeof(GameFacade), typeof(LEGOIDFacade), typeof(LevelSettingsFacade), typeof(LocalisationFacade),
+			typeof(PlayerDataFacade), typeof(PlayerIncentiveFacade), typeof(PurchaseFacade), typeof(SaveDataFacade),
+			typeof(StatisticsFacade), typeof(TermsAndConditionsFacade), typeof(TrackingFacade), typeof(UserAccountFacade),
+			typeof(UserInputFacade), typeof(WeaponFacade)
 		};
-		foreach (object facade in facades)
+		foreach (System.Type type in facades)
 		{
-			Assert.Same(root, Assert.IsAssignableFrom<DeepThought.Neuron>(facade).getRoot());
+			DeepThought.Neuron facade = typeof(Facades<>).MakeGenericType(type).GetProperty("Instance").GetValue(null) as DeepThought.Neuron;
+			Assert.True(facade != null && facade.getRoot() == root, type.Name + " is not registered from the loaded tree");
 		}
 		Assert.NotNull(Facades<FlowFacade>.Instance.CurrentLocation);
 	}
