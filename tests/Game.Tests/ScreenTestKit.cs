@@ -1,0 +1,67 @@
+using System.IO;
+using DeepThought;
+using UnityEngine;
+
+/// <summary>
+/// Boots the first scene as the start does, and builds a screen's GameObject as its prefab holds it:
+/// a GUIEd_Screen named after its location, the screen's manager, and the GUIEd_Objects its code looks up.
+/// </summary>
+public static class ScreenTestKit
+{
+	public static DeepThoughtRoot Boot()
+	{
+		FrameDriver.Reset();
+		FrameDriver.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "ScreenTests-" + System.Guid.NewGuid() + ".xml");
+		FirstScene.Build();
+		for (int frames = 0; !DeepThoughtBehaviour.IsLoadFinished && frames < 2000; ++frames)
+		{
+			FrameDriver.Step(0.05f);
+		}
+		return DeepThoughtBehaviour.Instance.RootNeuron;
+	}
+
+	/// <summary>
+	/// The screen's prefab: a GUIEd_Screen named after its location with the manager T, and one
+	/// GUIEd_Object for each slash path given (parents made as needed). Its dock registers on the next frame.
+	/// </summary>
+	public static T MakeScreen<T>(string location, params string[] objectPaths) where T : Component
+	{
+		GameObject screen = new GameObject(location + "(Clone)");
+		screen.AddComponent<GUIEd_Screen>();
+		foreach (string path in objectPaths)
+		{
+			Transform parent = screen.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform child = parent.Find(name);
+				if (child == null)
+				{
+					child = new GameObject(name).transform;
+					child.parent = parent;
+					child.gameObject.AddComponent<GUIEd_Object>();
+				}
+				parent = child;
+			}
+		}
+		T manager = screen.AddComponent<T>();
+		FrameDriver.Step(0.05f);
+		return manager;
+	}
+
+	/// <summary>Shows a location through the flow, as a followed link does, and runs a second of frames.</summary>
+	public static void Show(string location)
+	{
+		Facades<FlowFacade>.Instance.CurrentLocation = location;
+		for (int i = 0; i < 20; ++i)
+		{
+			FrameDriver.Step(0.05f);
+		}
+	}
+
+	/// <summary>Calls a handler on the screen as a button's receiver does, and runs a frame.</summary>
+	public static void Press(Component screen, string handler)
+	{
+		screen.gameObject.SendMessage(handler);
+		FrameDriver.Step(0.05f);
+	}
+}
