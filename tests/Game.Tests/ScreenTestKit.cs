@@ -13,10 +13,13 @@ public static class ScreenTestKit
 		FrameDriver.Reset();
 		FrameDriver.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "ScreenTests-" + System.Guid.NewGuid() + ".xml");
 		FirstScene.Build();
-		for (int frames = 0; !DeepThoughtBehaviour.IsLoadFinished && frames < 2000; ++frames)
+		// The first frame starts the load, which clears the finished flag an earlier boot left set.
+		int frames = 0;
+		do
 		{
 			FrameDriver.Step(0.05f);
 		}
+		while (!DeepThoughtBehaviour.IsLoadFinished && ++frames < 2000);
 		return DeepThoughtBehaviour.Instance.RootNeuron;
 	}
 
