@@ -22,14 +22,7 @@ public class DataFacadeTests
 	/// </summary>
 	private static DeepThoughtRoot BuildRoot()
 	{
-		FrameDriver.Reset();
-		FrameDriver.PlayerPrefsPath = PrefsFile;
-		GameObject host = new GameObject("DeepThought");
-		GameApplicationBinder binder = host.AddComponent<GameApplicationBinder>();
-		binder.fonts = new List<FontPack>();
-		binder.SendMessage("BindApplicationNeurons");
-		DeepThoughtRoot root = Neuron.generate((Resources.Load("DeepThoughtRoot") as TextAsset).text) as DeepThoughtRoot;
-		root.Initialise(null);
+		DeepThoughtRoot root = TestTree.Build("DataFacadeTests");
 		SaveDataFacade.TITLE_SAVE_KEY = "dataFacadeTests";
 		return root;
 	}

@@ -22,13 +22,7 @@ public class GameplayActorTests
 	[Fact]
 	public void HerosDeathFailsTheWaveAndEndsTheLevel()
 	{
-		FrameDriver.Reset();
-		GameObject host = new GameObject("DeepThought");
-		GameApplicationBinder binder = host.AddComponent<GameApplicationBinder>();
-		binder.fonts = new List<FontPack>();
-		binder.SendMessage("BindApplicationNeurons");
-		DeepThoughtRoot root = Neuron.generate((Resources.Load("DeepThoughtRoot") as TextAsset).text) as DeepThoughtRoot;
-		root.Initialise(null);
+		TestTree.Build("GameplayActorTests");
 		Facades<GameFacade>.Instance.setLevelName("City");
 
 		EnemyWaveManager waveManager = new GameObject("Waves").AddComponent<EnemyWaveManager>();

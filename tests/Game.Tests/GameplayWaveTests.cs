@@ -27,13 +27,7 @@ public class GameplayWaveTests
 	[Fact]
 	public void WaveSpawnsItsGroupsCountsKillsAndEnds()
 	{
-		FrameDriver.Reset();
-		GameObject host = new GameObject("DeepThought");
-		GameApplicationBinder binder = host.AddComponent<GameApplicationBinder>();
-		binder.fonts = new List<FontPack>();
-		binder.SendMessage("BindApplicationNeurons");
-		DeepThoughtRoot root = Neuron.generate((Resources.Load("DeepThoughtRoot") as TextAsset).text) as DeepThoughtRoot;
-		root.Initialise(null);
+		TestTree.Build("GameplayWaveTests");
 		Facades<GameFacade>.Instance.setLevelName("City");
 
 		GameObject grunt = new GameObject("Grunt");

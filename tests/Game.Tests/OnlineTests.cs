@@ -47,15 +47,8 @@ public class OnlineTests : IDisposable
 	/// </summary>
 	private void StartGame()
 	{
-		FrameDriver.Reset();
-		FrameDriver.PlayerPrefsPath = PrefsFile;
 		StateService.clearCache();
-		GameObject host = new GameObject("DeepThought");
-		GameApplicationBinder binder = host.AddComponent<GameApplicationBinder>();
-		binder.fonts = new List<FontPack>();
-		binder.SendMessage("BindApplicationNeurons");
-		DeepThoughtRoot root = Neuron.generate((Resources.Load("DeepThoughtRoot") as TextAsset).text) as DeepThoughtRoot;
-		root.Initialise(null);
+		TestTree.Build("OnlineTests");
 		new GameObject("ExternalMessageHandler").AddComponent<ExternalMessageHandler>();
 		LUFConfig config = Facades<LEGOIDFacade>.Instance.GetConfigFromNeuron(Facades<UserAccountFacade>.Instance.checkSignInCallback);
 		config.url = new UriBuilder(config.url) { Port = _port }.Uri.AbsoluteUri;

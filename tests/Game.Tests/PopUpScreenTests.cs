@@ -78,7 +78,7 @@ public class PopUpScreenTests
 		Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("Global", "theWaitingGame").modifyStat(1);
 		ScreenManagerAchievements screen = ScreenTestKit.MakeScreen<ScreenManagerAchievements>("AchievementsScreen", Paths(TitleBar, new[] { "HiScoresButton/Label",
 			"HiScoresButtonDisabled/Label", "mainPanel/paginationBG/pageLbl", "mainPanel/backdrop/panelTitle/achieveCountLbl" },
-			Numbered("mainPanel/paginationBG/paginationPage{0:D2}", 10), Numbered("mainPanel/AchievementBar{0:D2}", 4, "AchNameLabel", "percentLbl", "CompleteIcon")));
+			Numbered("mainPanel/paginationBG/paginationPage{0:D2}", 10, "currentPageIndicator"), Numbered("mainPanel/AchievementBar{0:D2}", 4, "AchNameLabel", "percentLbl", "CompleteIcon")));
 		ScreenTestKit.Show("AchievementsScreen");
 		int count = 0;
 		foreach (Achievement achievement in Facades<AchievementsFacade>.Instance.AchievementLookup.Values)
@@ -98,7 +98,7 @@ public class PopUpScreenTests
 		Facades<StatisticsFacade>.Instance.modifyStat("City", "pickupsCollected", 4f);
 		ScreenManagerHighscoresScreen screen = ScreenTestKit.MakeScreen<ScreenManagerHighscoresScreen>("HighScoresScreen", Paths(TitleBar, new[] { "paginationBG/pageLbl",
 			"statsPanel/levelNamePanel/LevelName", "statsPanel/levelImage", "statsPanel/scrollButton", "statsPanel/scrollBarBg", "HiScoresButton/Label" },
-			Numbered("paginationBG/paginationPage{0:D2}", 8), Numbered("statsPanel/statArea/statBar_{0:D2}", 6, "AchNameLabel", "percentLbl")));
+			Numbered("paginationBG/paginationPage{0:D2}", 8, "currentPageIndicator"), Numbered("statsPanel/statArea/statBar_{0:D2}", 6, "AchNameLabel", "percentLbl")));
 		ScreenTestKit.Show("HighScoresScreen");
 		Assert.Equal("General", Text(screen, "statsPanel/levelNamePanel/LevelName"));
 		ScreenTestKit.Press(screen, "OnRightPressed");
