@@ -106,16 +106,12 @@ public class AudioFacade : Neuron
 	}
 
 	/// <summary>
-	/// Fades the music out and stops it, then calls onComplete; at once when nothing is playing.
+	/// Fades the music out and stops it, then calls onComplete; the fade takes its time even when
+	/// nothing is playing, so callers never get the call back before fadeOutMusic returns.
 	/// </summary>
 	public void fadeOutMusic(float fadeTime, OnFadeComplete onComplete = null)
 	{
 		_onFadeComplete = onComplete;
-		if (!_music.isPlaying)
-		{
-			endFadeOut();
-			return;
-		}
 		fadeTo(0f, fadeTime);
 	}
 

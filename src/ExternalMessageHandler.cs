@@ -126,7 +126,8 @@ public class ExternalMessageHandler : MonoBehaviour
 
 	#region Network
 	/// <summary>
-	/// Answers on a later frame whether the connection check address answers.
+	/// Answers on a later frame whether the connection check address answers; when it does, the
+	/// upgrade screen is told the internet is ready, as the device tells it.
 	/// </summary>
 	public void RequestInternetConnection(OnInternetRequest callback)
 	{
@@ -139,6 +140,10 @@ public class ExternalMessageHandler : MonoBehaviour
 		yield return www;
 
 		callback(string.IsNullOrEmpty(www.error));
+		if (string.IsNullOrEmpty(www.error))
+		{
+			ScreenManagerUpgradeScreen.populateProductInfo();
+		}
 	}
 
 	public void AndroidHttpGet(UnityUrlRequest request)

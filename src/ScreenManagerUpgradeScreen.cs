@@ -265,7 +265,7 @@ public class ScreenManagerUpgradeScreen : ScreenManagerBase
         pageObjs.Clear();
 		if (_products != null) {
 			foreach(GoogleSkuInfo productInfo in _products) {
-				setScreen(productInfo.productId, productInfo.title, string.Empty, productInfo.price);
+				setScreen(productInfo.productId.ToUpper(), productInfo.title, string.Empty, productInfo.price);
 			}
 		}
  

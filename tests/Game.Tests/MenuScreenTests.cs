@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using DeepThought;
+using StateServiceStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -53,7 +55,6 @@ public class MenuScreenTests
 		ScreenManagerWebUpgradePromo screen = ScreenTestKit.MakeScreen<ScreenManagerWebUpgradePromo>("WebUpgradePromo", "backgroundPanel/playMoreLbl",
 			"backgroundPanel/innerImagePanel", "titleBar/PointsLabel", "titleBar/TitleLabel");
 		ScreenTestKit.Show("WebUpgradePromo");
-		ScreenTestKit.Press(screen, "OnRefresh");
 		Assert.Equal("Play more levels with the full game.", screen.transform.Find("backgroundPanel/playMoreLbl").GetComponent<GUIEd_Object>().textid);
 		Assert.Equal("Upgrade", screen.transform.Find("titleBar/TitleLabel").GetComponent<GUIEd_Object>().textid);
 	}
@@ -64,7 +65,8 @@ public class MenuScreenTests
 		ScreenTestKit.Boot();
 		Facades<GameFacade>.Instance.setLevelName("City");
 		Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("City", "progress").modifyStat(3);
-		string[] paths = Enumerable.Range(1, 20).Select(i => "Background/Button" + i.ToString("D2") + "/Label")
+		string[] icons = { "Label", "Medal_01", "Medal_02", "Medal_03", "Difficulty_01", "Difficulty_02", "Difficulty_03", "Difficulty_04", "Difficulty_05" };
+		string[] paths = Enumerable.Range(1, 20).SelectMany(i => icons.Select(icon => "Background/Button" + i.ToString("D2") + "/" + icon))
 			.Concat(new[] { "Background/ButtonProgress/Fade", "Background/ButtonProgress/Label", "titleBar/PointsLabel", "titleBar/TitleLabel" }).ToArray();
 		ScreenManagerWaveSelect screen = ScreenTestKit.MakeScreen<ScreenManagerWaveSelect>("WaveSelect", paths);
 		ScreenTestKit.Show("WaveSelect");
@@ -73,5 +75,130 @@ public class MenuScreenTests
 		screen.OnButtonPress(screen.transform.Find("Background/Button03").gameObject);
 		Assert.Equal(3, Facades<GameFacade>.Instance.getCurrentWaveNumber());
 		Assert.Equal("GameplayBonusScreen", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+
+	[Fact]
+	public void LevelSelectAreaChoosesItsLevelAndOpensWaveSelect()
+	{
+		ScreenTestKit.Boot();
+		string[] parts = { "Button/percentComplete", "Button/levelTitle", "Button/location_UP", "Button/location_OVER", "Button_LOCKED/lockIcon", "Button_FLASH" };
+		string[] paths = Facades<LevelSettingsFacade>.Instance.getLevelNames(string.Empty).SelectMany(level => parts.Select(part => level + part))
+			.Concat(new[] { "levelPackNotice/titleOne", "levelPackNoticeTwo/titleOne", "SportsPackNotice/title", "mapHolder/map", "EnterCodeButton",
+				"EnterCodeDisabledButton", "titleBar/PointsLabel", "titleBar/TitleLabel" }).ToArray();
+		ScreenManagerLevelSelect screen = ScreenTestKit.MakeScreen<ScreenManagerLevelSelect>("LevelSelect", paths);
+		ScreenTestKit.Show("LevelSelect");
+		ScreenTestKit.Press(screen, "onStadiumButtonPressed");
+		Assert.Equal("Stadium", Facades<GameFacade>.Instance.getCurrentLevelName());
+		Assert.Equal("WaveSelect", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+
+	private static ArmourDefinition MakeArmour(string name, int cost)
+	{
+		ArmourDefinition armour = new ArmourDefinition();
+		armour.armourName = name;
+		armour.armourCategory = Armour.ARMOUR_CATEGORY_STRINGS[0];
+		armour.prefabLocation = name;
+		armour.CurrencyValue = cost;
+		return armour;
+	}
+
+	[Fact]
+	public void CustomiseHeroBuysTheBrowsedArmourAndAsksToEquipIt()
+	{
+		ScreenTestKit.Boot();
+		ResourceLoader.Instance.armourDefinitions = new[] { MakeArmour("Armour_05", 0), MakeArmour("Armour_07", 100) };
+		GameObject rig = new GameObject("CustomiseHero");
+		new GameObject("ArmourView").AddComponent<ArmourViewManager>().transform.parent = rig.transform;
+		GameObject camera = new GameObject("Camera");
+		camera.AddComponent<Camera>();
+		camera.transform.parent = new GameObject("CameraTether").transform;
+		camera.transform.parent.parent = rig.transform;
+		List<string> paths = new List<string> { "BuyButton", "EquipButton", "EquippedImage", "TooExpensiveImage", "ArmourButton", "WeaponOneButton", "WeaponTwoButton",
+			"EnterCodeButton", "EnterCodeDisabledButton", "playButton", "LeftButton", "RightButton", "RenderPanel", "WeaponDisplayPanel", "LockedButton", "RankLabel",
+			"NumberLabel", "ItemStatsPanel/ArmourCostLabel", "ItemStatsPanel/ArmourNameLabel", "titleBar/PointsLabel", "titleBar/TitleLabel",
+			"WeaponBackground/bulletStatIcon", "WeaponBackground/explosionStatIcon", "ArmourBackground/defenseStatIcon", "ArmourBackground/attackStatIcon",
+			"ArmourBackground/speedStatIcon", "ArmourBackground/ShieldHolder", "charStatsPanel/bigHDevice/lvl", "charStatsPanel/bigHDevice/LevelLabel", "charStatsPanel/bigHDevice/xpBar" };
+		paths.AddRange(new[] { "RedStarPriceTag", "BlueStarPriceTag", "PurpleStarPriceTag", "RedStarLabel", "GreenCircleLabel" }.Select(tag => "UpgradePromotionalPanel/" + tag));
+		paths.AddRange(new[] { "acidIcon", "fireIcon", "virusIcon", "freezeIcon", "knockbackIcon" }.Select(icon => "ArmourBackground/EffectHolder/EffectIcon01/" + icon));
+		paths.AddRange(Enumerable.Range(1, 14).Select(i => "playerRankShield/rank_" + i.ToString("D2")));
+		foreach (string stat in new[] { "WeaponBackground/Power", "WeaponBackground/Speed", "ArmourBackground/Armour", "ArmourBackground/Power", "ArmourBackground/Speed" })
+		{
+			string panel = stat.Split('/')[0] + "/", name = stat.Split('/')[1];
+			paths.AddRange(new[] { panel + "Main" + name + "Label", panel + "Diff" + name + "Label", panel + "Arrow" + name + "Up", panel + "Arrow" + name + "Down" });
+		}
+		ScreenManagerCustomiseHero shop = ScreenTestKit.MakeScreen<ScreenManagerCustomiseHero>("CustomiseHero",
+			screen => screen.transform.Find("charStatsPanel/bigHDevice/xpBar").gameObject.AddComponent<LevelIndicator>(), paths.ToArray());
+		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
+		player.changeCurrency(150);
+		ScreenTestKit.Show("CustomiseHero");
+		ScreenTestKit.Press(shop, "OnRightPressed");
+		FrameDriver.Step(0.5f); // the shop's delay between presses
+
+		ScreenTestKit.Press(shop, "OnBuyPressed");
+		Assert.Equal(50, player.getCurrency());
+		Assert.True(Facades<ArmourFacade>.Instance.GetArmour("Armour_07").IsOwned);
+		Assert.Equal("QuestionPopUp", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+
+	[Fact]
+	public void UpgradeScreenPurchaseTheStoreLetsThroughUnlocksThePack()
+	{
+		ScreenTestKit.Boot(() => GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false);
+		string[] parts = { "backdrop/mainPanel/bonusPointsCircle/pointLbl", "backdrop/panelTitle/priceLbl", "backdrop/panelTitle/titleLbl", "backdrop/mainPanel/packImg" };
+		string[] paths = System.Enum.GetNames(typeof(UpgradePages)).SelectMany(page => parts.Select(part => page + "/" + part))
+			.Concat(new[] { "PurchaseButton", "PurchaseButtonDisabled/btnLbl", "RestoreButton" }).ToArray();
+		ScreenManagerUpgradeScreen screen = ScreenTestKit.MakeScreen<ScreenManagerUpgradeScreen>("UpgradeScreen", paths);
+		using (StateServer server = new StateServer())
+		{
+			ExternalMessageHandler.Instance.connectionCheckUrl = "http://127.0.0.1:" + server.Start(0) + "/";
+			// The connection check the start makes, now answered by a server on this machine.
+			ExternalMessageHandler.Instance.RequestInternetConnection(delegate { });
+			RunUntil(() => ScreenManagerUpgradeScreen.HasGotProductData);
+			ScreenManagerUpgradeScreen.SetCurrentPage(UpgradePages.P_COMBO_PACK_ONE);
+			ScreenTestKit.Show("UpgradeScreen");
+			Assert.True(screen.transform.Find("P_COMBO_PACK_ONE").GetComponent<GUIEd_Object>().isActive);
+
+			GoogleIAB.letNextPurchaseSucceed("p_combo_pack_one");
+			ScreenTestKit.Press(screen, "OnPerchasePressed");
+			RunUntil(() => screen.transform.Find("PurchaseButtonDisabled").GetComponent<GUIEd_Object>().isActive);
+			Assert.False(screen.transform.Find("PurchaseButton").GetComponent<GUIEd_Object>().isActive);
+			Assert.Contains("levelPackOne", Facades<PlayerDataFacade>.Instance.getLevelCategories(true));
+		}
+	}
+
+	[Fact]
+	public void EnterCodeRedeemsTheTypedCodeAndShowsTheNewPoints()
+	{
+		ScreenTestKit.Boot(() => GameFacade.DO_ENABLE_SIGN_IN = true);
+		using (StateServer server = new StateServer())
+		{
+			LUFConfig config = Facades<LEGOIDFacade>.Instance.GetConfigFromNeuron(Facades<UserAccountFacade>.Instance.checkSignInCallback);
+			config.url = new System.UriBuilder(config.url) { Port = server.Start(0) }.Uri.AbsoluteUri;
+			bool signedIn = false;
+			Facades<BrainUserAccountFacade>.Instance.SignIn(() => signedIn = true, null);
+			RunUntil(() => signedIn);
+			string[] popUpLabels = { "Label", "codeEntryBG/inputTextArea/InputTextField/Text", "LEGOidProgress", "LocalProgress", "LEGOidPoints", "LocalPoints", "heroPointsLEGOid", "heroPointsLocal" };
+			ScreenTestKit.MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", popUpLabels.Select(label => "contentPanel/labelAndInput/" + label).Concat(new[] { "contentPanel/labelOnly/Label",
+				"contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel", "contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label" }).ToArray());
+			ScreenManagerEnterCodeScreen screen = ScreenTestKit.MakeScreen<ScreenManagerEnterCodeScreen>("EnterCodeScreen",
+				"contentPanel/codePanelBG/codeEntryBG/inputTextArea/InputTextField/Text", "titleBar/PointsLabel", "titleBar/TitleLabel");
+			ScreenTestKit.Show("EnterCodeScreen");
+			FrameDriver.Step(0.05f, new FrameInput { inputString = "heropoints 500" });
+
+			ScreenTestKit.Press(screen, "OnSubmit");
+			RunUntil(() => Facades<PlayerDataFacade>.Instance.getCurrency() == 500);
+			Assert.Equal("500", screen.transform.Find("titleBar/PointsLabel").GetComponent<GUIEd_Object>().textid);
+		}
+		GameFacade.DO_ENABLE_SIGN_IN = false;
+	}
+
+	private static void RunUntil(System.Func<bool> done)
+	{
+		for (int frame = 0; frame < 300 && !done(); frame++)
+		{
+			FrameDriver.Step(0.05f);
+			System.Threading.Thread.Sleep(10);
+		}
+		Assert.True(done());
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using DeepThought;
 using UnityEngine;
 using Xunit;
@@ -37,9 +38,9 @@ public class PopUpScreenTests
 
 	private static ScreenManagerOptionsMenu MakeOptions()
 	{
-		return ScreenTestKit.MakeScreen<ScreenManagerOptionsMenu>("OptionsScreen", Paths(TitleBar, new[] { "HiScoresButton/Label", "HiScoresButtonDisabled/Label",
-			"mainPanel/MusicBar", "mainPanel/SFXBar", "mainPanel/SoundOnButton/highlight", "mainPanel/SoundOnButton/icon", "mainPanel/SoundOffButton/highlight",
-			"mainPanel/SoundOffButton/icon" }));
+		return ScreenTestKit.MakeScreen<ScreenManagerOptionsMenu>("OptionsScreen", Images("mainPanel/SoundOnButton", "mainPanel/SoundOffButton"), Paths(TitleBar, new[] { "HiScoresButton/Label",
+			"HiScoresButtonDisabled/Label", "mainPanel/MusicBar", "mainPanel/SFXBar", "mainPanel/SoundOnButton/highlight", "mainPanel/SoundOnButton/icon",
+			"mainPanel/SoundOffButton/highlight", "mainPanel/SoundOffButton/icon" }));
 	}
 
 	/// <summary>A screen whose code looks nothing up: only its dock, for the flow to arrive at.</summary>
@@ -47,6 +48,18 @@ public class PopUpScreenTests
 	{
 		new GameObject(location + "(Clone)").AddComponent<GUIEd_Screen>();
 		FrameDriver.Step(0.05f);
+	}
+
+	/// <summary>The objects the prefab draws an image on (a blank one here).</summary>
+	private static System.Action<GameObject> Images(params string[] paths)
+	{
+		return screen =>
+		{
+			foreach (string path in paths)
+			{
+				screen.transform.Find(path).GetComponent<GUIEd_Object>().image = new Texture2D(1, 1);
+			}
+		};
 	}
 
 	private static void Run(float seconds)
@@ -111,20 +124,15 @@ public class PopUpScreenTests
 		Assert.Contains("Pick-ups collected=4", shown);
 	}
 
-	private static ScreenManagerQuestionPopUp MakeQuestionPopUp()
-	{
-		return ScreenTestKit.MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", "contentPanel/labelAndInput/Label",
-			"contentPanel/labelAndInput/codeEntryBG/inputTextArea/InputTextField/Text", "contentPanel/labelAndInput/LEGOidProgress", "contentPanel/labelAndInput/LocalProgress",
-			"contentPanel/labelAndInput/LEGOidPoints", "contentPanel/labelAndInput/LocalPoints", "contentPanel/labelAndInput/heroPointsLEGOid",
-			"contentPanel/labelAndInput/heroPointsLocal", "contentPanel/labelOnly/Label", "contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel",
-			"contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label");
-	}
-
 	[Fact]
 	public void QuestionPopUpShowsComingSoonAndOkGoesBack()
 	{
 		ScreenTestKit.Boot();
-		ScreenManagerQuestionPopUp popUp = MakeQuestionPopUp();
+		ScreenManagerQuestionPopUp popUp = ScreenTestKit.MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", "contentPanel/labelAndInput/Label",
+			"contentPanel/labelAndInput/codeEntryBG/inputTextArea/InputTextField/Text", "contentPanel/labelAndInput/LEGOidProgress", "contentPanel/labelAndInput/LocalProgress",
+			"contentPanel/labelAndInput/LEGOidPoints", "contentPanel/labelAndInput/LocalPoints", "contentPanel/labelAndInput/heroPointsLEGOid",
+			"contentPanel/labelAndInput/heroPointsLocal", "contentPanel/labelOnly/Label", "contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel",
+			"contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label");
 		ScreenTestKit.Show("OptionsScreen");
 		ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.COMING_SOON);
 		Facades<FlowFacade>.Instance.FollowLink("QuestionPopUp");
@@ -146,10 +154,7 @@ public class PopUpScreenTests
 		FrameDriver.Step(0.05f);
 		Assert.True(dock.active);
 		Assert.Equal(Facades<LocalisationFacade>.Instance.GetString("GameplayBonus/ItemGrenade"), Text(popUp, "Background/NotificationSubTitleLabel"));
-		for (int i = 0; i < 100; ++i)
-		{
-			FrameDriver.Step(0.05f);
-		}
+		Run(5f);
 		Assert.False(dock.active);
 	}
 
@@ -174,7 +179,9 @@ public class PopUpScreenTests
 	public void FadeInClearsTheOverlayWhenAScreenShows()
 	{
 		ScreenTestKit.Boot();
-		ScreenManagerFadeIn fade = ScreenTestKit.MakeScreen<ScreenManagerFadeIn>("FadeIn", "Background");
+		// A new process in the engine: the dock an earlier test's screens cached is gone.
+		typeof(ScreenManagerBase).GetField("fadeInScreenDock", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		ScreenManagerFadeIn fade = ScreenTestKit.MakeScreen<ScreenManagerFadeIn>("FadeIn", Images("Background"), "Background");
 		MakeOptions();
 		ScreenTestKit.Show("OptionsScreen");
 		Assert.Equal(0f, fade.currentFadeAlpha);
@@ -184,13 +191,14 @@ public class PopUpScreenTests
 	[Fact]
 	public void CopyrightSequenceEndsInTheIntroMenu()
 	{
-		ScreenTestKit.Boot();
-		Assert.Equal("CopyrightInfoScreen", Facades<FlowFacade>.Instance.CurrentLocation);
-		ScreenManagerCopyrightScreen screen = ScreenTestKit.MakeScreen<ScreenManagerCopyrightScreen>("CopyrightInfoScreen", "norvevanLogo", "legoLogo", "copyLabel", "copyLabel2", "Foreground", "LEGOid");
-		for (int i = 0; i < 400 && Facades<FlowFacade>.Instance.CurrentLocation == "CopyrightInfoScreen"; ++i)
-		{
-			FrameDriver.Step(0.05f);
-		}
+		// The screen is in the first scene, so it is there before the load has made the layout.
+		FrameDriver.Reset();
+		Facades<GUILayoutFacade>.Register(null);
+		FrameDriver.PlayerPrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ScreenTests-" + System.Guid.NewGuid() + ".xml");
+		FirstScene.Build();
+		string[] logos = { "norvevanLogo", "legoLogo", "copyLabel", "copyLabel2", "Foreground", "LEGOid" };
+		ScreenManagerCopyrightScreen screen = ScreenTestKit.MakeScreen<ScreenManagerCopyrightScreen>("CopyrightInfoScreen", Images(logos), logos);
+		Run(20f);
 		Assert.Equal("IntroMenu", Facades<FlowFacade>.Instance.CurrentLocation);
 		Assert.True(screen == null);
 	}

@@ -8,11 +8,19 @@ using UnityEngine;
 /// </summary>
 public static class ScreenTestKit
 {
-	public static DeepThoughtRoot Boot()
+	/// <summary>
+	/// sceneSettings, when given, runs once the scene's objects are awake and before the tree is built,
+	/// as a scene's own inspector values would (e.g. another build's feature flags).
+	/// </summary>
+	public static DeepThoughtRoot Boot(System.Action sceneSettings = null)
 	{
 		FrameDriver.Reset();
 		FrameDriver.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "ScreenTests-" + System.Guid.NewGuid() + ".xml");
 		FirstScene.Build();
+		if (sceneSettings != null)
+		{
+			sceneSettings();
+		}
 		// The first frame starts the load, which clears the finished flag an earlier boot left set.
 		int frames = 0;
 		do
@@ -28,6 +36,12 @@ public static class ScreenTestKit
 	/// GUIEd_Object for each slash path given (parents made as needed). Its dock registers on the next frame.
 	/// </summary>
 	public static T MakeScreen<T>(string location, params string[] objectPaths) where T : Component
+	{
+		return MakeScreen<T>(location, null, objectPaths);
+	}
+
+	/// <summary>As above; prepare sets what else the prefab holds (buttons' events, packs) before the dock is built.</summary>
+	public static T MakeScreen<T>(string location, System.Action<GameObject> prepare, params string[] objectPaths) where T : Component
 	{
 		GameObject screen = new GameObject(location + "(Clone)");
 		screen.AddComponent<GUIEd_Screen>();
@@ -45,6 +59,10 @@ public static class ScreenTestKit
 				}
 				parent = child;
 			}
+		}
+		if (prepare != null)
+		{
+			prepare(screen);
 		}
 		T manager = screen.AddComponent<T>();
 		FrameDriver.Step(0.05f);
