@@ -168,4 +168,16 @@ public class Actor : MonoBehaviour {
 		endAllSpecialConditions();
 		PrefabSpawner.Destroy(gameObject);
 	}
+	
+	/// <summary>
+	/// dieQuietly when the object is an actor; anything else just goes back to the pool.
+	/// </summary>
+	public static void removeQuietly(GameObject spawned) {
+		Actor actor = spawned.GetComponent<Actor>();
+		if (actor != null) {
+			actor.dieQuietly();
+		} else {
+			PrefabSpawner.Destroy(spawned);
+		}
+	}
 }

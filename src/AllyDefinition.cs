@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -7,37 +6,25 @@ using UnityEngine;
 /// allyName; armourName is the armour it wears (its HUD portrait).
 /// </summary>
 [Serializable]
-public class AllyDefinition
+public class AllyDefinition : PrefabDefinition
 {
 	public string allyName;
 	public string armourName;
 	public int allyLevel;
 	public RangedAttack weapon;
 
-	private GameObject _prefab;
+	protected override string prefabPath
+	{
+		get { return allyName; }
+	}
 
 	public string getAllyArmourName()
 	{
 		return armourName;
 	}
 
-	public bool getPrefab()
-	{
-		if (_prefab == null)
-		{
-			_prefab = Resources.Load(allyName) as GameObject;
-		}
-		return _prefab != null;
-	}
-
-	public IEnumerator prepopulatePrefab()
-	{
-		return PrefabSpawner.PrePopulateCache(_prefab, 1);
-	}
-
 	public GameObject InstantiateHDPrefab(Vector3 position, Quaternion rotation, bool usePrefabSpawner)
 	{
-		getPrefab();
-		return usePrefabSpawner ? PrefabSpawner.Spawn(_prefab, position, rotation) : (GameObject)GameObject.Instantiate(_prefab, position, rotation);
+		return getHDInstance(position, rotation, usePrefabSpawner);
 	}
 }

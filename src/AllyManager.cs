@@ -75,12 +75,7 @@ public class AllyManager {
 			if (ally == null || !ally.activeInHierarchy) {
 				continue;
 			}
-			PlayerAlly allyScript = ally.GetComponent<PlayerAlly>();
-			if (allyScript != null) {
-				allyScript.dieQuietly();
-			} else {
-				PrefabSpawner.Destroy(ally);
-			}
+			Actor.removeQuietly(ally);
 		}
 		extraAllies.Clear();
 	}

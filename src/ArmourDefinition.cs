@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,7 @@ using UnityEngine;
 /// prefab at prefabLocation; whether the player owns it is kept in purchases/armours.
 /// </summary>
 [Serializable]
-public class ArmourDefinition
+public class ArmourDefinition : PrefabDefinition
 {
 	public string armourName;
 	public string armourCategory;
@@ -19,41 +18,15 @@ public class ArmourDefinition
 	public int speedValue;
 	public DefenseProperties defenseProperties = new DefenseProperties();
 
-	private GameObject _prefab;
+	protected override string prefabPath
+	{
+		get { return prefabLocation; }
+	}
 
 	public bool IsOwned
 	{
 		get { return Facades<PlayerDataFacade>.Instance.getNeuron("persistantData/purchases/armours/" + armourName, true).Boolean; }
 		set { Facades<PlayerDataFacade>.Instance.getNeuron("persistantData/purchases/armours/" + armourName, true).Boolean = value; }
-	}
-
-	public bool getPrefab()
-	{
-		if (_prefab == null)
-		{
-			_prefab = Resources.Load(prefabLocation) as GameObject;
-		}
-		return _prefab != null;
-	}
-
-	public IEnumerator prepopulatePrefab()
-	{
-		return PrefabSpawner.PrePopulateCache(_prefab, 1);
-	}
-
-	public GameObject getHDInstance(Vector3 position, Quaternion rotation, bool usePrefabSpawner)
-	{
-		getPrefab();
-		return usePrefabSpawner ? PrefabSpawner.Spawn(_prefab, position, rotation) : (GameObject)GameObject.Instantiate(_prefab, position, rotation);
-	}
-
-	public void clearPrefab()
-	{
-		if (_prefab != null)
-		{
-			PrefabSpawner.EmptyObjectFromCache(_prefab);
-			_prefab = null;
-		}
 	}
 
 	public static void addHeroIndicator(GameObject hero)

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The level camera: follows the player from a fixed offset, easing towards it. A camera zone
-/// can give another offset; exitAllZones goes back to the default one.
+/// The level camera: follows the player from its offset, easing towards it; exitAllZones puts
+/// the default offset back.
 /// </summary>
 public class CameraFollowScript : MonoBehaviour {
 	public static CameraFollowScript Instance;

@@ -44,7 +44,7 @@ public class CombatAI : Actor {
 	
 	protected AnimationState dyingAnim;
 	protected float currentMovementTargetUpdateTime;
-	protected float maxRange;
+	private float maxRange;
 	protected GameObject currentTarget;
 	
 	private float dyingTimeLeft;
@@ -191,7 +191,7 @@ public class CombatAI : Actor {
 		return true;
 	}
 	
-	protected int lineOfSightMask(GameObject target) {
+	private int lineOfSightMask(GameObject target) {
 		return (1 << target.layer) | (1 << LayerMask.NameToLayer("Default"));
 	}
 	
@@ -355,7 +355,7 @@ public class CombatAI : Actor {
 		}
 	}
 	
-	protected void playSounds(AudioAndVolume[] sounds) {
+	private void playSounds(AudioAndVolume[] sounds) {
 		if (sounds != null && sounds.Length > 0 && Facades<AudioFacade>.Instance != null) {
 			Facades<AudioFacade>.Instance.playSFXFromPool(sounds, transform.position);
 		}

@@ -3,13 +3,11 @@ using DeepThought;
 using UnityEngine;
 
 /// <summary>
-/// Puts each metric in the form Flurry takes (an event name with at most ten text parameters) and
-/// logs it; no analytics service is contacted.
+/// Puts each metric in the form Flurry takes (an event name with text parameters) and logs it; no
+/// analytics service is contacted.
 /// </summary>
 public class FlurryTracker : AnalyticsTracker
 {
-	private const int MAX_PARAMETERS = 10;
-
 	public FlurryTracker(Neuron parent, CreationParameters parameters) : base(parent, parameters)
 	{
 	}
@@ -34,10 +32,6 @@ public class FlurryTracker : AnalyticsTracker
 		List<string> parameters = new List<string>();
 		foreach (KeyValuePair<string, string> pair in data)
 		{
-			if (parameters.Count == MAX_PARAMETERS)
-			{
-				break;
-			}
 			parameters.Add("\"" + pair.Key + "\": \"" + pair.Value + "\"");
 		}
 		Debug.Log("Flurry: logEvent(\"" + metric + "\", {" + string.Join(", ", parameters.ToArray()) + "})");

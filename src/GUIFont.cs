@@ -5,12 +5,10 @@ using UnityEngine;
 /// <summary>
 /// A bitmap font, a child of the layout's "fonts" node: its name is the name of the BMFont text
 /// asset, which comes from the binder's font packs or from Resources at "file". The glyph table is
-/// read at layout construction and the page materials are made once localisation has loaded.
+/// read at layout construction and the page textures are mapped once localisation has loaded.
 /// </summary>
 public class GUIFont : Neuron
 {
-	private const string DISTANCE_FONT_SHADER = "Custom/DistanceFieldFont";
-
 	private static int s_fontSetIndex = -1;
 	private static List<FontPack> s_fontPacks;
 
@@ -18,7 +16,6 @@ public class GUIFont : Neuron
 
 	private GUIFontCashedData _data = new GUIFontCashedData();
 	private FontSet _fontSet;
-	private Dictionary<byte, Material> _materials = new Dictionary<byte, Material>();
 
 	public GUIFont(Neuron parent, CreationParameters parameters)
 		: base(parent, parameters)
@@ -69,13 +66,6 @@ public class GUIFont : Neuron
 		get { return _data; }
 	}
 
-	internal Material GetPageMaterial(byte page)
-	{
-		Material material;
-		_materials.TryGetValue(page, out material);
-		return material;
-	}
-
 	public void LoadAndInitialise()
 	{
 		_fontSet = null;
@@ -118,27 +108,16 @@ public class GUIFont : Neuron
 	}
 
 	/// <summary>
-	/// Makes one shared material per page, with the page texture of the font set when it has one.
+	/// Maps each page to its texture in the font set, when it has one.
 	/// </summary>
 	public void Initialise()
 	{
-		_materials.Clear();
 		_data._pageDictionary.Clear();
-
-		GUIRenderFacade render = Facades<GUIRenderFacade>.Instance;
-		bool distanceFont = _data._fontDistance != null;
 		int pages = _data._fontPages == null ? 1 : (int)_data._fontPages;
 
 		for (int i = 0; i < pages; i++)
 		{
-			byte page = (byte)i;
-			Texture texture = (_fontSet != null && _fontSet.textures != null && i < _fontSet.textures.Length) ? _fontSet.textures[i] : null;
-			_data._pageDictionary[page] = texture;
-
-			if (render != null)
-			{
-				_materials[page] = render.GetSharedGuiMaterial(_pFontName + "_" + i, texture, distanceFont ? DISTANCE_FONT_SHADER : "Custom/VertexColorUnlit", null, distanceFont);
-			}
+			_data._pageDictionary[(byte)i] = (_fontSet != null && _fontSet.textures != null && i < _fontSet.textures.Length) ? _fontSet.textures[i] : null;
 		}
 	}
 

@@ -11,8 +11,6 @@ public class GUIObject : Neuron, IGUIObject
 {
 	private static Neuron s_activateMessage;
 	private static Neuron s_deactivateMessage;
-	private static Neuron s_interactiveMessage;
-	private static Neuron s_noninteractiveMessage;
 
 	private GUIEd_Object _monoObject;
 	private GameObject _gameObject;
@@ -26,7 +24,6 @@ public class GUIObject : Neuron, IGUIObject
 	private GUITextStyle _textStyle;
 	private bool _active = true;
 	private bool _visible = true;
-	private bool _interactive = true;
 	private bool _initialised;
 
 	public GUIObject(Neuron parent, CreationParameters parameters)
@@ -41,8 +38,6 @@ public class GUIObject : Neuron, IGUIObject
 	{
 		s_activateMessage = Extensions.CreateMessage(ACTIVATE_STRING, DOWN_STRING);
 		s_deactivateMessage = Extensions.CreateMessage(DEACTIVATE_STRING, DOWN_STRING);
-		s_interactiveMessage = Extensions.CreateMessage(INTERACTIVE_STRING, DOWN_STRING);
-		s_noninteractiveMessage = Extensions.CreateMessage(NONINTERACTIVE_STRING, DOWN_STRING);
 	}
 
 	#region Properties
@@ -142,21 +137,6 @@ public class GUIObject : Neuron, IGUIObject
 		}
 	}
 
-	public bool interactive
-	{
-		get { return _interactive; }
-		set
-		{
-			if (s_interactiveMessage == null)
-			{
-				StaticInitialise();
-			}
-
-			_interactive = value;
-			message(value ? s_interactiveMessage : s_noninteractiveMessage);
-		}
-	}
-
 	/// <summary>
 	/// True while this object, every GUIObject above it and its screen dock are active and visible.
 	/// </summary>
@@ -188,11 +168,6 @@ public class GUIObject : Neuron, IGUIObject
 			if (_imageData != null)
 			{
 				_imageData.alphaInShader = value;
-			}
-
-			if (_textData != null)
-			{
-				_textData.alphaInShader = value;
 			}
 		}
 	}
@@ -254,20 +229,6 @@ public class GUIObject : Neuron, IGUIObject
 	{
 		GUILayoutFacade layout = Facades<GUILayoutFacade>.Instance;
 		return layout != null ? new Rect(0, 0, layout.ScreenWidth, layout.ScreenHeight) : new Rect(0, 0, Screen.width, Screen.height);
-	}
-
-	public Rect GetNormalizedScreenRect(ScreenSpace screenSpace)
-	{
-		Rect full = FullScreen();
-		Rect rect = screenBounds;
-		Rect result = Rect.MinMaxRect(rect.xMin / full.width, rect.yMin / full.height, rect.xMax / full.width, rect.yMax / full.height);
-
-		if (screenSpace == ScreenSpace.BLOrigin)
-		{
-			result = Rect.MinMaxRect(result.xMin, 1 - result.yMin, result.xMax, 1 - result.yMax);
-		}
-
-		return result;
 	}
 
 	/// <summary>
@@ -349,11 +310,6 @@ public class GUIObject : Neuron, IGUIObject
 	internal FontPack fontPack
 	{
 		get { return _fontPack; }
-	}
-
-	internal GUITextStyle textStyle
-	{
-		get { return _textStyle; }
 	}
 
 	public void SetImageAsset(Texture texture)

@@ -32,7 +32,6 @@ public class GUIObjectTextData
 	private GUIObject _owner;
 	private string _text = string.Empty;
 	private List<GUIFontSpriteData> _glyphs = new List<GUIFontSpriteData>();
-	private float _alpha = 1;
 
 	public GUIObjectTextData(GUIObject owner)
 	{
@@ -45,11 +44,6 @@ public class GUIObjectTextData
 	public string text
 	{
 		get { return _text; }
-	}
-
-	public float alphaInShader
-	{
-		set { _alpha = value; }
 	}
 
 	internal void Initialise(bool force)

@@ -1,5 +1,6 @@
+/// <summary>
+/// Marks the event data the friends requests hand back.
+/// </summary>
 public interface IEventData
 {
-	string ErrorText { get; set; }
-	string ResponseText { get; set; }
 }

@@ -6,13 +6,8 @@ using UnityEngine;
 public interface IGUIObject
 {
 	IGUIObject uiGroup { get; }
-	GameObject gameObject { get; }
-	IGUIAnchor anchor { get; }
-	GUIRect bounds { get; }
 	Rect screenBounds { get; }
 	float depth { get; }
 	string localisationRoot { get; }
 	bool active { get; set; }
-	bool interactive { get; set; }
-	Rect GetNormalizedScreenRect(ScreenSpace screenSpace);
 }

@@ -1,5 +1,6 @@
+/// <summary>
+/// Marks a node that holds localised strings.
+/// </summary>
 public interface ILocalisationProvider
 {
-	string GetString(string path);
-	string GetStringOrEmpty(string path);
 }

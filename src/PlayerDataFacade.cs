@@ -93,6 +93,12 @@ public class PlayerDataFacade : Neuron
 	{
 		_damageMultiplier = multiplier;
 	}
+
+	/// <summary>Scales the hero's shots; set by a bonus.</summary>
+	public float damageMultiplier
+	{
+		get { return _damageMultiplier; }
+	}
 	#endregion
 
 	#region Experience and progress

@@ -126,6 +126,7 @@ public class ScreenManagerBase : MonoBehaviour
 
 
 	public void OnFullScreenPressed(){
+		Facades<GUILayoutFacade>.Instance.ToggleFullscreen();
 	}
 
 

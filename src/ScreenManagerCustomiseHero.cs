@@ -1023,8 +1023,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		if (buttonPressDelay > 0.0f)
 			return;
 		
-		// With no product data, an internet check runs first; once it is there, this press does
-		// nothing here beyond the delay reset.
+		// With no product data, an internet check runs first.
 		if (!Facades<PurchaseFacade>.Instance.HasGotProductData)
 		{
 			ExternalMessageHandler.Instance.RequestInternetConnection(OnUpgradePressed_online);
@@ -1032,6 +1031,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		}
 		
 		buttonPressDelay = Application.isEditor ? BUTTON_PRESS_DELAY_EDITOR : BUTTON_PRESS_DELAY;
+		OnPostUpgradePressed();
 	}
 	
 	private void OnUpgradePressed_online(bool isOnline)

@@ -203,11 +203,6 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 
 	private void OnUpgradePressed_online(bool isOnline)
 	{
-		// The delay is checked again when the connection result comes back, so a result arriving
-		// within the delay after the press is ignored.
-		if (_clickDelay > 0f) {
-			return;
-		}
 		_clickDelay = CLICK_DELAY;
 
 		if (!isOnline) {
@@ -258,10 +253,6 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 
 	private void OnEnterCodePressed_online(bool isOnline)
 	{
-		if (_clickDelay > 0f) {
-			return;
-		}
-
 		_clickDelay = CLICK_DELAY;
 
 		if (!isOnline) {

@@ -375,6 +375,7 @@ public class ScreenManagerQuestionPopUp : ScreenManagerBase
             // prompt.
             AllyManager.Instance.generateFakeTestingFriend( labelAndInputInputTextObj.textid.ToUpper() );
             popUpType = QuestionPopUpType.SIDEKICK_REQUEST_SUCESS;
+            setText();
             onShow();
             break;
         case QuestionPopUpType.DO_YOU_WANT_TO_EQUIP:

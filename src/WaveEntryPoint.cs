@@ -59,12 +59,7 @@ public class WaveEntryPoint : MonoBehaviour {
 		for (int i = spawnedObjects.Count - 1; i >= 0; i--) {
 			GameObject spawned = spawnedObjects[i];
 			if (spawned != null && spawned.activeInHierarchy) {
-				Actor actor = spawned.GetComponent<Actor>();
-				if (actor != null) {
-					actor.dieQuietly();
-				} else {
-					PrefabSpawner.Destroy(spawned);
-				}
+				Actor.removeQuietly(spawned);
 			}
 		}
 		spawnedObjects.Clear();

@@ -172,12 +172,7 @@ public class WaveManager : MonoBehaviour {
 			entryPoint.destroyAllSpawnedObjects();
 		}
 		for (int i = objectsSpawned.Count - 1; i >= 0; i--) {
-			Actor actor = objectsSpawned[i].GetComponent<Actor>();
-			if (actor != null) {
-				actor.dieQuietly();
-			} else {
-				PrefabSpawner.Destroy(objectsSpawned[i]);
-			}
+			Actor.removeQuietly(objectsSpawned[i]);
 		}
 		objectsSpawned.Clear();
 		if (currentWave != null) {

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// the owner's target tags they come within HIT_RADIUS of, and there burst into sub-projectiles.
 /// </summary>
 public class Weapon : MonoBehaviour {
-	public static string[] WEAPON_CATEGORY_STRINGS = { "weaponDefault", "weaponSeasonTwo", "weaponPackOne", "weaponPackTwo", "weaponSportsPack" };
+	public static string[] WEAPON_CATEGORY_STRINGS = { "weaponDefault", "weaponSeasonTwo", "weaponPackOne", "weaponPackTwo", "weaponPackThree" };
 	
 	private const float HIT_RADIUS = 1f;
 	
@@ -59,6 +59,9 @@ public class Weapon : MonoBehaviour {
 		shot.position = position;
 		shot.direction = direction.normalized;
 		shot.damage = attack.primaryDamage * (1 + effects.rangedAttackDamage);
+		if (owner is PlayerController) {
+			shot.damage *= Facades<PlayerDataFacade>.Instance.damageMultiplier;
+		}
 		shot.speed = attack.projectileSpeed * (1 + effects.rangedAttackProjectileSpeed);
 		shot.distanceLeft = attack.range * (1 + effects.rangedAttackRange);
 		if (attack.projectilePrefab != null) {

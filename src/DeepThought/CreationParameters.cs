@@ -14,9 +14,5 @@ namespace DeepThought
 		internal string key;
 		internal string value;
 		internal XmlElement element;
-
-		public CreationParameters()
-		{
-		}
 	}
 }

@@ -181,11 +181,6 @@ namespace DeepThought
 			return name;
 		}
 
-		internal string Key
-		{
-			get { return _key; }
-		}
-
 		public Neuron getParent()
 		{
 			return _parent;

@@ -49,6 +49,20 @@ public class MenuScreenTests
 	}
 
 	[Fact]
+	public void FullScreenButtonTogglesTheDisplayMode()
+	{
+		ScreenTestKit.Boot();
+		ScreenManagerSideKickSelect screen = ScreenTestKit.MakeScreen<ScreenManagerSideKickSelect>("SideKickSelect");
+		ScreenTestKit.Show("SideKickSelect");
+		ScreenTestKit.Press(screen, "OnFullScreenPressed");
+		Assert.True(Screen.fullScreen);
+		Assert.Equal(1920f, Facades<GUILayoutFacade>.Instance.ScreenWidth);
+		ScreenTestKit.Press(screen, "OnFullScreenPressed");
+		Assert.False(Screen.fullScreen);
+		Assert.Equal(1280f, Facades<GUILayoutFacade>.Instance.ScreenWidth);
+	}
+
+	[Fact]
 	public void WebUpgradePromoShowsItsLocalisedText()
 	{
 		ScreenTestKit.Boot();
@@ -141,6 +155,18 @@ public class MenuScreenTests
 	}
 
 	[Fact]
+	public void ShopPromoNamesTheSportsPackForTheWeaponsItUnlocks()
+	{
+		ScreenTestKit.Boot();
+		string[] parts = { "RedStarPriceTag", "BlueStarPriceTag", "PurpleStarPriceTag", "RedStarLabel", "GreenCircleLabel" };
+		ScreenManagerSideKickSelect screen = ScreenTestKit.MakeScreen<ScreenManagerSideKickSelect>("SideKickSelect", parts.Select(part => "Promo/" + part).ToArray());
+		GUIEd_Screen dock = screen.GetComponent<GUIEd_Screen>();
+		new PromotionalPanelManager(dock.GetGUIObject("Promo")).setProperties(false, Weapon.WEAPON_CATEGORY_STRINGS[4]);
+		Assert.True(dock.GetGUIObject("Promo/BlueStarPriceTag").isActive);
+		Assert.Equal("Sports pack", dock.GetGUIObject("Promo/RedStarLabel").textid);
+	}
+
+	[Fact]
 	public void UpgradeScreenPurchaseTheStoreLetsThroughUnlocksThePack()
 	{
 		ScreenTestKit.Boot(() => GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false);
@@ -163,6 +189,26 @@ public class MenuScreenTests
 			RunUntil(() => screen.transform.Find("PurchaseButtonDisabled").GetComponent<GUIEd_Object>().isActive);
 			Assert.False(screen.transform.Find("PurchaseButton").GetComponent<GUIEd_Object>().isActive);
 			Assert.Contains("levelPackOne", Facades<PlayerDataFacade>.Instance.getLevelCategories(true));
+		}
+	}
+
+	[Fact]
+	public void IntroMenuUpgradeOpensTheShopWhenTheConnectionAnswersAtOnce()
+	{
+		ScreenTestKit.Boot(() => GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false);
+		ScreenManagerIntroMenu menu = ScreenTestKit.MakeScreen<ScreenManagerIntroMenu>("IntroMenu", "EnterCodeButton", "EnterCodeDisabledButton", "LegoLoginButton",
+			"LegoLoginDisabledButton", "MyAccountButton", "UpgradeButton/Label", "UpgradeDisabledButton", "titleBar/PointsLabel", "titleBar/TitleLabel", "BrainAttack", "HeroFactory");
+		string[] parts = { "backdrop/mainPanel/bonusPointsCircle/pointLbl", "backdrop/panelTitle/priceLbl", "backdrop/panelTitle/titleLbl", "backdrop/mainPanel/packImg" };
+		ScreenTestKit.MakeScreen<ScreenManagerUpgradeScreen>("UpgradeScreen", System.Enum.GetNames(typeof(UpgradePages)).SelectMany(page => parts.Select(part => page + "/" + part))
+			.Concat(new[] { "PurchaseButton", "PurchaseButtonDisabled/btnLbl", "RestoreButton" }).ToArray());
+		using (StateServer server = new StateServer())
+		{
+			ExternalMessageHandler.Instance.connectionCheckUrl = "http://127.0.0.1:" + server.Start(0) + "/";
+			ExternalMessageHandler.Instance.RequestInternetConnection(delegate { });
+			RunUntil(() => ScreenManagerUpgradeScreen.HasGotProductData);
+			ScreenTestKit.Show("IntroMenu");
+			ScreenTestKit.Press(menu, "OnUpgradePressed");
+			RunUntil(() => Facades<FlowFacade>.Instance.CurrentLocation == "UpgradeScreen");
 		}
 	}
 

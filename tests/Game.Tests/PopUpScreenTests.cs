@@ -144,6 +144,24 @@ public class PopUpScreenTests
 	}
 
 	[Fact]
+	public void QuestionPopUpSidekickRequestAcceptedShowsTheSentMessage()
+	{
+		ScreenTestKit.Boot();
+		ScreenManagerQuestionPopUp popUp = ScreenTestKit.MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", "contentPanel/labelAndInput/Label",
+			"contentPanel/labelAndInput/codeEntryBG/inputTextArea/InputTextField/Text", "contentPanel/labelAndInput/LEGOidProgress", "contentPanel/labelAndInput/LocalProgress",
+			"contentPanel/labelAndInput/LEGOidPoints", "contentPanel/labelAndInput/LocalPoints", "contentPanel/labelAndInput/heroPointsLEGOid",
+			"contentPanel/labelAndInput/heroPointsLocal", "contentPanel/labelOnly/Label", "contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel",
+			"contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label");
+		ScreenTestKit.Show("GameMenu");
+		ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.SIDEKICK_REQUEST);
+		Facades<FlowFacade>.Instance.FollowLink("QuestionPopUp");
+		Run(1f);
+		ScreenTestKit.Press(popUp, "OnAcceptPressed");
+		Assert.Equal("Your request has been sent.", Text(popUp, "contentPanel/labelOnly/Label"));
+		Assert.True(popUp.GetComponent<GUIEd_Screen>().GetGUIObject("OkButton").isActive);
+	}
+
+	[Fact]
 	public void NotificationSlidesInWithItsTextThenSwitchesOff()
 	{
 		ScreenTestKit.Boot();
