@@ -223,9 +223,7 @@ public class MenuScreenTests
 			bool signedIn = false;
 			Facades<BrainUserAccountFacade>.Instance.SignIn(() => signedIn = true, null);
 			RunUntil(() => signedIn);
-			string[] popUpLabels = { "Label", "codeEntryBG/inputTextArea/InputTextField/Text", "LEGOidProgress", "LocalProgress", "LEGOidPoints", "LocalPoints", "heroPointsLEGOid", "heroPointsLocal" };
-			ScreenTestKit.MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", popUpLabels.Select(label => "contentPanel/labelAndInput/" + label).Concat(new[] { "contentPanel/labelOnly/Label",
-				"contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel", "contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label" }).ToArray());
+			ScreenTestKit.MakeQuestionPopUp();
 			ScreenManagerEnterCodeScreen screen = ScreenTestKit.MakeScreen<ScreenManagerEnterCodeScreen>("EnterCodeScreen",
 				"contentPanel/codePanelBG/codeEntryBG/inputTextArea/InputTextField/Text", "titleBar/PointsLabel", "titleBar/TitleLabel");
 			ScreenTestKit.Show("EnterCodeScreen");

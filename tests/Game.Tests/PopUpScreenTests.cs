@@ -128,11 +128,7 @@ public class PopUpScreenTests
 	public void QuestionPopUpShowsComingSoonAndOkGoesBack()
 	{
 		ScreenTestKit.Boot();
-		ScreenManagerQuestionPopUp popUp = ScreenTestKit.MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", "contentPanel/labelAndInput/Label",
-			"contentPanel/labelAndInput/codeEntryBG/inputTextArea/InputTextField/Text", "contentPanel/labelAndInput/LEGOidProgress", "contentPanel/labelAndInput/LocalProgress",
-			"contentPanel/labelAndInput/LEGOidPoints", "contentPanel/labelAndInput/LocalPoints", "contentPanel/labelAndInput/heroPointsLEGOid",
-			"contentPanel/labelAndInput/heroPointsLocal", "contentPanel/labelOnly/Label", "contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel",
-			"contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label");
+		ScreenManagerQuestionPopUp popUp = ScreenTestKit.MakeQuestionPopUp();
 		ScreenTestKit.Show("OptionsScreen");
 		ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.COMING_SOON);
 		Facades<FlowFacade>.Instance.FollowLink("QuestionPopUp");
@@ -147,11 +143,7 @@ public class PopUpScreenTests
 	public void QuestionPopUpSidekickRequestAcceptedShowsTheSentMessage()
 	{
 		ScreenTestKit.Boot();
-		ScreenManagerQuestionPopUp popUp = ScreenTestKit.MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", "contentPanel/labelAndInput/Label",
-			"contentPanel/labelAndInput/codeEntryBG/inputTextArea/InputTextField/Text", "contentPanel/labelAndInput/LEGOidProgress", "contentPanel/labelAndInput/LocalProgress",
-			"contentPanel/labelAndInput/LEGOidPoints", "contentPanel/labelAndInput/LocalPoints", "contentPanel/labelAndInput/heroPointsLEGOid",
-			"contentPanel/labelAndInput/heroPointsLocal", "contentPanel/labelOnly/Label", "contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel",
-			"contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label");
+		ScreenManagerQuestionPopUp popUp = ScreenTestKit.MakeQuestionPopUp();
 		ScreenTestKit.Show("GameMenu");
 		ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.SIDEKICK_REQUEST);
 		Facades<FlowFacade>.Instance.FollowLink("QuestionPopUp");

@@ -69,6 +69,16 @@ public static class ScreenTestKit
 		return manager;
 	}
 
+	/// <summary>The question pop-up, which many screens' handlers show.</summary>
+	public static ScreenManagerQuestionPopUp MakeQuestionPopUp()
+	{
+		return MakeScreen<ScreenManagerQuestionPopUp>("QuestionPopUp", "contentPanel/labelAndInput/Label",
+			"contentPanel/labelAndInput/codeEntryBG/inputTextArea/InputTextField/Text", "contentPanel/labelAndInput/LEGOidProgress", "contentPanel/labelAndInput/LocalProgress",
+			"contentPanel/labelAndInput/LEGOidPoints", "contentPanel/labelAndInput/LocalPoints", "contentPanel/labelAndInput/heroPointsLEGOid",
+			"contentPanel/labelAndInput/heroPointsLocal", "contentPanel/labelOnly/Label", "contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel",
+			"contentPanel/LEGOID", "contentPanel/laptop", "RefuseButton/Label", "AcceptButton/Label", "OkButton/Label");
+	}
+
 	/// <summary>Shows a location through the flow, as a followed link does, and runs a second of frames.</summary>
 	public static void Show(string location)
 	{
