@@ -3,6 +3,5 @@ public enum NotificationDisplayState
 	NOT_ACTIVE,
 	MOVING_IN,
 	IN,
-	MOVING_OUT,
-	OUT
+	MOVING_OUT
 }

@@ -128,7 +128,7 @@ public class ScreenManagerNotificationPopUp : ScreenManagerBase
             {
                 if (this.moveTime >= ScreenManagerNotificationPopUp.MOVE_OUT_TIME)
                 {
-                    this.displayState = NotificationDisplayState.OUT;
+                    this.displayState = NotificationDisplayState.NOT_ACTIVE;
                     this.moveTime = 0;
                     this.onNotificationComplete();
                 }

@@ -154,7 +154,7 @@ public class PopUpScreenTests
 	}
 
 	[Fact]
-	public void NotificationSlidesInWithItsTextThenSwitchesOff()
+	public void NotificationSlidesInWithItsTextThenSwitchesOffAndTheNextOneShows()
 	{
 		ScreenTestKit.Boot();
 		ScreenManagerNotificationPopUp popUp = ScreenTestKit.MakeScreen<ScreenManagerNotificationPopUp>("NotificationPopUp",
@@ -166,6 +166,10 @@ public class PopUpScreenTests
 		Assert.Equal(Facades<LocalisationFacade>.Instance.GetString("GameplayBonus/ItemGrenade"), Text(popUp, "Background/NotificationSubTitleLabel"));
 		Run(5f);
 		Assert.False(dock.active);
+		Facades<GameFacade>.Instance.displayItemNotification("HealthPickup");
+		FrameDriver.Step(0.05f);
+		Assert.True(dock.active);
+		Assert.Equal(Facades<LocalisationFacade>.Instance.GetString("GameplayBonus/ItemHealth"), Text(popUp, "Background/NotificationSubTitleLabel"));
 	}
 
 	[Fact]
