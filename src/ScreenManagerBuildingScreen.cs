@@ -396,6 +396,9 @@ public class ScreenManagerBuildingScreen : ScreenManagerBase
 		sceneToLoad = levelToLoad;
 	}
 	public static void setForMenuLoad(string menuScreenToReturnTo){
+		// Leaving the level ends the bonus taken for it.
+		Facades<PlayerDataFacade>.Instance.setCurrencyMultiplier(1f);
+		Facades<PlayerDataFacade>.Instance.setDamageMultiplier(1f);
 		if(GameFacade.IS_LOW_MEMORY_MODE){
 			sceneToLoad = "LoadingIPod";
 		}else{

@@ -117,6 +117,27 @@ public class LevelScreenTests
 		Assert.Equal("BuildingScreen", Location);
 	}
 
+	[Fact]
+	public void ADoublingBonusEndsWhenItsLevelIsLeft()
+	{
+		ScreenTestKit.Boot();
+		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
+		StatNeuron tier = player.getNeuron("persistantData/levels/currentIncentiveUpgradeLevel") as StatNeuron;
+		tier.OverrideStat(6);
+		Facades<PlayerIncentiveFacade>.Instance.useIncentive();
+		tier.OverrideStat(9);
+		Facades<PlayerIncentiveFacade>.Instance.useIncentive();
+		int points = player.getCurrency();
+		player.changeCurrency(10);
+		Assert.Equal(points + 20, player.getCurrency());
+		Assert.Equal(2f, player.damageMultiplier);
+
+		ScreenManagerBuildingScreen.setForMenuLoad("Exit");
+		player.changeCurrency(10);
+		Assert.Equal(points + 30, player.getCurrency());
+		Assert.Equal(1f, player.damageMultiplier);
+	}
+
 	/// <summary>
 	/// The level scene's objects the wave code looks up: a wave manager of two one-enemy waves whose
 	/// entry point holds the spawn points, the hero, the sidekick and the level starter; its first wave is started.
