@@ -184,11 +184,18 @@ public class MenuScreenTests
 			ScreenTestKit.Show("UpgradeScreen");
 			Assert.True(screen.transform.Find("P_COMBO_PACK_ONE").GetComponent<GUIEd_Object>().isActive);
 
+			int points = Facades<PlayerDataFacade>.Instance.getCurrency();
+			ScreenTestKit.Press(screen, "OnPerchasePressed");
+			RunUntil(() => Facades<FlowFacade>.Instance.PreviousLocation == "QuestionPopUp");
+			Assert.DoesNotContain("levelPackOne", Facades<PlayerDataFacade>.Instance.getLevelCategories(true));
+			Assert.Equal(points, Facades<PlayerDataFacade>.Instance.getCurrency());
+
 			GoogleIAB.letNextPurchaseSucceed("p_combo_pack_one");
 			ScreenTestKit.Press(screen, "OnPerchasePressed");
 			RunUntil(() => screen.transform.Find("PurchaseButtonDisabled").GetComponent<GUIEd_Object>().isActive);
 			Assert.False(screen.transform.Find("PurchaseButton").GetComponent<GUIEd_Object>().isActive);
 			Assert.Contains("levelPackOne", Facades<PlayerDataFacade>.Instance.getLevelCategories(true));
+			Assert.Equal(points + ScreenManagerUpgradeScreen.POINTS_FOR_MULTI_PACK, Facades<PlayerDataFacade>.Instance.getCurrency());
 		}
 	}
 

@@ -138,29 +138,6 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void OnlyAPurchaseTheStoreLetsThroughUnlocksItsCategories()
-	{
-		GameFacade.DO_ENABLE_UPGRADES = true;
-		StartGame();
-		BrainPurchaseFacade shop = Facades<BrainPurchaseFacade>.Instance;
-		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
-		shop.setValue("storeCredentials/googlePlay/api_key", "test-store-key");
-		shop.onInternetAvalible(true);
-		Assert.True(shop.HasGotProductData);
-
-		shop.purchase(BrainPurchaseFacade.COMBO_PACK_INTERNAL_ID);
-		Assert.DoesNotContain("levelPackOne", player.getLevelCategories(true));
-		Assert.DoesNotContain(Armour.ARMOUR_CATEGORY_STRINGS[2], player.getArmourCategories(true));
-		Assert.DoesNotContain(Weapon.WEAPON_CATEGORY_STRINGS[2], player.getWeaponCategories(true));
-
-		GoogleIAB.letNextPurchaseSucceed("p_combo_pack_one");
-		shop.purchase(BrainPurchaseFacade.COMBO_PACK_INTERNAL_ID);
-		Assert.Contains("levelPackOne", player.getLevelCategories(true));
-		Assert.Contains(Armour.ARMOUR_CATEGORY_STRINGS[2], player.getArmourCategories(true));
-		Assert.Contains(Weapon.WEAPON_CATEGORY_STRINGS[2], player.getWeaponCategories(true));
-	}
-
-	[Fact]
 	public void MetricsReachTheTrackersWhileAnalyticsAreOn()
 	{
 		TrackingFacade tracking = Facades<TrackingFacade>.Instance;
