@@ -162,7 +162,9 @@ public class LevelStarter : MonoBehaviour {
 	    	wm.startNextWave();
 		}
 
-		// Removing this object stops Update, so the wave managers are started only once.
+		// Disabled at once, as the removal waits for the frame's end, so Update does not start the
+		// wave managers again.
+		enabled = false;
 		Destroy(gameObject);
 	}
 }

@@ -182,6 +182,14 @@ public class LevelScreenTests
 	}
 
 	[Fact]
+	public void TheFirstWaveOfALevelStartsOnce()
+	{
+		ScreenTestKit.Boot();
+		StartLevel();
+		Assert.Equal(1, Facades<GameFacade>.Instance.consecutiveWaves);
+	}
+
+	[Fact]
 	public void EndOfWaveNextStartsTheFollowingWave()
 	{
 		ScreenTestKit.Boot();
