@@ -212,6 +212,7 @@ public class BrainUserAccountFacade : DeepThought.Neuron
         else
         {
             _saveCompleteCallback(true);
+            _saveCompleteCallback = null;
         }
 	}
 

@@ -111,6 +111,25 @@ public class OnlineTests : IDisposable
 		Assert.Equal("Armour_07", Facades<PlayerDataFacade>.Instance.currentArmour);
 	}
 
+	[Fact]
+	public void KeepingThisDevicesProgressAtSignInAnswersNoEarlierSave()
+	{
+		Assert.True(SignIn(false));
+		StartGame();
+		int answers = 0;
+		Facades<BrainUserAccountFacade>.Instance.SaveGame(success => answers++);
+		Facades<PlayerDataFacade>.Instance.changeCurrency(10);
+		Facades<BrainUserAccountFacade>.Instance.CheckSignIn(delegate { }, delegate { });
+		RunUntil(() => ExternalMessageHandler.Instance.userNotificationCallback_accept.callback != null);
+		StateService.clearCache();
+		// This device's progress, then the confirmation; its save is cached once answered.
+		FrameDriver.SendMessageToObject("ExternalMessageHandler", "OnAlertAccepted", string.Empty);
+		FrameDriver.SendMessageToObject("ExternalMessageHandler", "OnAlertAccepted", string.Empty);
+		FieldInfo cache = typeof(AStateServiceRequest).GetField("stateDictionary", BindingFlags.NonPublic | BindingFlags.Static);
+		RunUntil(() => ((Dictionary<string, string>)cache.GetValue(null)).Count > 0);
+		Assert.Equal(1, answers);
+	}
+
 	/// <summary>
 	/// Redeems as the code screen does and gives the pop-up the result sets up.
 	/// </summary>
