@@ -631,6 +631,12 @@ public class ScreenManagerHUD : ScreenManagerBase
             tutorialManager.pressedMove();
         }
 
+        // The fire key counts as the fire pad does, after the item button delay.
+        if (tutorialManager != null && itemButtonDelay <= 0f && Facades<UserInputFacade>.Instance.fire)
+        {
+            tutorialManager.pressedAttack();
+        }
+
         updateTracking(ref brainIcons, ref brainIconsTracking, ENEMY_TAG, BRAIN_TAG);
         updatePickupTracking(PICK_UP_TAG, ref pickupIcons, ref pickupIconsTracking);
 

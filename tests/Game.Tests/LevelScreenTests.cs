@@ -142,10 +142,13 @@ public class LevelScreenTests
 	/// The level scene's objects the wave code looks up: a wave manager of two one-enemy waves whose
 	/// entry point holds the spawn points, the hero, the sidekick and the level starter; its first wave is started.
 	/// </summary>
-	private static EnemyWaveManager StartLevel()
+	private static EnemyWaveManager StartLevel(bool firstTimePlayer = false)
 	{
 		// A player who has played before: the tutorial holds no wave back.
-		Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("Global", "gamePlayTime").modifyStat(60);
+		if (!firstTimePlayer)
+		{
+			Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("Global", "gamePlayTime").modifyStat(60);
+		}
 		Facades<GameFacade>.Instance.setLevelName("City");
 		GameObject grunt = new GameObject("Grunt");
 		grunt.tag = "Enemy";
@@ -241,10 +244,9 @@ public class LevelScreenTests
 		};
 	}
 
-	[Fact]
-	public void HudItemButtonUsesTheHeldItemOnTheHero()
+	/// <summary>The HUD as its prefab holds it, beside the sidekick's definition.</summary>
+	private static ScreenManagerHUD MakeHud()
 	{
-		ScreenTestKit.Boot();
 		AllyDefinition furno = new AllyDefinition();
 		furno.allyName = Facades<PlayerDataFacade>.Instance.currentAllyName;
 		furno.armourName = "Armour_02";
@@ -260,8 +262,15 @@ public class LevelScreenTests
 		paths.AddRange(new[] { "health", "speed", "power", "autofire", "grenade", "turretGun", "turretFire", "turretMissile", "strike", "teamAssemble", "turretBomb", "invincibility" }.Select(n => "BottomMenuBar/ItemIcon/pickup_" + n));
 		paths.AddRange(Enumerable.Range(1, 5).Select(i => string.Format("IconBrain{0:D2}", i)));
 		paths.AddRange(from i in Enumerable.Range(1, 3) from n in new[] { "health", "speed", "damage", "autofire", "airstrike", "turret", "team", "grenade" } select string.Format("IconPickup{0:D2}/{1}_Pickup", i, n));
+		return ScreenTestKit.MakeScreen<ScreenManagerHUD>("HUD", Portraits("Armour_05", "Armour_02"), paths.ToArray());
+	}
+
+	[Fact]
+	public void HudItemButtonUsesTheHeldItemOnTheHero()
+	{
+		ScreenTestKit.Boot();
 		StartLevel();
-		ScreenManagerHUD hud = ScreenTestKit.MakeScreen<ScreenManagerHUD>("HUD", Portraits("Armour_05", "Armour_02"), paths.ToArray());
+		ScreenManagerHUD hud = MakeHud();
 		ScreenTestKit.Show("HUD");
 
 		PlayerController hero = PlayerController.Instance;
@@ -287,5 +296,30 @@ public class LevelScreenTests
 
 		ScreenTestKit.Press(screen, "OnCompleteButtonPressed");
 		Assert.Equal("IntroMenu", Location);
+	}
+
+	private static void Hold(KeyCode key, float seconds)
+	{
+		FrameInput input = new FrameInput();
+		input.keys.Add(key);
+		for (float t = 0f; t < seconds; t += 0.1f)
+		{
+			FrameDriver.Step(0.1f, input);
+		}
+	}
+
+	[Fact]
+	public void FireKeyCountsForTheTutorialsAttackStage()
+	{
+		ScreenTestKit.Boot();
+		GUIEd_Screen tutorial = ScreenTestKit.MakeScreen<GUIEd_Screen>("Tutorial", "LeftPad/LeftTab/MoveImage", "RightPad/RightTab/ShootImage", "ItemArrow");
+		StartLevel(true);
+		MakeHud();
+		ScreenTestKit.Show("HUD");
+
+		Hold(KeyCode.D, 2f);
+		Assert.True(tutorial.GetGUIObject("RightPad/RightTab").isActive);
+		Hold(KeyCode.Space, 2f);
+		Assert.True(tutorial.GetGUIObject("ItemArrow").isActive);
 	}
 }

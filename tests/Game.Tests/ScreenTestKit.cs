@@ -15,6 +15,8 @@ public static class ScreenTestKit
 	public static DeepThoughtRoot Boot(System.Action sceneSettings = null)
 	{
 		FrameDriver.Reset();
+		// A new start: no state cached by an earlier one.
+		StateService.clearCache();
 		FrameDriver.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "ScreenTests-" + System.Guid.NewGuid() + ".xml");
 		FirstScene.Build();
 		if (sceneSettings != null)
@@ -33,7 +35,8 @@ public static class ScreenTestKit
 
 	/// <summary>
 	/// The screen's prefab: a GUIEd_Screen named after its location with the manager T, and one
-	/// GUIEd_Object for each slash path given (parents made as needed). Its dock registers on the next frame.
+	/// GUIEd_Object for each slash path given (parents made as needed); T = GUIEd_Screen for a screen with no
+	/// manager. Its dock registers on the next frame.
 	/// </summary>
 	public static T MakeScreen<T>(string location, params string[] objectPaths) where T : Component
 	{
@@ -64,7 +67,11 @@ public static class ScreenTestKit
 		{
 			prepare(screen);
 		}
-		T manager = screen.AddComponent<T>();
+		T manager = screen.GetComponent<T>();
+		if (manager == null)
+		{
+			manager = screen.AddComponent<T>();
+		}
 		FrameDriver.Step(0.05f);
 		return manager;
 	}
