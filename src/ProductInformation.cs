@@ -33,7 +33,7 @@ public class ProductInformation
 
 	private void addPlatform(PurchasePlatformId platform, string neuronName, Neuron productNeuron)
 	{
-		Neuron platformProductNeuron = productNeuron.getNeuron(neuronName);
+		Neuron platformProductNeuron = productNeuron.tryGetNeuron(neuronName);
 		// Platforms with no id or an empty id are left out, so hasID reports false for them.
 		if (platformProductNeuron == null || platformProductNeuron.Text == null || platformProductNeuron.Text.Length == 0)
 			return;

@@ -26,6 +26,16 @@ public class TrackingFacade : Neuron
 		Facades<TrackingFacade>.Register(this);
 	}
 
+	public override void onMessage(Neuron messageItem, Neuron resultItem)
+	{
+		base.onMessage(messageItem, resultItem);
+		// The game has focus from its start, before this facade exists to hear of it.
+		if (messageItem.getName() == INITIALISE_STRING)
+		{
+			StartSession();
+		}
+	}
+
 	public void StartSession()
 	{
 		if (!GameFacade.DO_ENABLE_ANALYTICS)
