@@ -1,6 +1,5 @@
 // Part of the engine stand-in: Animation keeps its clips and states; a played state runs for its clip's length and moves nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -59,22 +58,16 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		[NonSerialized] List<AnimationState> states = new List<AnimationState>();
 		AnimationClip m_Clip;
 
-		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public WrapMode wrapMode { get; set; }
 
 		public AnimationState this[string name]
 		{
 			get { return states.Find(s => s.name == name); }
-		}
-
-		public bool isPlaying
-		{
-			get { return states.Exists(s => s.enabled); }
 		}
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -147,11 +140,6 @@ namespace UnityEngine
 		public void Rewind()
 		{
 			foreach (AnimationState s in states) s.time = 0f;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return states.ToArray().GetEnumerator();
 		}
 
 		/// <summary>Moves the time of every playing state; a state that is not looping stops at the end of its clip.</summary>

@@ -113,11 +113,6 @@ namespace UnityEngine
 			Debug.Log("OpenURL: " + url);
 		}
 
-		public static void LoadLevel(string name)
-		{
-			RequestLevel(name, false);
-		}
-
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
 			return RequestLevel(levelName, false);

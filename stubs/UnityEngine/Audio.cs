@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		public float length { get; set; }
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -34,11 +33,5 @@ namespace UnityEngine
 	public sealed class AudioListener : Behaviour
 	{
 		public static bool pause { get; set; }
-		public static float volume { get; set; }
-
-		static AudioListener()
-		{
-			volume = 1f;
-		}
 	}
 }

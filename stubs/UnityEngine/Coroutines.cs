@@ -40,11 +40,6 @@ namespace UnityEngine
 		internal float resumeTime;
 		internal int suspendedFrame;
 		internal bool suspendedAtEndOfFrame;
-
-		internal bool Runs(IEnumerator r)
-		{
-			return ReferenceEquals(routine, r);
-		}
 	}
 
 	internal static class Coroutines

@@ -442,19 +442,9 @@ namespace UnityEngine
 
 		#region Invoke
 
-		internal static void AddInvoke(MonoBehaviour target, string methodName, float time, float repeatRate)
-		{
-			invokes.Add(new PendingInvoke { target = target, methodName = methodName, time = Time.time + time, repeatRate = repeatRate });
-		}
-
 		internal static void CancelInvoke(MonoBehaviour target, string methodName)
 		{
 			invokes.RemoveAll(i => (object)i.target == (object)target && (methodName == null || i.methodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string methodName)
-		{
-			return invokes.Exists(i => (object)i.target == (object)target && (methodName == null || i.methodName == methodName));
 		}
 
 		internal static void RunInvokes()

@@ -32,13 +32,7 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 
 		public int layer
 		{
@@ -116,26 +110,10 @@ namespace UnityEngine
 			return t == null ? null : GetComponent(t);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			List<Component> found = Engine.Components(this, type, true, false);
-			return found.Count > 0 ? found[0] : null;
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			List<Component> found = Engine.Components(this, typeof(T), true, false);
 			return found.Count > 0 ? (T)(object)found[0] : default(T);
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return (Component[])Engine.ToTypedArray(Engine.Components(this, type, true, includeInactive), type);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -146,11 +124,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return (T[])(object)Engine.ToTypedArray(Engine.Components(this, typeof(T), true, includeInactive), typeof(T));
-		}
-
-		public Component AddComponent(Type componentType)
-		{
-			return Engine.AddComponent(this, componentType);
 		}
 
 		public T AddComponent<T>() where T : Component
@@ -189,89 +162,16 @@ namespace UnityEngine
 			Engine.SendMessage(this, methodName, null, false, options);
 		}
 
-		public void SendMessageUpwards(string methodName)
-		{
-			SendMessageUpwards(methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			SendMessageUpwards(methodName, value, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, value, true, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, false, options);
-		}
-
-		void SendMessageUpwards(string methodName, object value, bool hasValue, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-			{
-				received |= Engine.SendMessage(t.m_GameObject, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, parameter, true, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, false, options);
-		}
-
-		void BroadcastMessage(string methodName, object value, bool hasValue, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (GameObject go in Engine.Subtree(this))
-			{
-				received |= Engine.SendMessage(go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
-		}
-
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		/// <summary>The first active object with the name; a name with '/' is a path through the hierarchy (a leading '/' starts at a root).</summary>
 		public static GameObject Find(string name)
 		{
 			return Engine.FindGameObject(name);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in Engine.objects.ToArray())
-			{
-				if (go.m_Tag == tag && go.activeInHierarchy) found.Add(go);
-			}
-			return found.ToArray();
 		}
 
 		internal void CopySettingsFrom(GameObject original)

@@ -113,11 +113,6 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			Engine.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			Engine.KeepOnLoad(target);
@@ -138,16 +133,6 @@ namespace UnityEngine
 		{
 			Object[] found = Engine.FindObjectsOfType(type);
 			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return (T[])Engine.FindObjectsOfType(typeof(T));
 		}
 
 		internal virtual Object CloneAsset()

@@ -12,7 +12,6 @@ namespace UnityEngine
 		}
 
 		public bool enableEmission { get; set; }
-		public bool isPlaying { get { return m_Playing; } }
 
 		public void Play() { Play(true); }
 

@@ -35,7 +35,6 @@ namespace UnityEngine
 		Vector3 m_Center = Vector3.zero;
 		Vector3 m_Size = Vector3.one;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
 		internal override void Shape(out Vector3 center, out Vector3 size)
@@ -50,7 +49,6 @@ namespace UnityEngine
 		Vector3 m_Center = Vector3.zero;
 		float m_Radius = 0.5f;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
 		internal override void Shape(out Vector3 center, out Vector3 size)

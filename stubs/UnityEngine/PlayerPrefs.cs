@@ -73,40 +73,12 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static string GetString(string key) { return GetString(key, ""); }
-
-		public static int GetInt(string key, int defaultValue)
-		{
-			object value;
-			return Values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object value;
-			return Values.TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
-		}
 
 		public static string GetString(string key, string defaultValue)
 		{
 			object value;
 			return Values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key)) Save();
 		}
 
 		public static void DeleteAll()

@@ -28,7 +28,6 @@ namespace UnityEngine
 		Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 		RenderTexture m_TargetTexture;
 
-		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
 		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
@@ -86,34 +85,15 @@ namespace UnityEngine
 			return new Vector3((c.x / halfWidth + 1f) * 0.5f, (c.y / halfHeight + 1f) * 0.5f, c.z);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			float halfHeight = HalfHeight(position.z);
-			float halfWidth = halfHeight * aspect;
-			Vector3 c = new Vector3((position.x * 2f - 1f) * halfWidth, (position.y * 2f - 1f) * halfHeight, position.z);
-			return transform.position + transform.rotation * c;
-		}
-
 		public Vector3 ViewportToScreenPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 position)
-		{
-			Rect r = pixelRect;
-			return new Vector3(r.width != 0f ? (position.x - r.x) / r.width : 0f, r.height != 0f ? (position.y - r.y) / r.height : 0f, position.z);
-		}
-
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			return ViewportToScreenPoint(WorldToViewportPoint(position));
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewportPoint(position));
 		}
 
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
@@ -298,19 +278,6 @@ namespace UnityEngine
 		public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = Copy(value); } }
 		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
 
-		public void Clear()
-		{
-			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
-			m_Tangents = new Vector4[0];
-			m_Uv = new Vector2[0];
-			m_Uv2 = new Vector2[0];
-			m_Colors = new Color[0];
-			m_Triangles = new int[0];
-			m_BoneWeights = new BoneWeight[0];
-			m_Bounds = new Bounds();
-		}
-
 		public void RecalculateBounds()
 		{
 			if (m_Vertices.Length == 0)
@@ -369,15 +336,12 @@ namespace UnityEngine
 			name = source.name;
 		}
 
-		public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
-
 		T Get<T>(string propertyName, T fallback)
 		{
 			object value;
 			return properties.TryGetValue(propertyName, out value) && value is T ? (T)value : fallback;
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
@@ -387,7 +351,6 @@ namespace UnityEngine
 			return propertyName == "_Color" || propertyName == "_MainTex" || properties.ContainsKey(propertyName);
 		}
 
-		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
 		public void SetColor(string propertyName, Color color) { properties[propertyName] = color; }
 		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
 		public void SetVector(string propertyName, Vector4 vector) { properties[propertyName] = vector; }
@@ -470,13 +433,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m = new LayerMask(); m.m_Mask = intVal; return m; }
 
 		/// <summary>The built-in layers keep their numbers; a project layer gets the next free number from 8 the first time it is named.</summary>
 		public static int NameToLayer(string layerName)

@@ -11,10 +11,6 @@ namespace UnityEngine
 		internal string m_Text = "";
 		internal byte[] m_Bytes = new byte[0];
 
-		public TextAsset()
-		{
-		}
-
 		internal TextAsset(string name, byte[] bytes)
 		{
 			this.name = name;
@@ -53,11 +49,6 @@ namespace UnityEngine
 			if (path == null) return null;
 			Object asset = Find(path);
 			return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
 		}
 
 		static Object Find(string path)

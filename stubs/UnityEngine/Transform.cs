@@ -83,11 +83,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
-		}
-
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if ((object)newParent == (object)m_Parent) return;
@@ -165,11 +160,6 @@ namespace UnityEngine
 			return this.position + rotation * Vector3.Scale(lossyScale, position);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 s = lossyScale;
@@ -186,16 +176,6 @@ namespace UnityEngine
 		{
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(d, worldUp);
-		}
-
-		public void LookAt(Transform target)
-		{
-			if (target != null) LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			if (target != null) LookAt(target.position, worldUp);
 		}
 	}
 }

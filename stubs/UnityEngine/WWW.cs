@@ -1,4 +1,4 @@
-// Part of the engine stand-in: WWW and WWWForm, real HTTP through System.Net.Http.
+// Part of the engine stand-in: WWW, real HTTP through System.Net.Http.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -29,14 +29,6 @@ namespace UnityEngine
 
 		/// <summary>A POST of the bytes.</summary>
 		public WWW(string url, byte[] postData) : this(url, postData, null, true)
-		{
-		}
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers, true)
-		{
-		}
-
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, postData != null)
 		{
 		}
 
@@ -105,7 +97,6 @@ namespace UnityEngine
 		public float progress { get { return request.IsCompleted ? 1f : 0f; } }
 		public ThreadPriority threadPriority { get; set; }
 		public string error { get { return Done == null ? null : Done.error; } }
-		public Dictionary<string, string> responseHeaders { get { return Done == null ? new Dictionary<string, string>() : Done.headers; } }
 
 		public string text
 		{
@@ -119,68 +110,6 @@ namespace UnityEngine
 		public static string UnEscapeURL(string s)
 		{
 			return WebUtility.UrlDecode(s);
-		}
-	}
-
-	public sealed class WWWForm
-	{
-		readonly List<KeyValuePair<string, byte[]>> fields = new List<KeyValuePair<string, byte[]>>();
-		readonly List<string> fileNames = new List<string>();
-		readonly List<string> mimeTypes = new List<string>();
-		readonly string boundary = "----stand-in-" + Guid.NewGuid().ToString("N");
-		bool multipart;
-
-		public void AddField(string fieldName, string value)
-		{
-			AddEntry(fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null);
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
-		void AddEntry(string name, byte[] value, string fileName, string mimeType)
-		{
-			fields.Add(new KeyValuePair<string, byte[]>(name, value));
-			fileNames.Add(fileName);
-			mimeTypes.Add(mimeType);
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = multipart ? "multipart/form-data; boundary=\"" + boundary + "\"" : "application/x-www-form-urlencoded";
-				return h;
-			}
-		}
-
-		public byte[] data
-		{
-			get
-			{
-				List<byte> body = new List<byte>();
-				for (int i = 0; i < fields.Count; i++)
-				{
-					if (multipart)
-					{
-						string head = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fields[i].Key + "\"" +
-							(fileNames[i] != null ? "; filename=\"" + fileNames[i] + "\"\r\nContent-Type: " + mimeTypes[i] : "") + "\r\n\r\n";
-						body.AddRange(Encoding.UTF8.GetBytes(head));
-						body.AddRange(fields[i].Value);
-						body.AddRange(Encoding.UTF8.GetBytes("\r\n"));
-					}
-					else
-					{
-						if (i > 0) body.Add((byte)'&');
-						body.AddRange(Encoding.UTF8.GetBytes(WebUtility.UrlEncode(fields[i].Key) + "=" + WebUtility.UrlEncode(Encoding.UTF8.GetString(fields[i].Value))));
-					}
-				}
-				if (multipart) body.AddRange(Encoding.UTF8.GetBytes("--" + boundary + "--\r\n"));
-				return body.ToArray();
-			}
 		}
 	}
 }
