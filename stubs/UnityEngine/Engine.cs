@@ -19,16 +19,7 @@ namespace UnityEngine
 			public float time;
 		}
 
-		class PendingInvoke
-		{
-			public MonoBehaviour target;
-			public string methodName;
-			public float time;
-			public float repeatRate;
-		}
-
 		static readonly List<PendingDestroy> pendingDestroys = new List<PendingDestroy>();
-		static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
 		static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
 
 		internal static void Register(GameObject go)
@@ -46,7 +37,6 @@ namespace UnityEngine
 			objects.Clear();
 			behaviours.Clear();
 			pendingDestroys.Clear();
-			invokes.Clear();
 			Coroutines.Clear();
 		}
 
@@ -125,7 +115,7 @@ namespace UnityEngine
 			if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) throw new ArgumentException("AddComponent: '" + type.Name + "' is not a component type that can be added");
 			foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type required in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+				foreach (Type required in new Type[] { require.m_Type0, require.m_Type1 })
 				{
 					if (required != null && go.GetComponent(required) == null) AddComponent(go, Addable(required));
 				}
@@ -320,7 +310,6 @@ namespace UnityEngine
 				Messages.Call(mb, "OnDisable");
 			}
 			Coroutines.Stop(mb, r => true);
-			CancelInvoke(mb, null);
 			if (mb.awoken) Messages.Call(mb, "OnDestroy");
 		}
 
@@ -436,32 +425,6 @@ namespace UnityEngine
 			}
 			foreach (Transform child in source.children) CopyHierarchy(child, copy.transform, map, pairs);
 			return copy;
-		}
-
-		#endregion
-
-		#region Invoke
-
-		internal static void CancelInvoke(MonoBehaviour target, string methodName)
-		{
-			invokes.RemoveAll(i => (object)i.target == (object)target && (methodName == null || i.methodName == methodName));
-		}
-
-		internal static void RunInvokes()
-		{
-			foreach (PendingInvoke pending in invokes.ToArray())
-			{
-				if (pending.time > Time.time || !invokes.Contains(pending)) continue;
-				if (pending.target.isDestroyed)
-				{
-					invokes.Remove(pending);
-					continue;
-				}
-				if (!pending.target.m_GameObject.activeInHierarchy) continue;
-				if (pending.repeatRate > 0f) pending.time += pending.repeatRate;
-				else invokes.Remove(pending);
-				Messages.Call(pending.target, pending.methodName);
-			}
 		}
 
 		#endregion

@@ -63,7 +63,6 @@ namespace UnityEngine
 				Engine.Broadcast("OnApplicationFocus", false, true, true);
 			}
 			Physics.UpdateTriggers();
-			Engine.RunInvokes();
 			Engine.Broadcast("Update", true, null, false);
 			Coroutines.Pump(false);
 			Animation.AdvanceAll(Time.deltaTime);

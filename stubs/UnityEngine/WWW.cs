@@ -1,6 +1,5 @@
 // Part of the engine stand-in: WWW, real HTTP through System.Net.Http.
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -19,20 +18,19 @@ namespace UnityEngine
 		{
 			public byte[] bytes = new byte[0];
 			public string error;
-			public Dictionary<string, string> headers = new Dictionary<string, string>();
 		}
 
 		/// <summary>A GET of the URL.</summary>
-		public WWW(string url) : this(url, null, null, false)
+		public WWW(string url) : this(url, null, false)
 		{
 		}
 
 		/// <summary>A POST of the bytes.</summary>
-		public WWW(string url, byte[] postData) : this(url, postData, null, true)
+		public WWW(string url, byte[] postData) : this(url, postData, true)
 		{
 		}
 
-		WWW(string url, byte[] postData, Dictionary<string, string> headers, bool post)
+		WWW(string url, byte[] postData, bool post)
 		{
 			m_Url = url;
 			HttpRequestMessage message;
@@ -51,18 +49,6 @@ namespace UnityEngine
 				content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 				message.Content = content;
 			}
-			if (headers != null)
-			{
-				foreach (KeyValuePair<string, string> header in headers)
-				{
-					if (message.Content != null && header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
-					{
-						message.Content.Headers.Remove(header.Key);
-						message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-					}
-					else message.Headers.TryAddWithoutValidation(header.Key, header.Value);
-				}
-			}
 			request = Send(message);
 		}
 
@@ -74,9 +60,6 @@ namespace UnityEngine
 				using (HttpResponseMessage response = await client.SendAsync(message).ConfigureAwait(false))
 				{
 					result.bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					result.headers["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers) result.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers) result.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					if ((int)response.StatusCode >= 400) result.error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
 			}
