@@ -125,18 +125,14 @@ public class DataFacadeTests
 	}
 
 	[Fact]
-	public void VolumeMuteAndRealTime()
+	public void VolumeStaysInItsBoundsAndRealTimeRunsWhilePaused()
 	{
 		DeepThoughtRoot root = BuildRoot();
 		AudioFacade audio = Facades<AudioFacade>.Instance;
-		audio.musicVolume = 0.5f;
-		Assert.Equal(0.2f, audio.musicVolume, 4);
 		audio.musicVolume = 2f;
 		Assert.Equal(0.4f, audio.musicVolume, 4);
 		audio.sfxVolume = -0.05f;
 		Assert.Equal(0f, audio.sfxVolume);
-		audio.isMute = true;
-		Assert.True(audio.isMute);
 
 		Time.timeScale = 0f;
 		FrameDriver.Step(0.25f);

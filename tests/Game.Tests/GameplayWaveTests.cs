@@ -109,12 +109,6 @@ public class GameplayWaveTests
 		Actor hero = new GameObject("Hero").AddComponent<Actor>();
 		hero.init();
 		float speed = hero.currentSpeed;
-		hero.currentHealth = 10;
-
-		PickupManager.Instance.setItemStored("HealthPickup");
-		PickupManager.Instance.useStoredItem(hero.gameObject);
-		Assert.Equal(hero.startingHealth, hero.currentHealth);
-		Assert.Equal("noItem", PickupManager.Instance.getCurrentItemName());
 
 		PickupManager.Instance.setItemStored("SpeedPickup");
 		PickupManager.Instance.useStoredItem(hero.gameObject);

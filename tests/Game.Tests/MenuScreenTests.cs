@@ -195,6 +195,8 @@ public class MenuScreenTests
 			RunUntil(() => screen.transform.Find("PurchaseButtonDisabled").GetComponent<GUIEd_Object>().isActive);
 			Assert.False(screen.transform.Find("PurchaseButton").GetComponent<GUIEd_Object>().isActive);
 			Assert.Contains("levelPackOne", Facades<PlayerDataFacade>.Instance.getLevelCategories(true));
+			Assert.Contains(Armour.ARMOUR_CATEGORY_STRINGS[2], Facades<PlayerDataFacade>.Instance.getArmourCategories(true));
+			Assert.Contains(Weapon.WEAPON_CATEGORY_STRINGS[2], Facades<PlayerDataFacade>.Instance.getWeaponCategories(true));
 			Assert.Equal(points + ScreenManagerUpgradeScreen.POINTS_FOR_MULTI_PACK, Facades<PlayerDataFacade>.Instance.getCurrency());
 		}
 	}
@@ -230,12 +232,17 @@ public class MenuScreenTests
 			bool signedIn = false;
 			Facades<BrainUserAccountFacade>.Instance.SignIn(() => signedIn = true, null);
 			RunUntil(() => signedIn);
-			ScreenTestKit.MakeQuestionPopUp();
+			GUIEd_Object popUpText = ScreenTestKit.MakeQuestionPopUp().GetComponent<GUIEd_Screen>().GetGUIObject("contentPanel/labelOnly/Label");
 			ScreenManagerEnterCodeScreen screen = ScreenTestKit.MakeScreen<ScreenManagerEnterCodeScreen>("EnterCodeScreen",
 				"contentPanel/codePanelBG/codeEntryBG/inputTextArea/InputTextField/Text", "titleBar/PointsLabel", "titleBar/TitleLabel");
 			ScreenTestKit.Show("EnterCodeScreen");
-			FrameDriver.Step(0.05f, new FrameInput { inputString = "heropoints 500" });
+			FrameDriver.Step(0.05f, new FrameInput { inputString = "nosuchcode" });
+			ScreenTestKit.Press(screen, "OnSubmit");
+			RunUntil(() => popUpText.textid == Facades<LocalisationFacade>.Instance.GetStringOrEmpty("QuestionPopUp/RedeemCodeFailBody"));
+			Assert.Equal(0, Facades<PlayerDataFacade>.Instance.getCurrency());
 
+			ScreenTestKit.Show("EnterCodeScreen");
+			FrameDriver.Step(0.05f, new FrameInput { inputString = new string('\b', 10) + "heropoints 500" });
 			ScreenTestKit.Press(screen, "OnSubmit");
 			RunUntil(() => Facades<PlayerDataFacade>.Instance.getCurrency() == 500);
 			Assert.Equal("500", screen.transform.Find("titleBar/PointsLabel").GetComponent<GUIEd_Object>().textid);

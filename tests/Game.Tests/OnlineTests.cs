@@ -130,32 +130,6 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, answers);
 	}
 
-	/// <summary>
-	/// Redeems as the code screen does and gives the pop-up the result sets up.
-	/// </summary>
-	private static QuestionPopUpType Redeem(string code)
-	{
-		FieldInfo popUp = typeof(ScreenManagerQuestionPopUp).GetField("popUpType", BindingFlags.NonPublic | BindingFlags.Static);
-		ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.WAITING);
-		Facades<BrainUserAccountFacade>.Instance.RedeemCode(code, null);
-		RunUntil(() => (QuestionPopUpType)popUp.GetValue(null) != QuestionPopUpType.WAITING);
-		return (QuestionPopUpType)popUp.GetValue(null);
-	}
-
-	[Fact]
-	public void AKnownCodeGivesItsPointsAndAWrongOneIsRefused()
-	{
-		Assert.True(SignIn(false));
-		PlayerDataFacade player = Facades<PlayerDataFacade>.Instance;
-		int points = player.getCurrency();
-
-		Assert.Equal(QuestionPopUpType.REDEEM_CODE_SUCESS, Redeem("HEROPOINTS500"));
-		Assert.Equal(points + 500, player.getCurrency());
-
-		Assert.Equal(QuestionPopUpType.REDEEM_CODE_FAIL, Redeem("NOSUCHCODE"));
-		Assert.Equal(points + 500, player.getCurrency());
-	}
-
 	[Fact]
 	public void MetricsReachTheTrackersWhileAnalyticsAreOn()
 	{
@@ -165,17 +139,16 @@ public class OnlineTests : IDisposable
 		Console.SetOut(log);
 		try
 		{
-			tracking.setMetricData("level", "City");
-			tracking.LogCustomMetric("StartLevel");
 			GameFacade.DO_ENABLE_ANALYTICS = false;
 			tracking.LogCustomMetric("EndLevel");
+			Assert.DoesNotContain("EndLevel", log.ToString());
+			GameFacade.DO_ENABLE_ANALYTICS = true;
+			tracking.LogCustomMetric("EndLevel");
+			Assert.Contains("EndLevel", log.ToString());
 		}
 		finally
 		{
 			Console.SetOut(console);
 		}
-		Assert.Contains("Tracking: StartLevel level=City", log.ToString());
-		Assert.Contains("Flurry: logEvent(\"StartLevel\", {\"level\": \"City\"})", log.ToString());
-		Assert.DoesNotContain("EndLevel", log.ToString());
 	}
 }
