@@ -100,6 +100,16 @@ public partial class GUIDragger : Neuron
 	{
 		_initialised = true;
 	}
+	
+	/// <summary>
+	/// How far the dragee can move inside its container, in pixels on each axis.
+	/// </summary>
+	void GetDragBounds(out Vector2 dragBounds)
+	{
+		Rect container = _container.screenBounds;
+		Rect dragee = _dragee.screenBounds;
+		dragBounds = new Vector2(container.width - dragee.width, container.height - dragee.height);
+	}
 	#endregion
 	
 	#region Update
@@ -164,16 +174,6 @@ public partial class GUIDragger : Neuron
 		_drageeBounds.width = _container.screenBounds.width * Mathf.Clamp01(ratio);
 	}
 	#endregion
-	
-	/// <summary>
-	/// How far the dragee can move inside its container, in pixels on each axis.
-	/// </summary>
-	void GetDragBounds(out Vector2 dragBounds)
-	{
-		Rect container = _container.screenBounds;
-		Rect dragee = _dragee.screenBounds;
-		dragBounds = new Vector2(container.width - dragee.width, container.height - dragee.height);
-	}
 	
 	#region Input
 	void ProcessInput(Rect? bounds)
