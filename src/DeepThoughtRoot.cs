@@ -79,13 +79,10 @@ public sealed class DeepThoughtRoot : NeuronEx {
     
     private void SendRelays(DeepThought.Neuron relayRoot, DeepThought.Neuron message) {
         if (relayRoot == null) return;
-        // The relay list is rebuilt only when the child count changes. A swap that leaves the
-        // count the same keeps the old list.
-        if (this._relays.Count != relayRoot.numChildren) {
-            this._relays.Clear();
+        // The tick and lateTick lists share this cache, so it is rebuilt from the list being sent.
+        this._relays.Clear();
 
-            relayRoot.getChildren(RELAY_STRING, this._relays);
-        }
+        relayRoot.getChildren(RELAY_STRING, this._relays);
         if (relayRoot.numChildren != lastRelayCount) {
             lastRelayCount = relayRoot.numChildren;
         }

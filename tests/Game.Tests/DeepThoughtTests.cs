@@ -125,11 +125,17 @@ public class DeepThoughtTests
 		a.addChild("relay", Neuron.TICK_STRING);
 		Recorder b = new Recorder(root, "b", log);
 		b.addChild("relay", Neuron.TICK_STRING);
+		Recorder c = new Recorder(root, "c", log);
+		c.addChild("relay", "lateTick");
+		Recorder d = new Recorder(root, "d", log);
+		d.addChild("relay", "lateTick");
 
 		root.Initialise(null);
 		log.Clear();
 		root.Update();
-		Assert.Equal(new[] { "b:tick", "a:tick" }, log);
+		root.LateUpdate();
+		Assert.Equal(new[] { "b:tick", "a:tick", "d:lateTick", "c:lateTick" }, log);
+		log.Clear();
 
 		a.kill();
 		root.Update();
