@@ -412,7 +412,7 @@ public class UserAccountFacade : Neuron
 
         // The URL is reset so that one from an earlier call is never reused.
         _rateUrlVal = string.Empty;
-        Neuron rateUrl = null;
+        Neuron rateUrl = tryGetChild("rateUrl");
         if(rateUrl != null)
         {
             rateUrl.GetRefValue(out _rateUrlVal);

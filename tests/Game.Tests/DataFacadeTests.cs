@@ -57,6 +57,20 @@ public class DataFacadeTests
 	}
 
 	[Fact]
+	public void RateAppAsksWithTheStoreAddressAndAcceptingCountsAsRated()
+	{
+		File.Delete(PrefsFile);
+		BuildRoot();
+		new GameObject("ExternalMessageHandler").AddComponent<ExternalMessageHandler>();
+		UserAccountFacade account = Facades<UserAccountFacade>.Instance;
+		account.add("<rateUrl value='page'><page value='http://127.0.0.1/rate'/></rateUrl>");
+
+		account.RateApp("Other.RateThisGameTitle", "Other.RateThisGame", "Lure.OK", "Other.Cancel", UserAccountFacade.RateAppType.ShowNow);
+		FrameDriver.SendMessageToObject("ExternalMessageHandler", "OnAlertAccepted", string.Empty);
+		Assert.Equal("true", SaveDataFacade.GetLocalSaveData("userAccountRateApp", "userHasRated"));
+	}
+
+	[Fact]
 	public void CurrencyIsSpentButNeverOverspent()
 	{
 		BuildRoot();
