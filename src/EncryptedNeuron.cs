@@ -16,8 +16,6 @@ public class EncryptedNeuron : DeepThought.Neuron
         rijndael = new RijndaelManaged();
 
         merge("<Neuron><Neuron name=\"data\" value=\"\" /></Neuron>");
-        // The data value starts as "", and an empty string makes encryptStringToBytes_AES throw
-        // ArgumentNullException.
         encrypted = encryptStringToBytes_AES(getNeuron("data").getValue().getText(),rijndael.Key, rijndael.IV);
         getNeuron("data").getValue().setText(string.Empty);
         getNeuron("data").message("<Neuron name=\"setAlive\" alive=\"false\" />");
@@ -33,9 +31,7 @@ public class EncryptedNeuron : DeepThought.Neuron
         }
         else if (messageItem.getName() == "getData")
         {
-            // The plaintext goes into the XML unescaped, so quotes or angle brackets in it change
-            // the markup.
-            resultItem.merge("<Neuron><Neuron name=\"data\" value=\"" + decryptStringFromBytes_AES(encrypted,rijndael.Key, rijndael.IV) + "\" /></Neuron>");
+            resultItem.merge("<Neuron><Neuron name=\"data\" value=\"" + System.Security.SecurityElement.Escape(decryptStringFromBytes_AES(encrypted,rijndael.Key, rijndael.IV)) + "\" /></Neuron>");
         }
     }
 
@@ -52,7 +48,7 @@ public class EncryptedNeuron : DeepThought.Neuron
     static byte[] encryptStringToBytes_AES(string plainText, byte[] Key, byte[] IV)
     {
         // Check arguments.
-        if (plainText == null || plainText.Length <= 0)
+        if (plainText == null)
             throw new System.ArgumentNullException("plainText");
         if (Key == null || Key.Length <= 0)
             throw new System.ArgumentNullException("Key");

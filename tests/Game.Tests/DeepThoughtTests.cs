@@ -179,6 +179,19 @@ public class DeepThoughtTests
 	}
 
 	[Fact]
+	public void EncryptedNeuronStartsEmptyAndHandsBackTextWithMarkupCharacters()
+	{
+		Bind();
+		EncryptedNeuron secret = Neuron.generate("<DeepThoughtRoot><EncryptedNeuron name='secret'/></DeepThoughtRoot>").getChild("secret") as EncryptedNeuron;
+		Assert.Equal(string.Empty, secret.getData());
+
+		secret.setData("a \"b\" <c> & d");
+		Neuron result = new Neuron(null);
+		secret.onMessage(Neuron.generate("<getData/>"), result);
+		Assert.Equal("a \"b\" <c> & d", result.getText("data"));
+	}
+
+	[Fact]
 	public void MergeAddsMissingNodesAndKeepsValues()
 	{
 		Neuron target = Neuron.generate("<Neuron><keep value='old'/><empty value=''/></Neuron>");
