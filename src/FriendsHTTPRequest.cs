@@ -109,10 +109,9 @@ public class FriendsHTTPRequest : MonoBehaviour, IUrlRequest {
         }
         catch (Exception e) {
             raiseError(e.Message + " While creating URL/WWWForm.");
+            yield break;
         }
 
-		// If creation threw, currentDownload can be null and the code below fails after the error
-		// was already raised.
 		yield return currentDownload;
         
         string returnText = currentDownload.text;
@@ -134,9 +133,7 @@ public class FriendsHTTPRequest : MonoBehaviour, IUrlRequest {
         }
         
         
-        // Only completion is checked, so an HTTP error with a finished download is still reported
-        // as success.
-        if (currentDownload.isDone) {
+        if (string.IsNullOrEmpty(currentDownload.error)) {
             raiseSuccess(returnText);
         } else {
 			raiseError("CurrentDownload error - " + currentDownload.error);
@@ -171,8 +168,8 @@ public class FriendsHTTPRequest : MonoBehaviour, IUrlRequest {
                 ResponseText = returnText;
             }
             else{
-                // A decryption failure is passed on as the response text of a success event.
-                ResponseText = anException.Message + " While attempting to decrypt [" + text + "].";
+                raiseError(anException.Message + " While attempting to decrypt [" + text + "].");
+                return;
             }
         }
 		else
