@@ -121,8 +121,8 @@ public class UnityUrlRequest : MonoBehaviour, IUrlRequest {
     {
         currentDownload = null;
 
-        // Form calls without parameters go out as GET; body calls are not sent, so no callback
-        // follows.
+        // Form calls without parameters go out as GET; body calls and unknown conventions are not
+        // sent and fail at once.
         if (_call == "url" || (_call == "form" && UrlParams.Count == 0))
         {
             ExternalMessageHandler.Instance.AndroidHttpGet(this);
@@ -134,10 +134,12 @@ public class UnityUrlRequest : MonoBehaviour, IUrlRequest {
         else if (_call == "body")
         {
             Debug.LogError("Calls of body convention are not yet supported for Android within this code");
+            raiseError("Calls of body convention are not supported");
         }
         else
         {
             Debug.Log("Unknown calling convention: " + _call);
+            raiseError("Unknown calling convention: " + _call);
         }
         
         // The bridge calls never set currentDownload, so this runs only if it was set elsewhere.
