@@ -236,8 +236,7 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour {
         
         Debug.Log("Building DeepThought heirachy. FrameCount [" + Time.frameCount + "]. Time [" + Time.realtimeSinceStartup + "]");
         
-        // Yielding null on failure only waits one frame. Loading then carries on with a null
-        // _rootNode, and _rootNode.Initialise throws further down.
+        // A tree that fails to build ends the load here.
         var doAbortLoad = false;
         
         try {
@@ -254,7 +253,7 @@ public sealed class DeepThoughtBehaviour : MonoBehaviour {
         Debug.Log("DeepThought heirachy building complete. FrameCount [" + Time.frameCount + "]. Time [" + Time.realtimeSinceStartup + "]");
         
         if (doAbortLoad) {
-            yield return null;
+            yield break;
         }
         
         yield return new WaitForEndOfFrame();
