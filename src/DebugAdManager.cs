@@ -43,7 +43,7 @@ public class DebugAdManager : AdManager {
 	}
 
 	void LogWarning(string log) {
-		if( logInRelease || ! Debug.isDebugBuild  ) {
+		if( logInRelease || Debug.isDebugBuild ) {
 			Debug.LogWarning( log );
 		}
 	}
