@@ -91,7 +91,7 @@ public class SendSignalsOnAwakeCheckPlatform : MonoBehaviour
 		{
 			// Hides the loading bar so only the black screen and message remain.
 			LoadingBarGUITexture.doShowBar = false;
-			blackTexture = new Texture2D(1,1);
+			if (blackTexture == null) blackTexture = new Texture2D(1,1);
 			blackTexture.SetPixel(0,0,Color.black);
 			blackTexture.Apply();
 			
@@ -161,7 +161,7 @@ public class SendSignalsOnAwakeCheckPlatform : MonoBehaviour
 		GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),blackTexture);
 		
 		float x = labelSize.x * (Screen.width / expectedScreenSize.x);
-		float y = labelSize.y * (Screen.width / expectedScreenSize.y);
+		float y = labelSize.y * (Screen.height / expectedScreenSize.y);
 		Rect labelRect = new Rect((Screen.width - x) * 0.5f,(Screen.height - y) * 0.5f,x,y);
 		GUI.color = Color.white;
 		GUI.Label(labelRect,textToDisplay,failStyle);
