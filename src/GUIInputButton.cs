@@ -727,57 +727,76 @@ public class GUIInputButton : NeuronEx {
 		internal void Trigger(InteractionType interactionType)
 		{
             // All five visuals are hidden and then the one matching the event is shown;
-            // ProcessInput never passes None.
-            SetStateVis(_button._editorObject.onPressState, false);
-            SetStateVis(_button._editorObject.onReleaseState, false);
-            SetStateVis(_button._editorObject.onHeldState, false);
-            SetStateVis(_button._editorObject.onOverState, false);
-            SetStateVis(_button._editorObject.onLeaveState, false);
+            // ProcessInput never passes None. A button without an editor object has no visuals
+            // or signals, and only sends its synapses.
+            if (_button._editorObject != null)
+            {
+                SetStateVis(_button._editorObject.onPressState, false);
+                SetStateVis(_button._editorObject.onReleaseState, false);
+                SetStateVis(_button._editorObject.onHeldState, false);
+                SetStateVis(_button._editorObject.onOverState, false);
+                SetStateVis(_button._editorObject.onLeaveState, false);
+            }
 			switch (interactionType)
 			{
 				case InteractionType.None:
 				break;
 				case InteractionType.Press:
-                    SetStateVis(_button._editorObject.onPressState, true);
+                    if (_button._editorObject != null)
+                    {
+                        SetStateVis(_button._editorObject.onPressState, true);
+                    }
 					Send(_onPress);
 
-                    if (_button._editorObject.onPressSignals != null)
+                    if (_button._editorObject != null && _button._editorObject.onPressSignals != null)
                     {
                         _button._editorObject.onPressSignals.SendSignals(_button._editorObject);
                     }
 				break;
 				case InteractionType.Release:
-                    SetStateVis(_button._editorObject.onReleaseState, true);
+                    if (_button._editorObject != null)
+                    {
+                        SetStateVis(_button._editorObject.onReleaseState, true);
+                    }
 					Send(_onRelease);
 
-                    if (_button._editorObject.onReleaseSignals != null)
+                    if (_button._editorObject != null && _button._editorObject.onReleaseSignals != null)
                     {
                         _button._editorObject.onReleaseSignals.SendSignals(_button._editorObject);
                     }
 				break;
 				case InteractionType.Held:					
-                    SetStateVis(_button._editorObject.onHeldState, true);
+                    if (_button._editorObject != null)
+                    {
+                        SetStateVis(_button._editorObject.onHeldState, true);
+                    }
 					Send(_onHeld);
 
-                    if (_button._editorObject.onHeldSignals != null)
+                    if (_button._editorObject != null && _button._editorObject.onHeldSignals != null)
                     {
                         _button._editorObject.onHeldSignals.SendSignals(_button._editorObject);
                     }
 				break;
 				case InteractionType.Over:
-                    SetStateVis(_button._editorObject.onOverState, true);
+                    if (_button._editorObject != null)
+                    {
+                        SetStateVis(_button._editorObject.onOverState, true);
+                    }
 					Send(_onOver);
 
-                    if (_button._editorObject.onOverSignals != null)
+                    if (_button._editorObject != null && _button._editorObject.onOverSignals != null)
                     {
                         _button._editorObject.onOverSignals.SendSignals(_button._editorObject);
                     }
 				break;
 				case InteractionType.Leave:
-                    SetStateVis(_button._editorObject.onLeaveState, true);
+                    if (_button._editorObject != null)
+                    {
+                        SetStateVis(_button._editorObject.onLeaveState, true);
+                    }
 					Send(_onLeave);
 
-                    if (_button._editorObject.onLeaveSignals != null)
+                    if (_button._editorObject != null && _button._editorObject.onLeaveSignals != null)
                     {
                         _button._editorObject.onLeaveSignals.SendSignals(_button._editorObject);
                     }

@@ -146,6 +146,36 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void ButtonBuiltFromMarkupSendsItsPressEvents()
+	{
+		GUILayoutFacade layout = StartGui();
+		GUIEd_Screen screen = MakeScreen("Menu");
+		ScreenHandlers handlers = screen.gameObject.AddComponent<ScreenHandlers>();
+		FrameDriver.Step(0.02f);
+		GUIScreenDock dock = layout.GetDock("Menu");
+		dock.add("<uiobj name=\"Play\"><button name=\"button\" relay=\"tick\"><Synapse name=\"onPress\">"
+			+ "<connection value=\"/GUILayoutFacade\"><sendMessageToScreen screen=\"Menu\" unityMessage=\"OnPlayPressed\"/></connection>"
+			+ "</Synapse></button></uiobj>").message(Extensions.CreateMessage("initialise", "down"));
+		dock.active = true;
+
+		FrameInput press = new FrameInput();
+		press.mousePosition = new Vector3(50, layout.ScreenHeight - 50, 0);
+		press.mouseDown = true;
+		// Off, so no button an earlier test left claimed blocks this one.
+		GUIInputButton.UIOneButtonMode = false;
+		try
+		{
+			FrameDriver.Step(0.02f, press);
+		}
+		finally
+		{
+			GUIInputButton.UIOneButtonMode = true;
+		}
+
+		Assert.Equal(1, handlers.plays);
+	}
+
+	[Fact]
 	public void TextIdResolvesUnderTheScreensLocalisationRootOrShowsAsWritten()
 	{
 		StartGui();
