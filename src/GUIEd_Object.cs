@@ -838,7 +838,7 @@ public class GUIEd_Object : MonoBehaviour
 	{
 		// This is the GUIEd_Object on the transform's parent, or null at the root of the
 		// hierarchy.
-		get { return transform.parent.GetComponent<GUIEd_Object>(); }
+		get { return transform.parent == null ? null : transform.parent.GetComponent<GUIEd_Object>(); }
 	}
 	
 

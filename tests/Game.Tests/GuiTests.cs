@@ -176,6 +176,19 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void ObjectAtTheRootSizesAgainstTheScreen()
+	{
+		GUILayoutFacade layout = StartGui();
+		GUIEd_Object loose = new GameObject("Loose").AddComponent<GUIEd_Object>();
+		loose.widthunit = MeasurementUnit.Percent;
+		loose.width = 0.5f;
+
+		loose.Refresh(null, layout.getChild("root"));
+
+		Assert.Equal(Screen.width * 0.5f, loose._object.screenBounds.width);
+	}
+
+	[Fact]
 	public void TextIdResolvesUnderTheScreensLocalisationRootOrShowsAsWritten()
 	{
 		StartGui();
