@@ -671,8 +671,10 @@ public class GUIEd_Object : MonoBehaviour
 	{
 		switch(interactionType)
 		{
-		// Press and Over both play the over animation.
 		case "Press":
+			StartAnimation(_onPressAnimation, StartAnimationType.CrossFade);
+			break;
+
 		case "Over":
 			StartAnimation(_onOverAnimation, StartAnimationType.CrossFade);
 			break;

@@ -189,6 +189,26 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void PressPlaysThePressAnimation()
+	{
+		GUILayoutFacade layout = StartGui();
+		GUIEd_Screen screen = MakeScreen("Menu");
+		GUIEd_Object button = AddObject(screen.gameObject, "PlayButton", 100, 50);
+		button.onPressAnimation = new AnimationClip();
+		button.onPressAnimation.name = "Push";
+		button.onPressAnimation.length = 1;
+		FrameDriver.Step(0.02f);
+		layout.GetDock("Menu").active = true;
+
+		FrameInput press = new FrameInput();
+		press.mousePosition = new Vector3(50, layout.ScreenHeight - 25, 0);
+		press.mouseDown = true;
+		FrameDriver.Step(0.02f, press);
+
+		Assert.True(button.OnGetAnimPlaying());
+	}
+
+	[Fact]
 	public void TextIdResolvesUnderTheScreensLocalisationRootOrShowsAsWritten()
 	{
 		StartGui();
