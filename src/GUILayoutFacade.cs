@@ -416,7 +416,7 @@ public class GUILayoutFacade : Neuron {
                         frontDock.active = false;
                         if(exceptionScreens.Contains(frontDock.getName()) == false)
                         {
-                            killDock(previousDock);
+                            killDock(frontDock);
                         }
                         else
                         {

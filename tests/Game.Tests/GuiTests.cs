@@ -209,6 +209,32 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void LowMemorySoloLocationFreesEveryOtherDock()
+	{
+		GUILayoutFacade layout = StartGui();
+		GUIEd_Screen intro = MakeScreen("IntroMenu");
+		GUIEd_Screen options = MakeScreen("Options");
+		GUIEd_Screen levels = MakeScreen("LevelSelect");
+		levels.solo = true;
+		FrameDriver.Step(0.02f);
+		layout.GetDock("IntroMenu").active = true;
+
+		GameFacade.IS_LOW_MEMORY_MODE = true;
+		try
+		{
+			layout.message("<onLocationChange><currentLocation value=\"LevelSelect\"/><previousLocation value=\"IntroMenu\"/><link value=\"Play\"/></onLocationChange>");
+		}
+		finally
+		{
+			GameFacade.IS_LOW_MEMORY_MODE = false;
+		}
+
+		Assert.False(intro._object.Alive);
+		Assert.False(options._object.Alive);
+		Assert.True(levels._object.active);
+	}
+
+	[Fact]
 	public void TextIdResolvesUnderTheScreensLocalisationRootOrShowsAsWritten()
 	{
 		StartGui();
