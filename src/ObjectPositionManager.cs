@@ -124,9 +124,9 @@ public class ObjectPositionManager
 			
 			// Records the world position before the move so the handled object can be shifted by
 			// the same world delta.
-			Vector3 returnVector = position.position + offset;
+			Vector3 returnVector = position.position;
 		
-			position.localPosition = Vector3.Lerp (selfMoveStartPos + offset, selfMoveTargetPos + offset, EaseFunc_FAST_IN_SLOW_OUT(t));
+			position.localPosition = Vector3.Lerp (selfMoveStartPos, selfMoveTargetPos, EaseFunc_FAST_IN_SLOW_OUT(t));
 				
 			returnVector = position.position - returnVector;
 			

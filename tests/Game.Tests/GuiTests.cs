@@ -235,6 +235,28 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void SlotGlideEndsAtItsTargetWithTheObjectKeepingItsOffset()
+	{
+		FrameDriver.Reset();
+		GameObject slot = new GameObject("Slot");
+		GameObject hero = new GameObject("Hero");
+		hero.AddComponent<ObjectPositionOffset>().offset = new Vector3(0, 1, 0);
+		hero.transform.position = new Vector3(0, 1, 0);
+		ObjectPositionManager slotManager = new ObjectPositionManager(slot.transform);
+		slotManager.manageNewGameObject(hero);
+
+		slotManager.moveToNewLocalPosition(new Vector3(4, 0, 0), 0.3f);
+		for (int i = 0; i < 10; i++)
+		{
+			FrameDriver.Step(0.05f);
+			slotManager.update();
+		}
+
+		Assert.True(Vector3.Distance(new Vector3(4, 0, 0), slot.transform.localPosition) < 0.001f);
+		Assert.True(Vector3.Distance(new Vector3(4, 1, 0), hero.transform.position) < 0.001f);
+	}
+
+	[Fact]
 	public void TextIdResolvesUnderTheScreensLocalisationRootOrShowsAsWritten()
 	{
 		StartGui();
