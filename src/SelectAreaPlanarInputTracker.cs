@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Turns mouse or touch input inside a rect into either a swipe callback or a continuous drag
-/// ratio.
+/// ratio. The rect is in the input's screen coordinates, with y counted up from the bottom.
 /// </summary>
 public class SelectAreaPlanarInputTracker {
 
@@ -20,7 +20,7 @@ public class SelectAreaPlanarInputTracker {
 	private Vector2 previousTouchPos;
 	private Vector2 touchStartPos, mouseStartPos;
 	private float fingerTouchStartTime, mousePressStartTime;
-	private int touchTracked;
+	private int touchTracked = -1;
 
 	public SelectAreaPlanarInputTracker() {
 	}
@@ -45,21 +45,19 @@ public class SelectAreaPlanarInputTracker {
 			if (!wasMouseDown) {
 				wasMouseDown = true;
 				mousePressStartTime = Time.realtimeSinceStartup;
-				// The mouse start is stored with y flipped, but the Contains test above uses the
-				// raw mousePosition.
-				mouseStartPos = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+				mouseStartPos = Input.mousePosition;
 				return Vector2.zero;
 			}
 			if (Time.realtimeSinceStartup - mousePressStartTime < SWIPE_TIME)
 				return Vector2.zero;
 
-			return ratioByRect(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y), mouseStartPos, screenRectToTrackIn);
+			return ratioByRect(Input.mousePosition, mouseStartPos, screenRectToTrackIn);
 		}
 
 		// Reached on release or when the pointer leaves the rect. A swipe fires only if the press
 		// was shorter than SWIPE_TIME.
 		if (wasMouseDown && Time.realtimeSinceStartup - mousePressStartTime < SWIPE_TIME)
-			inputSwipe((new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) - mouseStartPos).normalized);
+			inputSwipe(((Vector2)Input.mousePosition - mouseStartPos).normalized);
 
 		wasMouseDown = false;
 		return Vector2.zero;
