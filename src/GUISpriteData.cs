@@ -59,9 +59,6 @@ public class GUIFontSpriteData
 		_break				= 0;
 	}
 	
-	/// <summary>
-	/// Y offset is accepted but never stored here, so _yOffset stays 0 until set directly.
-	/// </summary>
 	public GUIFontSpriteData(short charId, ushort charWidth, Rect quadCoOrds, Rect uvCoOrds, Vector2 worldCoOrds, byte channelNum, int charNum=0, int lineNum=0, byte pageNum=0, byte yOffset = 0)
 	{
 		_charNumber = charNum;
@@ -69,6 +66,8 @@ public class GUIFontSpriteData
 		
 		_pageNumber 		= pageNum;
 		_channelNumber 		= channelNum;
+		
+		_yOffset			= yOffset;
 		
 		_uvCoOrds		= uvCoOrds;
 		_quadCoOrds		= quadCoOrds;
