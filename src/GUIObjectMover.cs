@@ -156,7 +156,7 @@ public class GUIObjectMover
 		this.moveTime = moveTime;
 		isResizing = true;
 
-		startSize = new Vector2 (guiObject.bounds.width, guiObject.bounds.height);
+		startSize = new Vector2 (guiObject.screenBounds.width, guiObject.screenBounds.height);
 		endSize = newSize;
 	}
 
