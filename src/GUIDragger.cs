@@ -19,8 +19,8 @@ public partial class GUIDragger : Neuron
 	#region Constants
 	private const int MOUSE_NONE = -1;
 	private const int MOUSE_LEFT = 0;
-	private const int MOUSE_MIDDLE = 1;
-	private const int MOUSE_RIGHT = 2;
+	private const int MOUSE_MIDDLE = 2;
+	private const int MOUSE_RIGHT = 1;
 	#endregion
 	
 	#region Members

@@ -40,8 +40,8 @@ public class GUIInputButton : NeuronEx {
 	#region Constants
 	const int MOUSE_NONE = -1;
 	const int MOUSE_LEFT = 0;
-	const int MOUSE_MIDDLE = 1;
-	const int MOUSE_RIGHT = 2;
+	const int MOUSE_MIDDLE = 2;
+	const int MOUSE_RIGHT = 1;
 	const string DRAG_ON_HELD_STRING = "dragOnHeld";
 	const string LEAVE_ON_DRAG_STRING = "leaveOnDrag";
 	public const string INSIDE_CLIPPING_AREA_STRING = "insideClippingArea";	
