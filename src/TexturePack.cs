@@ -109,14 +109,15 @@ public class TexturePack : MonoBehaviour
             string key = subs[0].Trim();
             string sub = subs[1].Trim();
 
-            // Coordinates are split on single spaces. Fewer than four parts throw, and a repeated
-            // key makes Add throw.
+            // Coordinates are split on single spaces. Fewer than four parts reject the line, and a
+            // repeated key makes Add throw.
             string[] coords = sub.Split(new[] { ' ' });
             float x;
             float y;
             float w;
             float h;
             if (
+                coords.Length < 4 ||
                 !float.TryParse(coords[0], out x) ||
                 !float.TryParse(coords[1], out y) ||
                 !float.TryParse(coords[2], out w) ||
