@@ -16,13 +16,13 @@ public class ExpendableItemButton
 
 	public ExpendableItemButton (GUIEd_Object buttonObj)
 	{
-		buttonObject = buttonObj._object;
 		if (buttonObj == null) {
 			if (Debug.isDebugBuild) {
-				Debug.LogWarning ("Button neuron [" + buttonObj.name + "] was not a GUIObject.");
+				Debug.LogWarning ("Button neuron was not a GUIObject.");
 			}
 			return;
 		}
+		buttonObject = buttonObj._object;
 
 		quantityLabelTextObj = buttonObj.GetGUIObject ("QuantityLabel");
 		quantityLabelObject = quantityLabelTextObj._object;
