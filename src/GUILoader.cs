@@ -29,7 +29,7 @@ public class GUILoader : XMLLoader {
         if (_root == null) {
             // If no ui object, then cannot add
             Debug.LogWarning("Could not add loaded GUI. Root node must be a ui object");
-            Clear();
+            child.kill();
             return;
         }
         if (parent is IGUIObject) {
