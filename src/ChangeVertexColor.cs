@@ -1,6 +1,7 @@
 using UnityEngine;
 /// <summary>
-/// Paints every vertex one colour. The inited flag limits the work to the first Apply call.
+/// Paints every vertex one colour. The inited flag limits the work to the first Apply call;
+/// forceApply paints again.
 /// </summary>
 public class ChangeVertexColor : MonoBehaviour {
 
@@ -19,6 +20,7 @@ public class ChangeVertexColor : MonoBehaviour {
         if (forceApply)
         {
             forceApply = false;
+            inited = false;
             Apply();
         }
     }
