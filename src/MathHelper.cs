@@ -20,21 +20,27 @@ public class MathHelper {
 		}
 		Vector3 circleCenter = GetCircleCenter(originPosition, originRotation, destinationPosition);
 		float arcAngle = Vector3.Angle(originPosition - circleCenter, destinationPosition - circleCenter);
+		// A destination behind the heading is reached over the longer arc.
+		if (Vector3.Dot(originRotation * Vector3.forward, destinationPosition - originPosition) < 0) {
+			arcAngle = 360 - arcAngle;
+		}
 		return 2 * Mathf.PI * radius * arcAngle / 360.0f;
 	}
 
 	public static Vector3 GetCircleCenter(Vector3 originPosition, Quaternion originRotation, Vector3 destinationPosition) {
 		float radius = GetCircleRadius(originPosition, originRotation, destinationPosition);
+		// The centre lies on the side the destination turns to: right for a positive angle about up.
 		// Mathf.Sign(0) is 1, so a destination dead ahead uses the positive side.
 		float sign = Mathf.Sign(GetAngle(originRotation * Vector3.forward, destinationPosition - originPosition, originRotation * Vector3.up));
-		Vector3 circleCenter = originPosition + originRotation * Vector3.left * sign * radius;
+		Vector3 circleCenter = originPosition + originRotation * Vector3.right * sign * radius;
 		return circleCenter;
 	}
 
 	public static float GetCircleRadius(Vector3 originPosition, Quaternion originRotation, Vector3 destinationPosition) {
-		// Example: distance 10 at 45 degrees gives 10; at 90 degrees cos is 0 and the radius is 0.
+		// The circle touches the heading at the origin and passes through the destination, so the
+		// chord is twice the radius times the sine: distance 10 at 30 degrees gives 10, at 90 degrees 5.
 		float angle = (Mathf.Deg2Rad) * Vector3.Angle(originRotation * Vector3.forward, destinationPosition - originPosition);
-		return Mathf.Abs(Vector3.Distance(originPosition, destinationPosition) * Mathf.Cos(angle) / Mathf.Sin(angle));
+		return Mathf.Abs(Vector3.Distance(originPosition, destinationPosition) / (2 * Mathf.Sin(angle)));
 	}
 
 	public static float GetCircleRadius(float maxSpeed, float grip, float gravity) {

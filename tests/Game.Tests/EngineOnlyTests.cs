@@ -107,8 +107,8 @@ public class EngineOnlyTests
 		Vector3 ahead = new Vector3(0f, 0f, 10f);
 		Assert.True(float.IsPositiveInfinity(MathHelper.GetArcDistance(Vector3.zero, Quaternion.identity, ahead)));
 		Assert.Equal(Mathf.Sqrt(10000f * 10f), MathHelper.GetMaxSpeed(Vector3.zero, Quaternion.identity, ahead, 5f, 1f, 2f, 10f), 2);
-		// A point straight beside needs a turn on the spot: the speed floor applies.
-		Assert.Equal(1f, MathHelper.GetMaxSpeed(Vector3.zero, Quaternion.identity, new Vector3(10f, 0f, 0f), 5f, 1f, 2f, 10f));
+		// A point 10 straight beside is half a circle of radius 5, whose grip limit is sqrt(5 * 1 * 10).
+		Assert.Equal(Mathf.Sqrt(50f), MathHelper.GetMaxSpeed(Vector3.zero, Quaternion.identity, new Vector3(10f, 0f, 0f), 5f, 1f, 2f, 10f), 3);
 	}
 
 	[Fact]

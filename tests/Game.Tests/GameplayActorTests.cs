@@ -138,4 +138,18 @@ public class GameplayActorTests
 		Assert.True(offIce.transform.position.z > 0.5f);
 		Assert.True(onIce.transform.position.z > 5 * offIce.transform.position.z);
 	}
+
+	[Fact]
+	public void TurningCircleTouchesTheHeadingAndTurnsTowardsTheDestination()
+	{
+		// Heading along z, a destination ahead and to the right is a quarter circle of radius 1 centred 1 to the right.
+		Vector3 aheadRight = new Vector3(1, 0, 1);
+		Assert.True(Vector3.Distance(new Vector3(1, 0, 0), MathHelper.GetCircleCenter(Vector3.zero, Quaternion.identity, aheadRight)) < 0.001f);
+		Assert.Equal(0.5f * Mathf.PI, MathHelper.GetArcDistance(Vector3.zero, Quaternion.identity, aheadRight), 3);
+
+		// Behind and to the left is three quarters of a circle centred 1 to the left.
+		Vector3 behindLeft = new Vector3(-1, 0, -1);
+		Assert.True(Vector3.Distance(new Vector3(-1, 0, 0), MathHelper.GetCircleCenter(Vector3.zero, Quaternion.identity, behindLeft)) < 0.001f);
+		Assert.Equal(1.5f * Mathf.PI, MathHelper.GetArcDistance(Vector3.zero, Quaternion.identity, behindLeft), 3);
+	}
 }
