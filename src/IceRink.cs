@@ -202,7 +202,13 @@ public class IceRink : MonoBehaviour {
         }
 
         for (int i = entriesToRemove.Count - 1; i >= 0; i--) {
-            onObjectLeftIceRink(_objectsOnIceRink[entriesToRemove[i]].actorScript.gameObject);
+            var record = _objectsOnIceRink[entriesToRemove[i]];
+            // A destroyed actor has no game object to hand over, so its entry is dropped directly.
+            if (record == null || record.actorScript == null) {
+                _objectsOnIceRink.Remove(entriesToRemove[i]);
+                continue;
+            }
+            onObjectLeftIceRink(record.actorScript.gameObject);
         }
 
         // Each pair is visited twice, once from each side, so two close actors get the push and
