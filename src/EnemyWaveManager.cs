@@ -224,7 +224,8 @@ public class EnemyWaveManager : WaveManager {
 		// reset clears the flag.
 		if ( isOnFinalWave && !hasSpawnedBoss && numUnspawned <= 0 ) {
 			// WHERE WE SPAWN THE BOSS DEPENDING ON LEVEL
-            int currentLevelNumber = Facades<GameFacade>.Instance.getCurrentLevelNumber();
+			// Without a GameFacade the level is unknown and no boss is spawned.
+            int currentLevelNumber = Facades<GameFacade>.Instance == null ? 0 : Facades<GameFacade>.Instance.getCurrentLevelNumber();
 
 			switch (currentLevelNumber) {
 			case 1:
@@ -347,6 +348,9 @@ public class EnemyWaveManager : WaveManager {
 		SpawnPoint sP = spawnPoints[Random.Range(0, spawnPoints.Count)];
 				
 		GameObject spawnedObject = namedEnemyDef.createNamedEnemy(sP.spawnTransform.position, sP.spawnTransform.rotation);		
+		if (spawnedObject == null) {
+			return;
+		}
 		objectsSpawned.Add(spawnedObject);
 		
 		ScreenManagerHUD.Instance.showBossSplat(spawnedObject);

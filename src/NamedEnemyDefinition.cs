@@ -46,8 +46,8 @@ public class NamedEnemyDefinition {
 	}
 	
 	/// <summary>
-	/// Without an Enemy script the prefab still stays cached but health and level are set to
-	/// int.MaxValue and false is returned.
+	/// A missing resource returns false. Without an Enemy script the prefab is not kept, health and
+	/// level are set to int.MaxValue and false is returned.
 	/// </summary>
 	private bool getNamedEnemyPrefab() {
 		if (_enemyPrefab != null) {
@@ -55,11 +55,15 @@ public class NamedEnemyDefinition {
 		}
 		
 		_enemyPrefab = Resources.Load(enemyName) as GameObject;
+		if (_enemyPrefab == null) {
+			return false;
+		}
 		enemyScript = _enemyPrefab.GetComponent<Enemy>();
 		if (enemyScript == null) {
 			if (Debug.isDebugBuild) {
 				Debug.LogWarning("Enemy [" + _enemyPrefab.name + "] does not have an Enemy script!");
 			}
+			_enemyPrefab = null;
 			health = int.MaxValue;
 			effectiveLevel = int.MaxValue;
 			return false;

@@ -24,6 +24,30 @@ public class GameplayWaveTests
 		}
 	}
 
+	private static PlayerRelativeEntryPoint MakePlayerEntry(Vector3 spawnPosition)
+	{
+		PlayerRelativeEntryPoint entryPoint = new GameObject("PlayerEntry").AddComponent<PlayerRelativeEntryPoint>();
+		GameObject spawn = new GameObject("Spawn");
+		spawn.transform.position = spawnPosition;
+		entryPoint.spawnPoints = new SpawnPoint[] { new SpawnPoint { spawnTransform = spawn.transform } };
+		return entryPoint;
+	}
+
+	private static EnemyWaveManager MakeWaveManager(int numWaves, params WaveEntryPoint[] entryPoints)
+	{
+		EnemyWaveManager waveManager = new GameObject("Waves").AddComponent<EnemyWaveManager>();
+		waveManager.levelName = "City";
+		waveManager.potentialEntryPoints = entryPoints;
+		waveManager.isInitialised = true;
+		waveManager.waveDefinitions = new EnemyWaveDefinition[numWaves];
+		waveManager.waves = new Wave[numWaves];
+		for (int i = 0; i < numWaves; i++)
+		{
+			waveManager.waves[i] = new Wave { waveGroups = new WaveGroup[0] };
+		}
+		return waveManager;
+	}
+
 	[Fact]
 	public void WaveSpawnsItsGroupsCountsKillsAndEnds()
 	{
@@ -118,5 +142,30 @@ public class GameplayWaveTests
 			FrameDriver.Step(1f);
 		}
 		Assert.Equal(speed, hero.currentSpeed);
+	}
+
+	[Fact]
+	public void FinalWaveEndsWhenItsBossCannotBeSpawned()
+	{
+		// Without a game facade the level, and so its boss, is unknown.
+		FrameDriver.Reset();
+		Facades<GameFacade>.Register(null);
+		EnemyWaveManager waveManager = MakeWaveManager(1);
+		FrameDriver.Step(0.1f);
+		waveManager.startNextWave();
+		FrameDriver.Step(0.1f);
+		Assert.True(waveManager.hasInformedHudOfWin);
+
+		// The first level's boss has no prefab among the resources.
+		TestTree.Build("GameplayWaveTests");
+		Facades<GameFacade>.Instance.setLevelName("City");
+		ResourceLoader.Instance.brainDefinitions = new EnemyDefinition[0];
+		ResourceLoader.Instance.henchmenDefinitions = new EnemyDefinition[0];
+		waveManager = MakeWaveManager(1, MakePlayerEntry(Vector3.zero));
+		FrameDriver.Step(0.1f);
+		waveManager.startNextWave();
+		FrameDriver.Step(0.1f);
+		Assert.True(waveManager.hasSpawnedBoss);
+		Assert.True(waveManager.hasInformedHudOfWin);
 	}
 }
