@@ -180,6 +180,12 @@ public class GameFacade : Neuron
         {
             pREP = starter.pREP;
         }
+        else if (pREP == null)
+        {
+            // Without a starter the player's spawn points are the wave manager's first entry
+            // point, where a starter takes them from.
+            pREP = EnemyWaveManager.Instance.potentialEntryPoints[0] as PlayerRelativeEntryPoint;
+        }
 
         //Reset any static level data
         Escallator.ResetAllEscallators();
@@ -189,8 +195,7 @@ public class GameFacade : Neuron
         if (findPlayer())
         {
             playerScript.enabled = true;
-			// Picks a random spawn point; pREP must be set by a LevelStarter before this runs, or
-			// this line throws.
+			// Picks a random spawn point.
 			playerScript.gameObject.transform.position = pREP.spawnPoints[Random.Range(0, pREP.spawnPoints.Length)].spawnTransform.position;
             playerScript.gameObject.SetActiveRecursively(true);
             playerScript.init();
@@ -567,8 +572,8 @@ public class GameFacade : Neuron
 
     public void clearReferences()
     {
-        // Dropping these references makes findPlayer fetch the player again and requires pREP to
-        // be set again on the next start.
+        // Dropping these references makes findPlayer fetch the player again and pREP be taken
+        // again on the next start.
         playerScript = null;
 
         pREP = null;

@@ -40,7 +40,7 @@ public class LevelStarter : MonoBehaviour {
 		foreach (EnemyWaveManager waveManager in waveManagers) {
 			// Only the first entry point of each manager is checked; when several managers have a
 			// player-relative one, the last one wins as the start position.
-			if (waveManager.potentialEntryPoints == null || waveManager.potentialEntryPoints[0] == null) {
+			if (waveManager.potentialEntryPoints == null || waveManager.potentialEntryPoints.Length == 0 || waveManager.potentialEntryPoints[0] == null) {
 				continue;
 			}
 			PlayerRelativeEntryPoint pREP = waveManager.potentialEntryPoints[0] as PlayerRelativeEntryPoint;

@@ -168,4 +168,29 @@ public class GameplayWaveTests
 		Assert.True(waveManager.hasSpawnedBoss);
 		Assert.True(waveManager.hasInformedHudOfWin);
 	}
+
+	[Fact]
+	public void LevelStartPlacesTheHeroAtThePlayerEntryPoint()
+	{
+		TestTree.Build("GameplayWaveTests");
+		Facades<GameFacade>.Instance.setLevelName("City");
+
+		// A wave manager without entry points does not stop the starter from taking another's.
+		EnemyWaveManager emptyManager = MakeWaveManager(2);
+		PlayerRelativeEntryPoint entryPoint = MakePlayerEntry(new Vector3(3, 0, 4));
+		EnemyWaveManager waveManager = MakeWaveManager(2, entryPoint);
+		LevelStarter starter = new GameObject("LevelStarter").AddComponent<LevelStarter>();
+		starter.waveManagers = new EnemyWaveManager[] { emptyManager, waveManager };
+		GameObject hero = new GameObject("Hero");
+		hero.AddComponent<PlayerController>().init();
+		new GameObject("Ally").AddComponent<PlayerAlly>();
+		FrameDriver.Step(0.1f);
+		Assert.Same(entryPoint, starter.pREP);
+
+		// Without a starter after the references were cleared, the wave manager's entry point is used.
+		Object.DestroyImmediate(starter.gameObject);
+		Facades<GameFacade>.Instance.clearReferences();
+		Facades<GameFacade>.Instance.startLevel();
+		Assert.Equal(new Vector3(3, 0, 4), hero.transform.position);
+	}
 }
