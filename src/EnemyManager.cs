@@ -112,7 +112,7 @@ public class EnemyManager {
 	/// </summary>
 	public EnemyDefinition getEnemyRelativeToLevel(int level) {
 		List<EnemyDefinition> enemies = getEnemiesRelativeToLevel(level);
-		return enemies[Mathf.FloorToInt(enemies.Count * Random.value)];
+		return enemies[Random.Range(0, enemies.Count)];
 	}
 	
 	/// <summary>

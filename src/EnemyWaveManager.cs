@@ -179,9 +179,7 @@ public class EnemyWaveManager : WaveManager {
 					thisGroup.doWaitTillPreviousGroupFinished = false;
 					thisGroup.spawnTimeIndex = i * spawnTimePerSubWave + j * spawnTimePerSubGroup;
 					
-					// Random.value can be exactly 1, which would index one past the end of the
-					// list.
-					EnemyDefinition enemyDef = availableEnemiesThisWaveThsRany[Mathf.FloorToInt(availableEnemiesThisWaveThsRany.Count*Random.value)];
+					EnemyDefinition enemyDef = availableEnemiesThisWaveThsRany[Random.Range(0, availableEnemiesThisWaveThsRany.Count)];
 					availableEnemiesThisWaveThsRany.Remove(enemyDef);
 					thisGroup.spawnDefinition = enemyDef;
 					// Enough enemies of this type to cover its share of the subwave health,
