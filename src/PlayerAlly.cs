@@ -130,11 +130,10 @@ public class PlayerAlly : CombatAI {
 			return;
 		}
 		
-		// Line of sight counts only the target's layer and Default. Note squareDistanceToObject is
-		// compared with an unsquared range.
+		// Line of sight counts only the target's layer and Default.
 		int layerMask = int.MaxValue;
 		layerMask &= (int)Mathf.Pow(2, list[0].objectInQuestion.layer) | (int)Mathf.Pow(2, LayerMask.NameToLayer("Default"));
-		if (list[0].squareDistanceToObject > rangeToPlayer) {
+		if (list[0].squareDistanceToObject > rangeToPlayer * rangeToPlayer) {
 			navMeshAgent.destination = list[0].objectInQuestion.transform.position;
 		} else if (checkLineOfSight(list[0].objectInQuestion, rangeToPlayer, layerMask)) {
 			navMeshAgent.destination = transform.position;
