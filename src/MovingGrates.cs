@@ -158,7 +158,8 @@ public class MovingGrates : MonoBehaviour {
 
     void dropActor (GameObject actorToDrop) {
 
-        var calculateAdditionalVelocityOnRelease = Vector3.zero;
+        // An actor already dropped keeps its fall speed.
+        var calculateAdditionalVelocityOnRelease = actorToDrop.rigidbody == null ? Vector3.zero : actorToDrop.rigidbody.velocity;
         AnimationControls animationControls = actorToDrop.GetComponent<AnimationControls>();
         if (animationControls != null) {
             // Carries over the actor's last-frame motion so the fall continues its current
