@@ -177,12 +177,14 @@ public class Enemy : CombatAI {
 				waveManager.spawnAdditionalObject(brainPrefab, transform.position, transform.rotation);
 			}
 		}
-		// Each stat is counted twice, once under "Global" and once under the current level's name;
-		// this reads GameFacade.Instance without a null check.
+		// Each stat is counted twice, once under "Global" and once under the current level's name,
+		// which needs a GameFacade.
 		if (statsToIncrementOnDeath != null && statsToIncrementOnDeath.Length > 0 && Facades<StatisticsFacade>.Instance != null) {
 			for	(int i = 0; i < statsToIncrementOnDeath.Length; i++) {
 				Facades<StatisticsFacade>.Instance.modifyStat("Global", statsToIncrementOnDeath[i], 1f);
-				Facades<StatisticsFacade>.Instance.modifyStat(Facades<GameFacade>.Instance.getCurrentLevelName(), statsToIncrementOnDeath[i], 1f);
+				if (Facades<GameFacade>.Instance != null) {
+					Facades<StatisticsFacade>.Instance.modifyStat(Facades<GameFacade>.Instance.getCurrentLevelName(), statsToIncrementOnDeath[i], 1f);
+				}
 			}
 		}
 		
