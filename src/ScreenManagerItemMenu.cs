@@ -11,8 +11,8 @@ public class ScreenManagerItemMenu : ScreenManagerBase
     {
         base.initialise();
 
-		itemButtons	= new ExpendableItemButton[4];
-		for(int i=0; i<4; i++)
+		itemButtons	= new ExpendableItemButton[6];
+		for(int i=0; i<6; i++)
 		{
 			itemButtons[i]	= new ExpendableItemButton(_screen.GetGUIObject("Background/ItemButton" + (i+1)));
 		}
@@ -23,8 +23,8 @@ public class ScreenManagerItemMenu : ScreenManagerBase
 		// Get the item list.
 		List<ExpenadableItem> items	= Facades<ExpendableItemFacade>.Instance.getItems();
 
-		// Only four buttons exist; slots beyond the owned item list are disabled.
-		for(int i = 0; i < 4; i++){
+		// Only six buttons exist; slots beyond the owned item list are disabled.
+		for(int i = 0; i < 6; i++){
 			if( i >= items.Count ){
 				itemButtons[i].enableDisable (false);
 			}else{
@@ -73,9 +73,6 @@ public class ScreenManagerItemMenu : ScreenManagerBase
 	{
 		useItem(itemButtons[3].itemName);
 	}
-	/// <summary>
-	/// itemButtons has four entries, so indexes 4 and 5 are past its end.
-	/// </summary>
 	public void onButton05Pressed()
 	{
 		useItem(itemButtons[4].itemName);

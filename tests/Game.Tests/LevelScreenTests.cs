@@ -59,13 +59,18 @@ public class LevelScreenTests
 		new GameObject("Hero").AddComponent<PlayerController>().init();
 		ExpenadableItem health = Facades<ExpendableItemFacade>.Instance.getItems()[0];
 		health.numberOwned = 2;
-		ScreenManagerItemMenu menu = ScreenTestKit.MakeScreen<ScreenManagerItemMenu>("ItemMenu",
-			Buttons("Background/ItemButton1", "Background/ItemButton2", "Background/ItemButton3", "Background/ItemButton4"), "Background/ItemButton1/QuantityLabel",
-			"Background/ItemButton2/QuantityLabel", "Background/ItemButton3/QuantityLabel", "Background/ItemButton4/QuantityLabel");
+		ExpenadableItem fifth = Facades<ExpendableItemFacade>.Instance.getItems()[4];
+		fifth.numberOwned = 1;
+		string[] buttons = Enumerable.Range(1, 6).Select(i => "Background/ItemButton" + i).ToArray();
+		ScreenManagerItemMenu menu = ScreenTestKit.MakeScreen<ScreenManagerItemMenu>("ItemMenu", Buttons(buttons), buttons.Select(b => b + "/QuantityLabel").ToArray());
 		ScreenTestKit.Show("ItemMenu");
 
 		ScreenTestKit.Press(menu, "onButton01Pressed");
 		Assert.Equal(1, health.numberOwned);
+		Assert.Equal("HUD", Location);
+		ScreenTestKit.Show("ItemMenu");
+		ScreenTestKit.Press(menu, "onButton05Pressed");
+		Assert.Equal(0, fifth.numberOwned);
 		Assert.Equal("HUD", Location);
 	}
 
