@@ -68,12 +68,15 @@ public class ScreenManagerSavingScreen : ScreenManagerBase
 	
 	protected override void onHide()
 	{
-		// Skips the resume when the screen was not showing, so music is not restarted twice.
-		if (!isVisible) return;
+		// Skips the resume when the screen was not showing, so music is not restarted twice; a save
+		// that ends within onShow (no audio facade) hides before the screen counts as showing, with
+		// the audio still paused.
+		if (!isVisible && !AudioListener.pause) return;
 		
 		setAudioListenerEnabled(true);
 		
-		Facades<AudioFacade>.Instance.playNewMusicClip(doPlayInGameMusic ? "mu_ingame" : "mu_intro", true, 0.5f, 0f, false);
+		if (Facades<AudioFacade>.Instance != null)
+			Facades<AudioFacade>.Instance.playNewMusicClip(doPlayInGameMusic ? "mu_ingame" : "mu_intro", true, 0.5f, 0f, false);
 		ExternalMessageHandler.HideSpinner();
 	}
 	

@@ -235,4 +235,21 @@ public class PopUpScreenTests
 		Facades<BrainUserAccountFacade>.Instance.LoadGame();
 		Assert.Equal(70, Facades<PlayerDataFacade>.Instance.getCurrency());
 	}
+
+	[Fact]
+	public void SavingScreenWithNoAudioResumesTheSoundAndFinishesLeaving()
+	{
+		ScreenTestKit.Boot();
+		ScreenTestKit.MakeScreen<ScreenManagerSavingScreen>("SavingScreen", "Label", "LoadingSpinner");
+		MakeBareScreen("GameMenu");
+		ScreenTestKit.Show("GameMenu");
+		Facades<AudioFacade>.Register(null);
+		ScreenManagerSavingScreen.PostSaveLink = null;
+		ScreenManagerIncentivePopUp.DO_SHOW_INCENTIVES[1] = true;
+		Facades<FlowFacade>.Instance.FollowLink("SaveGame");
+		Run(1f);
+		Assert.Equal("GameMenu", Facades<FlowFacade>.Instance.CurrentLocation);
+		Assert.False(AudioListener.pause);
+		Assert.False(ScreenManagerIncentivePopUp.DO_SHOW_INCENTIVES[1]);
+	}
 }
