@@ -113,6 +113,7 @@ public class ScreenManagerQuestionPopUp : ScreenManagerBase
 
 	protected override void onShow()
     {
+		setText();
 		setButtons();
         if ( GUISounds.Instance != null )
         {

@@ -140,6 +140,19 @@ public class PopUpScreenTests
 	}
 
 	[Fact]
+	public void QuestionPopUpTypeChosenBeforeTheScreenExistsShowsItsText()
+	{
+		ScreenTestKit.Boot();
+		ScreenTestKit.Show("OptionsScreen");
+		ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.SIGN_IN_FAIL);
+		ScreenManagerQuestionPopUp popUp = ScreenTestKit.MakeQuestionPopUp();
+		Facades<FlowFacade>.Instance.FollowLink("QuestionPopUp");
+		Run(1f);
+		Assert.Equal("Sign in", Text(popUp, "contentPanel/innerImagePanel/innerPanelTitleBar/TitleLabel"));
+		Assert.Equal("Signing in failed.", Text(popUp, "contentPanel/labelOnly/Label"));
+	}
+
+	[Fact]
 	public void QuestionPopUpSidekickRequestAcceptedShowsTheSentMessage()
 	{
 		ScreenTestKit.Boot();
