@@ -255,6 +255,10 @@ public class ScreenManagerEndOfWave : ScreenManagerBase
 			return;
 		}
 		
+		// Replay shows disabled after a level preview.
+		if(Facades<GameFacade>.Instance.isLevelPreview){
+			return;
+		}
 		if(GUISounds.Instance != null)
 		{
 			GUISounds.Instance.PlaySound("gui_navigate");

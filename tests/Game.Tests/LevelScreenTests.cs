@@ -211,6 +211,19 @@ public class LevelScreenTests
 		Assert.False(waveManager.isActive);
 		Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer("City", "progress").modifyStat(1);
 		Facades<GameFacade>.Instance.lastProgress = 1;
+		ScreenManagerEndOfWave screen = ShowResults();
+
+		ScreenTestKit.Press(screen, "onNextButtonPressed");
+		Assert.Equal(2, Facades<GameFacade>.Instance.currentWaveNumber);
+		Assert.Equal(1, waveManager.currentWaveIdx);
+		Assert.True(waveManager.isActive);
+		Assert.Equal("HUD", Location);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	/// <summary>The results screen as its prefab holds it, shown.</summary>
+	private static ScreenManagerEndOfWave ShowResults()
+	{
 		ScreenManagerEndOfWave screen = ScreenTestKit.MakeScreen<ScreenManagerEndOfWave>("EndOfWave", "NextLevelButton", "NextLevelDisabledButton",
 			"PlayAgainButton", "PlayAgainDisabledButton", "MainMenuButton", "titleBar/PointsLabel", "titleBar/TitleLabel", "BackgroundHolder/AchievementBar01",
 			"BackgroundHolder/AchievementBar02", "BackgroundHolder/AchievementBar03", "BackgroundHolder/Background/LevelName", "BackgroundHolder/Background/LevelPercent",
@@ -220,13 +233,27 @@ public class LevelScreenTests
 			"BackgroundHolder/Background/SurvivalMedal_01", "BackgroundHolder/Background/SurvivalMedal_02", "BackgroundHolder/Background/SurvivalMedal_03",
 			"BackgroundHolder/Background/TimeMedal_01", "BackgroundHolder/Background/TimeMedal_02", "BackgroundHolder/Background/TimeMedal_03");
 		ScreenTestKit.Show("EndOfWave");
+		return screen;
+	}
 
-		ScreenTestKit.Press(screen, "onNextButtonPressed");
-		Assert.Equal(2, Facades<GameFacade>.Instance.currentWaveNumber);
-		Assert.Equal(1, waveManager.currentWaveIdx);
-		Assert.True(waveManager.isActive);
-		Assert.Equal("HUD", Location);
-		Assert.Equal(1f, Time.timeScale);
+	[Fact]
+	public void RightArrowAfterAPreviewWithTheNextWaveLockedStartsNoReplay()
+	{
+		ScreenTestKit.Boot();
+		StartLevel();
+		OtherScreen("HUD");
+		Facades<GameFacade>.Instance.isLevelPreview = true;
+		PrefabSpawner.FindGameObjectsWithTag("Enemy")[0].GetComponent<Actor>().takeDamage(10000, null, Vector3.forward);
+		for (int i = 0; i < 40; ++i)
+		{
+			FrameDriver.Step(0.1f);
+		}
+		ShowResults();
+
+		Hold(KeyCode.RightArrow, 0.1f);
+		FrameDriver.Step(0.1f);
+		Assert.Equal("EndOfWave", Location);
+		Assert.Equal(0f, Time.timeScale);
 	}
 
 	/// <summary>The HUD's portrait pack, as its prefab holds it: an atlas and its map of one portrait per armour.</summary>
