@@ -615,6 +615,7 @@ public class ScreenManagerHUD : ScreenManagerBase
             }
 
             currencyTextObj.textid = Mathf.FloorToInt(displayCurrency).ToString();
+            currencyTextObj.PollTextProperties();
         }
 
         // On touch platforms the stick's y axis is negated into world z for the movement vector.

@@ -314,6 +314,22 @@ public class LevelScreenTests
 	}
 
 	[Fact]
+	public void HudCountsTheShownCurrencyUpToThePointsEarned()
+	{
+		ScreenTestKit.Boot();
+		StartLevel();
+		ScreenManagerHUD hud = MakeHud();
+		ScreenTestKit.Show("HUD");
+
+		Facades<PlayerDataFacade>.Instance.changeCurrency(100);
+		for (int i = 0; i < 40; ++i)
+		{
+			FrameDriver.Step(0.1f);
+		}
+		Assert.Equal(Facades<PlayerDataFacade>.Instance.getCurrency().ToString(), hud.GetComponent<GUIEd_Screen>().GetGUIObject("Background/Score")._object.textData.text);
+	}
+
+	[Fact]
 	public void BuildingScreenLoadsTheMenusAndContinuesToTheChosenOne()
 	{
 		ScreenTestKit.Boot();
