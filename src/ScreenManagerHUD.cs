@@ -517,11 +517,12 @@ public class ScreenManagerHUD : ScreenManagerBase
 
     /// <summary>
     /// When the application pauses, this routes to the pause screen the same way as the pause
-    /// button.
+    /// button; resuming leaves it there.
     /// </summary>
-    void OnApplicationPause()
+    void OnApplicationPause(bool paused)
     {
-        onPauseButtonPressed();
+        if (paused)
+            onPauseButtonPressed();
     }
 
 
