@@ -105,8 +105,8 @@ public class ScreenManagerAchievements : ScreenManagerBase
 	
 	private void displayAchievementsForPage (int pageIndex)
 	{
-		// With numPages at 0 the upper bound is -1, and Clamp then returns 0 for page index 0.
-		currentPageIndex = Mathf.Clamp(pageIndex, 0, numPages - 1);
+		// With numPages at 0 the upper bound is held at 0, so the first page shows with every bar off.
+		currentPageIndex = Mathf.Clamp(pageIndex, 0, Mathf.Max(0, numPages - 1));
 		int startingAchievementIdx = currentPageIndex * NUM_ACH_BARS;
 			
 		for (int i = 0; i < NUM_ACH_BARS; i++)

@@ -357,6 +357,10 @@ public class ScreenManagerUpgradeScreen : ScreenManagerBase
 
  public void OnRightPressed()
     {
+        if (pageObjs.Count == 0)
+        {
+            return;
+        }
         currentPageIdx = (currentPageIdx + 1) % pageObjs.Count;
         updatePages();
  

@@ -7,12 +7,26 @@ using Xunit;
 
 public class MenuScreenTests
 {
+	private static ScreenManagerIntroMenu MakeIntroMenu()
+	{
+		return ScreenTestKit.MakeScreen<ScreenManagerIntroMenu>("IntroMenu", "EnterCodeButton", "EnterCodeDisabledButton", "LegoLoginButton",
+			"LegoLoginDisabledButton", "MyAccountButton", "UpgradeButton/Label", "UpgradeDisabledButton", "titleBar/PointsLabel", "titleBar/TitleLabel", "BrainAttack", "HeroFactory");
+	}
+
+	/// <summary>The upgrade screen, with a page for each product or none.</summary>
+	private static ScreenManagerUpgradeScreen MakeUpgradeScreen(bool withPages)
+	{
+		string[] parts = { "backdrop/mainPanel/bonusPointsCircle/pointLbl", "backdrop/panelTitle/priceLbl", "backdrop/panelTitle/titleLbl", "backdrop/mainPanel/packImg" };
+		string[] pages = withPages ? System.Enum.GetNames(typeof(UpgradePages)) : new string[0];
+		return ScreenTestKit.MakeScreen<ScreenManagerUpgradeScreen>("UpgradeScreen", pages.SelectMany(page => parts.Select(part => page + "/" + part))
+			.Concat(new[] { "PurchaseButton", "PurchaseButtonDisabled/btnLbl", "RestoreButton" }).ToArray());
+	}
+
 	[Fact]
 	public void IntroMenuPlayFollowsItsLink()
 	{
 		ScreenTestKit.Boot();
-		ScreenManagerIntroMenu menu = ScreenTestKit.MakeScreen<ScreenManagerIntroMenu>("IntroMenu", "EnterCodeButton", "EnterCodeDisabledButton", "LegoLoginButton",
-			"LegoLoginDisabledButton", "MyAccountButton", "UpgradeButton/Label", "UpgradeDisabledButton", "titleBar/PointsLabel", "titleBar/TitleLabel", "BrainAttack", "HeroFactory");
+		ScreenManagerIntroMenu menu = MakeIntroMenu();
 		ScreenTestKit.Show("IntroMenu");
 		ScreenTestKit.Press(menu, "OnPlayPressed");
 		Assert.Equal("GameMenu", Facades<FlowFacade>.Instance.CurrentLocation);
@@ -106,6 +120,24 @@ public class MenuScreenTests
 		Assert.Equal("WaveSelect", Facades<FlowFacade>.Instance.CurrentLocation);
 	}
 
+	[Fact]
+	public void ListsWithNoPageShowNothingAndPageWithoutFailing()
+	{
+		ScreenTestKit.Boot();
+		Facades<AchievementsFacade>.Instance.AchievementLookup.Clear();
+		string[] bars = Enumerable.Range(1, 4).Select(i => "mainPanel/AchievementBar" + i.ToString("D2")).ToArray();
+		ScreenManagerAchievements achievements = ScreenTestKit.MakeScreen<ScreenManagerAchievements>("AchievementsScreen", bars.Concat(new[] { "HiScoresButton/Label",
+			"HiScoresButtonDisabled/Label", "mainPanel/paginationBG/pageLbl", "mainPanel/paginationBG/paginationPage01/currentPageIndicator",
+			"mainPanel/backdrop/panelTitle/achieveCountLbl", "titleBar/PointsLabel", "titleBar/TitleLabel" }).ToArray());
+		ScreenTestKit.Show("AchievementsScreen");
+		Assert.All(bars, bar => Assert.False(achievements.transform.Find(bar).GetComponent<GUIEd_Object>().isActive));
+		Assert.Equal("[0/0]", achievements.transform.Find("mainPanel/backdrop/panelTitle/achieveCountLbl").GetComponent<GUIEd_Object>().textid);
+
+		ScreenManagerUpgradeScreen shop = MakeUpgradeScreen(false);
+		ScreenTestKit.Show("UpgradeScreen");
+		shop.OnRightPressed();
+	}
+
 	private static ArmourDefinition MakeArmour(string name, int cost)
 	{
 		ArmourDefinition armour = new ArmourDefinition();
@@ -170,10 +202,7 @@ public class MenuScreenTests
 	public void UpgradeScreenPurchaseTheStoreLetsThroughUnlocksThePack()
 	{
 		ScreenTestKit.Boot(() => GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false);
-		string[] parts = { "backdrop/mainPanel/bonusPointsCircle/pointLbl", "backdrop/panelTitle/priceLbl", "backdrop/panelTitle/titleLbl", "backdrop/mainPanel/packImg" };
-		string[] paths = System.Enum.GetNames(typeof(UpgradePages)).SelectMany(page => parts.Select(part => page + "/" + part))
-			.Concat(new[] { "PurchaseButton", "PurchaseButtonDisabled/btnLbl", "RestoreButton" }).ToArray();
-		ScreenManagerUpgradeScreen screen = ScreenTestKit.MakeScreen<ScreenManagerUpgradeScreen>("UpgradeScreen", paths);
+		ScreenManagerUpgradeScreen screen = MakeUpgradeScreen(true);
 		using (StateServer server = new StateServer())
 		{
 			ExternalMessageHandler.Instance.connectionCheckUrl = "http://127.0.0.1:" + server.Start(0) + "/";
@@ -205,11 +234,8 @@ public class MenuScreenTests
 	public void IntroMenuUpgradeOpensTheShopWhenTheConnectionAnswersAtOnce()
 	{
 		ScreenTestKit.Boot(() => GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false);
-		ScreenManagerIntroMenu menu = ScreenTestKit.MakeScreen<ScreenManagerIntroMenu>("IntroMenu", "EnterCodeButton", "EnterCodeDisabledButton", "LegoLoginButton",
-			"LegoLoginDisabledButton", "MyAccountButton", "UpgradeButton/Label", "UpgradeDisabledButton", "titleBar/PointsLabel", "titleBar/TitleLabel", "BrainAttack", "HeroFactory");
-		string[] parts = { "backdrop/mainPanel/bonusPointsCircle/pointLbl", "backdrop/panelTitle/priceLbl", "backdrop/panelTitle/titleLbl", "backdrop/mainPanel/packImg" };
-		ScreenTestKit.MakeScreen<ScreenManagerUpgradeScreen>("UpgradeScreen", System.Enum.GetNames(typeof(UpgradePages)).SelectMany(page => parts.Select(part => page + "/" + part))
-			.Concat(new[] { "PurchaseButton", "PurchaseButtonDisabled/btnLbl", "RestoreButton" }).ToArray());
+		ScreenManagerIntroMenu menu = MakeIntroMenu();
+		MakeUpgradeScreen(true);
 		using (StateServer server = new StateServer())
 		{
 			ExternalMessageHandler.Instance.connectionCheckUrl = "http://127.0.0.1:" + server.Start(0) + "/";
