@@ -113,6 +113,7 @@ public class LevelSelectArea
 		lastProgress = gameProgress;
 		bool isLocked = Facades<LevelSettingsFacade>.Instance.getIsLevelLocked(levelName, gameProgress);
 		titleTextObj.isActive = true;
+		progressLabelTextObj.isActive = true;
 
 		if (lockedButton != null) {
 			lockedButton.isVisible = isLocked;

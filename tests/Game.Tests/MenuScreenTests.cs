@@ -121,6 +121,19 @@ public class MenuScreenTests
 	}
 
 	[Fact]
+	public void LevelSelectAreaShownAgainShowsItsTitleAndPercentage()
+	{
+		ScreenTestKit.Boot();
+		GUIEd_Screen map = ScreenTestKit.MakeScreen<GUIEd_Screen>("LevelSelect", "CityButton/percentComplete", "CityButton/levelTitle");
+		LevelSelectArea city = new LevelSelectArea(map, "City");
+		city.refresh(1f);
+		city.isVisible = false;
+		city.isVisible = true;
+		Assert.True(map.GetGUIObject("CityButton/levelTitle").isActive);
+		Assert.True(map.GetGUIObject("CityButton/percentComplete").isActive);
+	}
+
+	[Fact]
 	public void ListsWithNoPageShowNothingAndPageWithoutFailing()
 	{
 		ScreenTestKit.Boot();
