@@ -187,8 +187,8 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 
 		OnNavigateButtonRelease();
 
-		// Subscribes at most once, so product data that arrives after this press opens the shop or
-		// its error popup.
+		// Subscribes at most once, so product data that arrives after this press opens the shop
+		// while this menu is still current; an offline answer drops the subscription.
 		if (!addedProductDataCallback && !ScreenManagerUpgradeScreen.HasGotProductData) {
 			addedProductDataCallback = true;
 			ScreenManagerUpgradeScreen.onGotProductData += OnGotProductData;
@@ -206,6 +206,8 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 		_clickDelay = CLICK_DELAY;
 
 		if (!isOnline) {
+			ScreenManagerUpgradeScreen.onGotProductData -= OnGotProductData;
+			addedProductDataCallback = false;
 			LocalisationFacade localisation = Facades<LocalisationFacade>.Instance;
 
 			string warningTitle = localisation.GetStringOrEmpty("QuestionPopUp/UnableToConnectTitle_GooglePlay");
@@ -224,6 +226,10 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 
 	private void OnPostUpgradePressed()
 	{
+		// An answer that comes after the player has left this menu opens nothing.
+		if (Facades<FlowFacade>.Instance.CurrentLocation != "IntroMenu") {
+			return;
+		}
 		if (!ScreenManagerUpgradeScreen.HasGotProductData) {
 			ScreenManagerQuestionPopUp.setNextPopUpType(QuestionPopUpType.UNABLE_TO_CONNECT_TO_SHOP);
 			Facades<FlowFacade>.Instance.FollowLink("QuestionPopUp");
@@ -268,6 +274,9 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 
 	private void OnPostEnterCodePressed()
 	{
+		if (Facades<FlowFacade>.Instance.CurrentLocation != "IntroMenu") {
+			return;
+		}
 		OnNavigateButtonRelease();
 		Facades<FlowFacade>.Instance.FollowLink("Enter Code");
 	}

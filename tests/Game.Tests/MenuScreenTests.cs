@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DeepThought;
 using StateServiceStandIn;
 using UnityEngine;
@@ -258,6 +259,48 @@ public class MenuScreenTests
 			ScreenTestKit.Press(menu, "OnUpgradePressed");
 			RunUntil(() => Facades<FlowFacade>.Instance.CurrentLocation == "UpgradeScreen");
 		}
+	}
+
+	[Fact]
+	public void IntroMenuPressesAreFollowedOnlyOnlineAndOnTheMenu()
+	{
+		ScreenTestKit.Boot(() => { GameFacade.DO_ENABLE_ALL_UPGRADES_BY_DEFAULT = false; GameFacade.DO_ENABLE_SIGN_IN = true; });
+		// A new start: the shop's product data, kept in a static, has not arrived yet.
+		typeof(ScreenManagerUpgradeScreen).GetField("_hasGotProductData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		ScreenManagerIntroMenu menu = MakeIntroMenu();
+		MakeUpgradeScreen(true);
+		ExternalMessageHandler.Instance.connectionCheckUrl = "http://127.0.0.1:1/";
+		ScreenTestKit.Show("IntroMenu");
+		ScreenTestKit.Press(menu, "OnUpgradePressed");
+		RunUntil(() => ExternalMessageHandler.Instance.userNotificationCallback_accept.callback != null);
+		// The store's product list arrives after the offline answer.
+		GoogleIAB.queryInventory(System.Enum.GetNames(typeof(UpgradePages)).Select(page => page.ToLower()).ToArray());
+		Assert.Equal("IntroMenu", Facades<FlowFacade>.Instance.CurrentLocation);
+
+		using (StateServer server = new StateServer())
+		{
+			int port = server.Start(0);
+			ExternalMessageHandler.Instance.connectionCheckUrl = "http://127.0.0.1:" + port + "/";
+			LUFConfig config = Facades<LEGOIDFacade>.Instance.GetConfigFromNeuron(Facades<UserAccountFacade>.Instance.checkSignInCallback);
+			config.url = new System.UriBuilder(config.url) { Port = port }.Uri.AbsoluteUri;
+			bool signedIn = false;
+			Facades<BrainUserAccountFacade>.Instance.SignIn(() => signedIn = true, null);
+			RunUntil(() => signedIn);
+			FrameDriver.Step(0.5f); // the menu's delay between presses
+			ScreenTestKit.Press(menu, "OnEnterCodePressed");
+			RunUntil(() => Facades<FlowFacade>.Instance.CurrentLocation == "EnterCodeScreen");
+			foreach (string press in new[] { "OnUpgradePressed", "OnEnterCodePressed" })
+			{
+				// Answered once the player has gone on to the level map.
+				ScreenTestKit.Show("IntroMenu");
+				menu.gameObject.SendMessage(press);
+				ScreenTestKit.Show("LevelSelect");
+				System.Threading.Thread.Sleep(500);
+				FrameDriver.Step(0.05f);
+				Assert.Equal("LevelSelect", Facades<FlowFacade>.Instance.CurrentLocation);
+			}
+		}
+		GameFacade.DO_ENABLE_SIGN_IN = false;
 	}
 
 	[Fact]
