@@ -263,6 +263,7 @@ public class ScreenManagerUpgradeScreen : ScreenManagerBase
     {
         hasPressedPurchaseButton = false;
         pageObjs.Clear();
+        panelsToSwap.Clear();
 		if (_products != null) {
 			foreach(GoogleSkuInfo productInfo in _products) {
 				setScreen(productInfo.productId.ToUpper(), productInfo.title, string.Empty, productInfo.price);
