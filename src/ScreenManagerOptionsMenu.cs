@@ -136,7 +136,7 @@ public class ScreenManagerOptionsMenu : ScreenManagerBase
     public void onSoundOffButtonPressed()
     {
         if (GUISounds.Instance != null)
-            GUISounds.Instance.PlaySound("gui_sound_on");
+            GUISounds.Instance.PlaySound("gui_sound_off");
         Facades<AudioFacade>.Instance.isMute = true;
         this.setMuteButtonStates();
     }
