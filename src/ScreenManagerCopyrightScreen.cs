@@ -173,10 +173,12 @@ public class ScreenManagerCopyrightScreen : ScreenManagerBase
 			hasLoadedMenuResourceGroup = true;
 		}
 
-		// In the editor any key skips the rest of the sequence once loading is done, and the
-		// loading bar is removed first, just as in WAITING_FOR_LOAD.
+		// In the editor any key skips the rest of the sequence once loading is done; asset loading
+		// is let run, as EndSequence does, and the loading bar is removed first, just as in
+		// WAITING_FOR_LOAD.
 		if(Application.isEditor && DeepThoughtBehaviour.IsLoadFinished && Input.anyKey)
 		{
+			DeepThoughtBehaviour.DO_PAUSE_ASSET_LOADING = false;
 			if (loadingBar != null)
 				Destroy (loadingBar.gameObject);
 
