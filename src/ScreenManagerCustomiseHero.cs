@@ -1011,7 +1011,8 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 					
 		// Jumps the bar straight to the current progress, without animation, whenever the armour
 		// view is opened.
-		xpBarLevel.SetPercentage(Facades<PlayerDataFacade>.Instance.getProgressToNextExperienceLevelAsDecimal());
+		xpBarHeightRatio = Facades<PlayerDataFacade>.Instance.getProgressToNextExperienceLevelAsDecimal();
+		xpBarLevel.SetPercentage(xpBarHeightRatio);
 
 		buttonPressDelay = Application.isEditor ? BUTTON_PRESS_DELAY_EDITOR : BUTTON_PRESS_DELAY;
 
@@ -1170,7 +1171,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		// Test code:
 		if (Input.GetKeyUp(KeyCode.DownArrow))
 		{
-			Facades<FlowFacade>.Instance.FollowLink("Back");
+			OnNavigateViaSaveGame("Back");
 		}
 		
 		
