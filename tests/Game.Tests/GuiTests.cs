@@ -95,7 +95,7 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void PressAndReleaseReachTheScreensHandlers()
+	public void PressAndReleaseReachTheScreensHandlersAndPressPlaysItsAnimation()
 	{
 		GUILayoutFacade layout = StartGui();
 		GUIEd_Screen screen = MakeScreen("Menu");
@@ -110,6 +110,9 @@ public class GuiTests
 		receiver.action = "OnBackPressed";
 		button.onReleaseSignals = new SignalSender();
 		button.onReleaseSignals.receivers = new ReceiverItem[] { receiver };
+		button.onPressAnimation = new AnimationClip();
+		button.onPressAnimation.name = "Push";
+		button.onPressAnimation.length = 1;
 		FrameDriver.Step(0.02f);
 		layout.GetDock("Menu").active = true;
 
@@ -119,6 +122,7 @@ public class GuiTests
 		FrameDriver.Step(0.02f, press);
 		Assert.Equal(1, handlers.plays);
 		Assert.Equal(0, handlers.backs);
+		Assert.True(button.OnGetAnimPlaying());
 
 		FrameInput release = new FrameInput();
 		release.mousePosition = press.mousePosition;
@@ -186,26 +190,6 @@ public class GuiTests
 		loose.Refresh(null, layout.getChild("root"));
 
 		Assert.Equal(Screen.width * 0.5f, loose._object.screenBounds.width);
-	}
-
-	[Fact]
-	public void PressPlaysThePressAnimation()
-	{
-		GUILayoutFacade layout = StartGui();
-		GUIEd_Screen screen = MakeScreen("Menu");
-		GUIEd_Object button = AddObject(screen.gameObject, "PlayButton", 100, 50);
-		button.onPressAnimation = new AnimationClip();
-		button.onPressAnimation.name = "Push";
-		button.onPressAnimation.length = 1;
-		FrameDriver.Step(0.02f);
-		layout.GetDock("Menu").active = true;
-
-		FrameInput press = new FrameInput();
-		press.mousePosition = new Vector3(50, layout.ScreenHeight - 25, 0);
-		press.mouseDown = true;
-		FrameDriver.Step(0.02f, press);
-
-		Assert.True(button.OnGetAnimPlaying());
 	}
 
 	[Fact]
