@@ -132,11 +132,11 @@ public class EngineOnlyTests
 		swiped = null;
 		Mouse(0.1f, true, 40f, 50f);
 		tracker.update(area);
-		Mouse(1f, true, 70f, 50f);
+		Mouse(1f, true, 70f, 75f);
 		Vector2 ratio = tracker.update(area);
 		Assert.Equal(0.5f, ratio.x, 3);
-		Assert.Equal(0f, ratio.y, 3);
-		Mouse(0.1f, false, 70f, 50f);
+		Assert.Equal(0.5f, ratio.y, 3);
+		Mouse(0.1f, false, 70f, 75f);
 		tracker.update(area);
 		Assert.Null(swiped);
 	}

@@ -241,24 +241,6 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void AreaTrackerRatiosAMouseDraggedUpInsideALowRect()
-	{
-		FrameDriver.Reset();
-		SelectAreaPlanarInputTracker tracker = new SelectAreaPlanarInputTracker();
-		Rect lowBand = new Rect(0, 0, 200, 200);
-		FrameInput held = new FrameInput();
-		held.mouseDown = true;
-		held.mousePosition = new Vector3(100, 100, 0);
-		FrameDriver.Step(0.02f, held);
-		tracker.update(lowBand);
-
-		held.mousePosition = new Vector3(150, 150, 0);
-		FrameDriver.Step(1f, held);
-
-		Assert.Equal(new Vector2(0.5f, 0.5f), tracker.update(lowBand));
-	}
-
-	[Fact]
 	public void TextIdResolvesUnderTheScreensLocalisationRootOrShowsAsWritten()
 	{
 		StartGui();
