@@ -47,7 +47,7 @@ public class BossHudManager
 
 		if (_healthBar != null)
 		{
-			_healthBar.widthAsPixels = _fullWidth * Mathf.Clamp01((float)_boss.currentHealth / (float)_boss.startingHealth);
+			_healthBar.widthAsPixels = _fullWidth * Mathf.Clamp01(_boss.currentHealth / (float)_boss.startingHealth);
 			_healthBar.PollBounds();
 		}
 	}

@@ -84,7 +84,7 @@ public class FriendsEventData : IEventData
     public string getVal(string key)
     {
         if (Data.ContainsKey(key)) {
-            string val = (string)Data[key];
+            string val = Data[key];
             
             return val;
         }

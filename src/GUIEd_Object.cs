@@ -1411,7 +1411,7 @@ public class GUIEd_Object : MonoBehaviour
 		
 		if( texturePackIndex >= names.Length )
 		{
-			Debug.LogWarning("TexturePackIndex [" + texturePackIndex + "] is greater than the number of images [" + ( int ) names.Length + "] in texture pack [" + src.gameObject.name + "]" );
+			Debug.LogWarning("TexturePackIndex [" + texturePackIndex + "] is greater than the number of images [" + names.Length + "] in texture pack [" + src.gameObject.name + "]" );
 			return 0;
 		}
 

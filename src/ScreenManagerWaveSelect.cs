@@ -44,7 +44,7 @@ public class ScreenManagerWaveSelect : ScreenManagerBase
             flashDelay -= Time.deltaTime;
             if (flashDelay <= 0)
             {
-                waveButtons[Mathf.Min((int)Mathf.FloorToInt(leveProgress), waveButtons.Length - 1)].flash();
+                waveButtons[Mathf.Min(Mathf.FloorToInt(leveProgress), waveButtons.Length - 1)].flash();
             }
         }
  
@@ -87,7 +87,7 @@ public class ScreenManagerWaveSelect : ScreenManagerBase
 	}
 	
 	protected override void onHide() {
-		waveButtons[Mathf.Min((int)Mathf.FloorToInt(leveProgress), waveButtons.Length - 1)].stopAnimating();
+		waveButtons[Mathf.Min(Mathf.FloorToInt(leveProgress), waveButtons.Length - 1)].stopAnimating();
 	}
 
  	private void OnRefresh()

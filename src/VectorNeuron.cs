@@ -57,7 +57,7 @@ public class VectorNeuron : NeuronEx
 	void RefreshVectorValue()
 	{
 		Debug.Log( "Refresh Vector!" );
-		_vector = new Vector4( (float)getNumber( "x" ), (float)getNumber( "y" ), (float)getNumber( "z" ), (float)getNumber( "w" ) );
+		_vector = new Vector4( getNumber( "x" ), getNumber( "y" ), getNumber( "z" ), getNumber( "w" ) );
 	}
 
 	#region Neuron Protected Functions
