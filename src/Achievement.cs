@@ -108,8 +108,7 @@ public class Achievement
 		Neuron parent = Facades< AchievementsFacade >.Instance.getRoot();
 		string path = Facades< AchievementsFacade >.Instance.getPath() + "/friends/" + friendName + "/" + _category + "/" + _key;		
 
-		Neuron friendsAchievementNeuron = parent.tryGetNeuron( path );
-		return friendsAchievementNeuron;	
+		return parent.tryGetNeuron( path );
 	}
 
 	//Has this friend completed this achievement

@@ -210,8 +210,7 @@ public class LocalisationNode : Neuron, ILocalisationProvider
 	private string DoubleUp(string s)
 	{
 		StringBuilder b = new StringBuilder(s.Length * 2);
-		char[] array = s.ToCharArray();
-		foreach(char c in array)
+		foreach(char c in s.ToCharArray())
 		{
 			// "ab" becomes "aabb", doubling the length to expose layout overflow.
 			b.AppendFormat("{0}{1}", c, c);

@@ -94,8 +94,7 @@ public class ScreenManagerLevelSelect : ScreenManagerBase
         TexturePack texturePackComponent = this.texturePackObject.GetComponent<TexturePack>();
         texturePackComponent.Init();
 
-        LevelSelectArea[] arrayOfLevelSelectAreas = this.levelAreas;
-        foreach (LevelSelectArea lsa in arrayOfLevelSelectAreas)
+        foreach (LevelSelectArea lsa in this.levelAreas)
         {
             lsa.connectTextureReferences(texturePackComponent);
         }
@@ -176,8 +175,7 @@ public class ScreenManagerLevelSelect : ScreenManagerBase
         if (GameFacade.DO_ENABLE_SEASON_TWO_LEVELS == false && GameFacade.DO_SHOW_SEASON_TWO_LEVELS == true)
         {
             // Show a special "Coming Soon" tab
-            GUIEd_Object textObj = null;
-            textObj = _screen.GetGUIObject("PowerPlantButton_LOCKED/comingSoon");
+            GUIEd_Object textObj = _screen.GetGUIObject("PowerPlantButton_LOCKED/comingSoon");
             textObj.textid = Facades<LocalisationFacade>.Instance.GetString("QuestionPopUp/ComingSoonTitle");
             textObj.PollTextProperties();
             textObj = _screen.GetGUIObject("SewersButton_LOCKED/comingSoon");
@@ -306,8 +304,7 @@ public class ScreenManagerLevelSelect : ScreenManagerBase
 
             changeGUIObjectTexture(this.map, blackTexture);
             changeGUIObjectTexture(this.lockedSportsPackImage, blackTexture);
-            LevelSelectArea[] arrayOfLevelSelectAreas = this.levelAreas;
-            foreach (LevelSelectArea lsa in arrayOfLevelSelectAreas)
+            foreach (LevelSelectArea lsa in this.levelAreas)
             {
                 lsa.clearTextureReferneces(blackTexture);
             }

@@ -54,9 +54,7 @@ public class ScreenMangerGameplayBonusCountdown : ScreenManagerBase {
 		int minutes = Mathf.FloorToInt(totalSeconds / 60) - hours * 60;
 		int seconds = (int)totalSeconds % 60;
 
-		string time = hours.ToString("D2") + ":" + minutes.ToString("D2") + ":" + seconds.ToString("D2");
-		
-		return time;
+		return hours.ToString("D2") + ":" + minutes.ToString("D2") + ":" + seconds.ToString("D2");
 	}
 
 	private void OnSubmitPressed() {

@@ -102,8 +102,7 @@ namespace UnityEngine
 			IEnumerator nested = current as IEnumerator;
 			if (nested != null)
 			{
-				Coroutine inner = Start(c.owner, nested, null);
-				current = inner;
+				current = Start(c.owner, nested, null);
 			}
 			c.waitingOn = current;
 			c.suspendedFrame = Time.frameCount;
