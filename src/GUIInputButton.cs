@@ -73,7 +73,7 @@ public class GUIInputButton : NeuronEx {
 	bool _interactive = true;
 	string _thisButtonPath = string.Empty;
 	public bool _releaseOutside = false;
-	int _heldOutside = -1;
+	int _heldOutside = MOUSE_NONE;
 	#endregion
 	
 	#region Exposed Members
@@ -588,7 +588,7 @@ public class GUIInputButton : NeuronEx {
 		
 		if (!bounds.HasValue || bounds.Value.Contains(_currentPosition) == false)
 		{							
-			if (_heldOutside == -1)
+			if (_heldOutside == MOUSE_NONE)
 			{
 				// The button is down, but the cursor has moved outside the bounds
 				if (_previousInteraction == InteractionType.Held)
