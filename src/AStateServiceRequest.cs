@@ -42,10 +42,10 @@ public abstract class AStateServiceRequest
 		{
 			UnityEngine.Debug.Log ("create request: config '" + config + "' method '" + method + "' dataString '" + dataString + "'");
 		}
-		GameObject _game = new GameObject ();
-		GameObject.DontDestroyOnLoad (_game);
-		_game.name = "AStateServiceRequest - " + method;
-		request = _game.AddComponent<StateServiceHTTPRequest>();
+		GameObject requestObject = new GameObject ();
+		GameObject.DontDestroyOnLoad (requestObject);
+		requestObject.name = "AStateServiceRequest - " + method;
+		request = requestObject.AddComponent<StateServiceHTTPRequest>();
 		request.method = method;
 		request.Header = header;
 		request.dataString = dataString;

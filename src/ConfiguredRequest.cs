@@ -44,11 +44,11 @@ public class ConfiguredRequest : AStateServiceRequest
 
         // Wraps the reply under a node named after the call method so the callback can tell which
         // call answered.
-        Neuron tmp = Neuron.generate("<node name=\"" + _callMethod + "\"/>");
+        Neuron reply = Neuron.generate("<node name=\"" + _callMethod + "\"/>");
 
-        tmp.merge(eData);
+        reply.merge(eData);
 
-        _callbackItem.message(tmp);
+        _callbackItem.message(reply);
     }
 
     protected override void ResponseFailure(Neuron eData)

@@ -23,11 +23,11 @@ public class DebugAdManager : AdManager {
 
 		base.init();
 
-		var logger = tryGetNeuron("logInRelease");
+		var logInReleaseNode = tryGetNeuron("logInRelease");
 
 		// A missing "logInRelease" child counts as false, so logging then depends on the build
 		// type alone.
-		logInRelease = logger != null && logger.Value.Bool;
+		logInRelease = logInReleaseNode != null && logInReleaseNode.Value.Bool;
 
 		Debug.Log("Initialise Debug Ad Manager: release logging? > " + logInRelease);
 

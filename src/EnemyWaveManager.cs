@@ -85,8 +85,8 @@ public class EnemyWaveManager : WaveManager {
 		// Only the last wave (or an index past it) takes this branch; it fills the wave with a
 		// fixed brain count per level instead of the wave definition's health budget.
 		if (waveIdx >= waves.Length - 1) {
-			List<EnemyDefinition> availableEnemiesThisWaveThs = EnemyManager.Instance.getEnemiesRelativeToLevel(waveDef.waveDifficultyLevel);
-			availableEnemiesThisWaveThs.Sort( sortEnemiesHealthAcending );
+			List<EnemyDefinition> availableEnemiesThisWave = EnemyManager.Instance.getEnemiesRelativeToLevel(waveDef.waveDifficultyLevel);
+			availableEnemiesThisWave.Sort( sortEnemiesHealthAcending );
 			
 			if (waves[waveIdx] == null) {
 				waves[waveIdx] = new Wave();
@@ -120,7 +120,7 @@ public class EnemyWaveManager : WaveManager {
 				// Index = ratio * count - 1 plus a random 0..2, clamped. With 8 enemies and a
 				// ratio of 0.5 this picks from indices 3 to 4 (5 only when Random.value is exactly
 				// 1).
-				EnemyDefinition enemyDef = availableEnemiesThisWaveThs[ Mathf.Clamp( Mathf.FloorToInt( powerLevelRatio * availableEnemiesThisWaveThs.Count - 1 + Random.value * 2 ), 0, availableEnemiesThisWaveThs.Count - 1 ) ];
+				EnemyDefinition enemyDef = availableEnemiesThisWave[ Mathf.Clamp( Mathf.FloorToInt( powerLevelRatio * availableEnemiesThisWave.Count - 1 + Random.value * 2 ), 0, availableEnemiesThisWave.Count - 1 ) ];
 
 				thisGroup.spawnDefinition = enemyDef;
 				// Random.Range with ints excludes the upper bound, so groups hold 1 or 2, never
@@ -137,14 +137,14 @@ public class EnemyWaveManager : WaveManager {
 			
 			waves[waveIdx].waveGroups = newWaveGroupInformation.ToArray();
 		} else {
-			List<EnemyDefinition> availableEnemiesThisWaveThs = EnemyManager.Instance.getEnemiesRelativeToLevel(waveDef.waveDifficultyLevel);
+			List<EnemyDefinition> availableEnemiesThisWave = EnemyManager.Instance.getEnemiesRelativeToLevel(waveDef.waveDifficultyLevel);
 			
 			// In low memory mode at most 4 enemy types stay in the pool, removed at random, which
 			// bounds how many prefabs get cached.
-			if (GameFacade.IS_LOW_MEMORY_MODE && availableEnemiesThisWaveThs.Count > 4) {
+			if (GameFacade.IS_LOW_MEMORY_MODE && availableEnemiesThisWave.Count > 4) {
 				do {
-					availableEnemiesThisWaveThs.RemoveAt(Random.Range(0, availableEnemiesThisWaveThs.Count));
-				} while (availableEnemiesThisWaveThs.Count > 4);
+					availableEnemiesThisWave.RemoveAt(Random.Range(0, availableEnemiesThisWave.Count));
+				} while (availableEnemiesThisWave.Count > 4);
 			}
 			
 			// Clamped because this branch can also be reached with the wave index of the last wave
@@ -167,11 +167,11 @@ public class EnemyWaveManager : WaveManager {
 			float spawnTimePerSubWave = waveDef.waveSpawnDuration/numSubWaves;
 			
 			for ( int i = 0; i < numSubWaves; i++ ) {
-				List<EnemyDefinition> availableEnemiesThisWaveThsRany = new List<EnemyDefinition>(availableEnemiesThisWaveThs.ToArray());
+				List<EnemyDefinition> availableEnemiesThisSubWave = new List<EnemyDefinition>(availableEnemiesThisWave.ToArray());
 
 				// Each subgroup takes a distinct enemy type drawn from a fresh copy, so subgroups
 				// are capped by the number of available types.
-				int numSubgroups = Mathf.Min(waveDef.waveSubGroups, availableEnemiesThisWaveThsRany.Count);
+				int numSubgroups = Mathf.Min(waveDef.waveSubGroups, availableEnemiesThisSubWave.Count);
 				float spawnTimePerSubGroup = spawnTimePerSubWave/numSubgroups;
 				
 				for ( int j = 0; j < numSubgroups; j++ ) {
@@ -179,8 +179,8 @@ public class EnemyWaveManager : WaveManager {
 					thisGroup.doWaitTillPreviousGroupFinished = false;
 					thisGroup.spawnTimeIndex = i * spawnTimePerSubWave + j * spawnTimePerSubGroup;
 					
-					EnemyDefinition enemyDef = availableEnemiesThisWaveThsRany[Random.Range(0, availableEnemiesThisWaveThsRany.Count)];
-					availableEnemiesThisWaveThsRany.Remove(enemyDef);
+					EnemyDefinition enemyDef = availableEnemiesThisSubWave[Random.Range(0, availableEnemiesThisSubWave.Count)];
+					availableEnemiesThisSubWave.Remove(enemyDef);
 					thisGroup.spawnDefinition = enemyDef;
 					// Enough enemies of this type to cover its share of the subwave health,
 					// rounded up: 34 health over 2 subgroups with 5-health enemies gives 4.

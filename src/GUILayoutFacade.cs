@@ -408,9 +408,9 @@ public class GUILayoutFacade : Neuron {
             {
                 Neuron root = this.getChild("root");
 
-                foreach (Neuron test in root)
+                foreach (Neuron child in root)
                 {
-                    GUIScreenDock frontDock = test as GUIScreenDock;
+                    GUIScreenDock frontDock = child as GUIScreenDock;
                     if (frontDock != null && frontDock != currentDock)
                     {
                         frontDock.active = false;
@@ -597,8 +597,8 @@ public class GUILayoutFacade : Neuron {
             if (currentDock.solo) {
                 Neuron root = this.getChild("root");
 
-                 foreach (Neuron test in root) {
-                     GUIScreenDock frontDock = test as GUIScreenDock;
+                 foreach (Neuron child in root) {
+                     GUIScreenDock frontDock = child as GUIScreenDock;
                      if (frontDock != null && frontDock != currentDock) {
                          frontDock.active = false;
                          frontDock.interactive = false;

@@ -184,9 +184,9 @@ public class GUIObjectMover
 
 		if(isMoving)
 		{
-			Vector2 deltaOfMove = Vector2.Lerp(startPos, endPos, t);
+			Vector2 offset = Vector2.Lerp(startPos, endPos, t);
 
-			guiObject.monoObject.absoluteOffsetAsPixels = deltaOfMove;
+			guiObject.monoObject.absoluteOffsetAsPixels = offset;
 
 
 		guiObject.monoObject.PollBounds ();

@@ -217,18 +217,18 @@ public class GUIRenderFacade : Neuron
         camObject.AddComponent("DontDestroyOnLoad");
         camObject.AddComponent<GUILayer>();
 
-        Neuron name = camRootNode.tryGetChild("depth");
-        if (name != null)
+        Neuron setting = camRootNode.tryGetChild("depth");
+        if (setting != null)
         {
             // The node's depth adds to guiCamStartDepth. For example, a start of 10 plus depth 2
             // gives 12.
-            cam.depth += (byte)name.getValue().getNumber();
+            cam.depth += (byte)setting.getValue().getNumber();
         }
 
-        name = camRootNode.tryGetChild("farClipPlane");
-        if (name != null)
+        setting = camRootNode.tryGetChild("farClipPlane");
+        if (setting != null)
         {
-            cam.farClipPlane = name.getValue().getNumber();
+            cam.farClipPlane = setting.getValue().getNumber();
         }
 
         Neuron enabledNode = camRootNode.tryGetChild(ENABLED_STRING);

@@ -89,9 +89,9 @@ public class GUITextStyle
         // still negated.
         float cx = _textStyle.glowx / (texture == null ? 1 : texture.width);
         float cy = _textStyle.glowy / (texture == null ? -1 : -texture.height);
-        float useDistFont = _textStyle.glowstart;
-        float useSdfFont = _textStyle.glowend;
-        return new Vector4(cx, cy, useDistFont, useSdfFont);
+        float glowStart = _textStyle.glowstart;
+        float glowEnd = _textStyle.glowend;
+        return new Vector4(cx, cy, glowStart, glowEnd);
     }
 
     private Color GlowColor

@@ -27,16 +27,16 @@ public class GetToken : AStateServiceRequest
 	{
 
 		data = eData.getChild("token", true).Text;
-		string username2 = eData.getChild("username", true).Text;
+		string username = eData.getChild("username", true).Text;
 		
 		if (LEGOIDFacade.DO_DEBUG)
 		{
-			UnityEngine.Debug.LogWarning("token username [" + username2 + "], token received [" + !string.IsNullOrEmpty(data) + "]");
+			UnityEngine.Debug.LogWarning("token username [" + username + "], token received [" + !string.IsNullOrEmpty(data) + "]");
 		}
 		
 		// An empty username is taken to mean no signed-in user, even when the call itself
 		// succeeded.
-		if (username2.Length == 0) 
+		if (username.Length == 0) 
 		{
 			fireUserNotLoggedIn(eData);
 		} 

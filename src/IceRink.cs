@@ -131,10 +131,10 @@ public class IceRink : MonoBehaviour {
             return;
         }
 
-        var dummy = new ObjectOnIceRink(actorScript);
+        var record = new ObjectOnIceRink(actorScript);
         // Indexing instead of Add means a repeated entry replaces the old record instead of
         // throwing.
-        _objectsOnIceRink[obj.GetInstanceID()] = dummy;
+        _objectsOnIceRink[obj.GetInstanceID()] = record;
     }
 
 
@@ -189,13 +189,13 @@ public class IceRink : MonoBehaviour {
         // Removals are collected first because a dictionary cannot be changed while it is
         // enumerated.
         foreach (var kvp in _objectsOnIceRink) {
-            var actorScript = kvp.Value;
-            if (actorScript == null || actorScript.actorScript == null || actorScript.actorScript.IsDead) {
+            var record = kvp.Value;
+            if (record == null || record.actorScript == null || record.actorScript.IsDead) {
                 entriesToRemove.Add(kvp.Key);
                 continue;
             }
 
-            if (!iceRinkBounds.Contains(actorScript.actorScript.transform.position)) {
+            if (!iceRinkBounds.Contains(record.actorScript.transform.position)) {
                 entriesToRemove.Add(kvp.Key);
                 continue;
             }

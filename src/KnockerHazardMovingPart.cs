@@ -31,8 +31,8 @@ public class KnockerHazardMovingPart : MonoBehaviour {
     void OnTriggerEnter (Collider other) {
         // An object hit in the last second is ignored, so one pass of the hazard knocks it only
         // once.
-        foreach (var kvp in objectsKnocked) {
-            if (other.gameObject == kvp.knockedObject) {
+        foreach (var entry in objectsKnocked) {
+            if (other.gameObject == entry.knockedObject) {
                 return;
             }
         }

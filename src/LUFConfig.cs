@@ -41,9 +41,9 @@ public class LUFConfig : Neuron
 		
 		// Read before the null check so the log shows which url name was being looked up even on
 		// failure.
-		string url_ = url;
+		string urlName = url;
 		
-		Debug.Log ("Looking up " + url_);
+		Debug.Log ("Looking up " + urlName);
 		
 		if (endpointConfig == null)
 		{
@@ -52,11 +52,11 @@ public class LUFConfig : Neuron
 		}
 		
 		// Tries to retrieve the declared url neuron using the name from the loaded config
-		Neuron urlNeuron = endpointConfig.tryGetNeuron(url_);
+		Neuron urlNeuron = endpointConfig.tryGetNeuron(urlName);
 		
 		if (urlNeuron == null)
 		{
-			Debug.LogWarning("InitEndpoint: url node for " + url_ + " is null in " + endpointConfig.getName());
+			Debug.LogWarning("InitEndpoint: url node for " + urlName + " is null in " + endpointConfig.getName());
 			return;
 		}
 

@@ -159,12 +159,12 @@ public class MovingGrates : MonoBehaviour {
     void dropActor (GameObject actorToDrop) {
 
         // An actor already dropped keeps its fall speed.
-        var calculateAdditionalVelocityOnRelease = actorToDrop.rigidbody == null ? Vector3.zero : actorToDrop.rigidbody.velocity;
+        var releaseVelocity = actorToDrop.rigidbody == null ? Vector3.zero : actorToDrop.rigidbody.velocity;
         AnimationControls animationControls = actorToDrop.GetComponent<AnimationControls>();
         if (animationControls != null) {
             // Carries over the actor's last-frame motion so the fall continues its current
             // velocity.
-            calculateAdditionalVelocityOnRelease = (actorToDrop.transform.position - animationControls.positionLastFrame) / Time.deltaTime;
+            releaseVelocity = (actorToDrop.transform.position - animationControls.positionLastFrame) / Time.deltaTime;
         }
 
         NavMeshAgent agent = actorToDrop.GetComponent<NavMeshAgent>();
@@ -185,7 +185,7 @@ public class MovingGrates : MonoBehaviour {
         }
 
         actorToDrop.rigidbody.useGravity = true;
-        actorToDrop.rigidbody.velocity = calculateAdditionalVelocityOnRelease;
+        actorToDrop.rigidbody.velocity = releaseVelocity;
         // Adds one frame of gravity so the fall starts at once.
         actorToDrop.rigidbody.velocity += new Vector3(0, Physics.gravity.y * Time.deltaTime, 0);
     }

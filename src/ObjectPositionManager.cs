@@ -45,7 +45,7 @@ public class ObjectPositionManager
 	private float moveTime = 0.3f;
 	
 	private float selfMoveTime;
-	private float selfMoveStartTime;
+	private float selfMoveDuration;
 	private float currentMoveTime;
 	
 	private bool isSelfMoving;
@@ -101,7 +101,7 @@ public class ObjectPositionManager
 		this.selfMoveTime = selfMoveTime;
 		// The full duration is kept so t can be worked out as elapsed over total; a selfMoveTime
 		// of zero makes that a division by zero, which Clamp01 does not protect against.
-		this.selfMoveStartTime = selfMoveTime;
+		this.selfMoveDuration = selfMoveTime;
 		
 		isSelfMoving = true;
 	}
@@ -120,7 +120,7 @@ public class ObjectPositionManager
 			selfMoveTime -= Time.deltaTime;
 			
 			// Example: with 0.3 seconds in total and 0.15 left, t = 1 - 0.5 = 0.5.
-			float t = Mathf.Clamp01(1 - (selfMoveTime / selfMoveStartTime));
+			float t = Mathf.Clamp01(1 - (selfMoveTime / selfMoveDuration));
 			
 			// Records the world position before the move so the handled object can be shifted by
 			// the same world delta.

@@ -285,11 +285,11 @@ public class PlayerIncentiveFacade : Neuron
 	public void cheat()
 	{
 		// This leaves 5 seconds on the countdown (420 - 415).
-		DateTime timeOneMinute = currentTime.Subtract(new TimeSpan(0, 0, 415));
+		DateTime backdatedTime = currentTime.Subtract(new TimeSpan(0, 0, 415));
 		
-		lastUpgradeTimeStamp.SetDateTime(timeOneMinute);
+		lastUpgradeTimeStamp.SetDateTime(backdatedTime);
 			
-		lastUpgradeTime = timeOneMinute;
+		lastUpgradeTime = backdatedTime;
 	
 		hasStartedTimer = true;	
 	}
@@ -361,11 +361,11 @@ public class PlayerIncentiveFacade : Neuron
 	{
 		// The stamp is backdated by the full interval. hasStartedTimer is false, so
 		// getSecondsUntilNextUpgrade still returns 420 until startTimer runs.
-		DateTime timeOneMinute = currentTime.Subtract(new TimeSpan(0, 0, 420));
+		DateTime backdatedTime = currentTime.Subtract(new TimeSpan(0, 0, 420));
 		
-		lastUpgradeTimeStamp.SetDateTime(timeOneMinute);
+		lastUpgradeTimeStamp.SetDateTime(backdatedTime);
 		
-		lastUpgradeTime = timeOneMinute;
+		lastUpgradeTime = backdatedTime;
 
 		hasStartedTimer = false;
 		

@@ -113,8 +113,8 @@ public class SelectAreaPlanarInputTracker {
 		Vector2 ratio = Vector2.zero;
 
 		if (position.x > start.x) {
-			float posiviteXRange = containingRect.width - (start.x - containingRect.x);
-			ratio.x = Mathf.Clamp01((position.x - start.x) / posiviteXRange);
+			float positiveXRange = containingRect.width - (start.x - containingRect.x);
+			ratio.x = Mathf.Clamp01((position.x - start.x) / positiveXRange);
 		}
 		else {
 			float negativeXRange = start.x - containingRect.x;
@@ -124,8 +124,8 @@ public class SelectAreaPlanarInputTracker {
 		}
 		
 		if (position.y > start.y) {
-			float posiviteYRange = containingRect.height - (start.y - containingRect.y);
-			ratio.y = Mathf.Clamp01((position.y - start.y) / posiviteYRange);
+			float positiveYRange = containingRect.height - (start.y - containingRect.y);
+			ratio.y = Mathf.Clamp01((position.y - start.y) / positiveYRange);
 		}
 		else {
 			float negativeYRange = start.y - containingRect.y;

@@ -199,10 +199,10 @@ public class StateServiceHTTPRequest : UnityUrlRequest
         string encryptionType = _encryptionType;
         if (methodConfig != null) 
         {
-            Neuron tmp = methodConfig.tryGetChild("encryption");
-            if (tmp != null)
+            Neuron encryptionNode = methodConfig.tryGetChild("encryption");
+            if (encryptionNode != null)
             {
-                encryptionType = tmp.Text;
+                encryptionType = encryptionNode.Text;
             }
         }
 

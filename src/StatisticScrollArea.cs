@@ -28,17 +28,17 @@ public class StatisticScrollArea {
 
 	public StatisticScrollArea(GUIEd_Object scrollAreaObject) {
 		scrollArea = scrollAreaObject;
-		GUIEd_Object tempGuiObject = null;
-		int recursiveIndex = 0;
+		GUIEd_Object barObject = null;
+		int barNumber = 0;
 		// Collects statBar_01, statBar_02 and so on until the first missing index, so the
 		// numbering must have no gaps.
 		do {
-			recursiveIndex++;
-			tempGuiObject = scrollAreaObject.GetGUIObject(string.Format("statBar_{0}", recursiveIndex.ToString("D2")));
-			if(tempGuiObject != null) {
-				statBars.Add(new StatBar(tempGuiObject));
+			barNumber++;
+			barObject = scrollAreaObject.GetGUIObject(string.Format("statBar_{0}", barNumber.ToString("D2")));
+			if(barObject != null) {
+				statBars.Add(new StatBar(barObject));
 			}
-		} while (tempGuiObject != null);
+		} while (barObject != null);
 		refreshSizes();
 	}
 
@@ -49,18 +49,18 @@ public class StatisticScrollArea {
 	}
 
 	private void refreshStatText() {
-		int recursiveindex = 0;
+		int statIndex = 0;
 		for (int i = 0; i < statBars.Count; i++) {
-			recursiveindex = i + statStartIdx;
+			statIndex = i + statStartIdx;
 			// Bars past the end of either list are hidden, so the names and values lists may
 			// differ in length.
-			if (recursiveindex > statNames.Count - 1 || recursiveindex > statValues.Count - 1){
+			if (statIndex > statNames.Count - 1 || statIndex > statValues.Count - 1){
 				statBars[i].isActive = false;
 				continue;
 			}
 
 			statBars[i].isActive = true;
-			statBars[i].setText(statNames[recursiveindex], statValues[recursiveindex]);
+			statBars[i].setText(statNames[statIndex], statValues[statIndex]);
 		}
 	}
 
