@@ -436,7 +436,7 @@ public class GameFacade : Neuron
         {
             // Health is clamped to 0..1, so overheal still counts as full health and a flawless
             // wave.
-            float healthFraction = Mathf.Clamp01((float) playerScript.currentHealth / (float) playerScript.startingHealth);
+            float healthFraction = Mathf.Clamp01(playerScript.currentHealth / (float) playerScript.startingHealth);
 
             for (int i = 0; i < healthRankThresholds.Length; ++i)
             {
@@ -494,7 +494,7 @@ public class GameFacade : Neuron
 
         if (Facades<StatisticsFacade>.Instance != null && isLevelPreview == false)
         {
-            Statistic tempStat = Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer(_currentLevelName, "wave" + _currentWaveNumber.ToString("D2"));
+            Statistic waveStat = Facades<StatisticsFacade>.Instance.getStatisticForCurrentPlayer(_currentLevelName, "wave" + _currentWaveNumber.ToString("D2"));
 
             // Overall ranks 3, 2 and 1 give gold, silver and bronze; 0 or below gives no medal.
             if (lastOverallRank >= 3)
@@ -513,7 +513,7 @@ public class GameFacade : Neuron
                 Facades<StatisticsFacade>.Instance.modifyStat(_currentLevelName, "bronzeMedals", 1.0f);
             }
 
-            tempStat.modifyStat(lastOverallRank);
+            waveStat.modifyStat(lastOverallRank);
         }
         else
         {

@@ -476,7 +476,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		
 		// Display the rank icon for the player's current level.
 		displayLevel = Facades<PlayerDataFacade>.Instance.coreLevel;
-		rankIconManager.displayRankIconForLevel((int)displayLevel);
+		rankIconManager.displayRankIconForLevel(displayLevel);
 		
 		// Setup the player rank and rank text.
 		string playerRank = Facades<LocalisationFacade>.Instance.GetString(string.Format("Rank/{0}", Facades<PlayerDataFacade>.Instance.getRankKeyForLevel(displayLevel)));
@@ -527,8 +527,8 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		numberTextObj.textid = "[" + currentArmourIndex.ToString("D2") + "/" + ArmourViewManager.Instance.NumDisplayArmours + "]";
 		numberTextObj.PollTextProperties();
 		
-		string weaponKey = "Armours/" + currentArmour.armourName;
-		itemNameTextObj.textid = Facades<LocalisationFacade>.Instance.GetString(weaponKey);
+		string armourKey = "Armours/" + currentArmour.armourName;
+		itemNameTextObj.textid = Facades<LocalisationFacade>.Instance.GetString(armourKey);
 		itemNameTextObj.PollTextProperties();		
 		
 		// Setup the display for the armour cost. Note that since an image will
@@ -996,7 +996,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		armourSpeed.enableDisable(true);
 		
 		displayLevel = Facades<PlayerDataFacade>.Instance.coreLevel;
-		rankIconManager.displayRankIconForLevel((int)displayLevel);
+		rankIconManager.displayRankIconForLevel(displayLevel);
 		
 		if (TestFireManager.Instance != null)
 		{
@@ -1149,7 +1149,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 				{
 					displayLevel ++;
 					xpBarHeightRatio = 0.0f;
-					rankIconManager.displayRankIconForLevel((int)displayLevel);
+					rankIconManager.displayRankIconForLevel(displayLevel);
 					setArmourTextFields(ArmourViewManager.Instance.CurrentArmourIndex);
 				}
 				

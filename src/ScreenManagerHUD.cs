@@ -550,10 +550,8 @@ public class ScreenManagerHUD : ScreenManagerBase
             // Health is clamped to 0..1 before use. Chevron i is lit while i/15 is below that
             // fraction, so any health above zero lights at least the first chevron. For example,
             // 50% lights chevrons 0 to 7, which is 8 of 15.
-            float playerHealthPercentage = Mathf.Clamp01(((float)playerScript.currentHealth) / ((float)playerScript.startingHealth));
-            // 1/15 matches NUM_CHEVRONS. If the chevron count changes, this divisor must change
-            // with it.
-            float healthPerChevron = (1f / 15f);
+            float playerHealthPercentage = Mathf.Clamp01(playerScript.currentHealth / ((float)playerScript.startingHealth));
+            float healthPerChevron = (1f / NUM_CHEVRONS);
             for (int i = 0; i < NUM_CHEVRONS; ++i)
             {
                 healthChevronsVisibilityObjs[i].isVisible = ((i * healthPerChevron) < playerHealthPercentage);
@@ -581,10 +579,10 @@ public class ScreenManagerHUD : ScreenManagerBase
             Actor allyActor = ally.GetComponent<Actor>();
             if (allyActor != null)
             {
-                float allyHealthPercentage = Mathf.Clamp01(((float)allyActor.currentHealth) / ((float)allyActor.startingHealth));
+                float allyHealthPercentage = Mathf.Clamp01(allyActor.currentHealth / ((float)allyActor.startingHealth));
                 // This uses the same fill rule as the player chevrons. It is skipped entirely when
                 // no ally or no Actor exists, so the last values stay on screen.
-                float healthPerChevron = (1f / 15f);
+                float healthPerChevron = (1f / NUM_CHEVRONS);
                 for (int i = 0; i < NUM_CHEVRONS; ++i)
                 {
                     allyHealthChevronsVisibilityObjs[i].isVisible = ((i * healthPerChevron) < allyHealthPercentage);
@@ -603,8 +601,8 @@ public class ScreenManagerHUD : ScreenManagerBase
         // approaching without snapping.
         if (displayCurrency != playerCurrency)
         {
-            float diffToReachor = Mathf.Abs(displayCurrency - playerCurrency);
-            if (diffToReachor < (playerCurrency * 0.01f))
+            float diffToReach = Mathf.Abs(displayCurrency - playerCurrency);
+            if (diffToReach < (playerCurrency * 0.01f))
             {
                 displayCurrency = playerCurrency;
             }
@@ -612,7 +610,7 @@ public class ScreenManagerHUD : ScreenManagerBase
             {
                 // The step is proportional to the gap, so the count moves fast at first and slows
                 // near the target. A frame with deltaTime over 0.5 s would overshoot.
-                displayCurrency += diffToReachor * Time.deltaTime * ((displayCurrency > playerCurrency) ? -2f : 2f);
+                displayCurrency += diffToReach * Time.deltaTime * ((displayCurrency > playerCurrency) ? -2f : 2f);
             }
 
             currencyTextObj.textid = Mathf.FloorToInt(displayCurrency).ToString();

@@ -127,16 +127,16 @@ public class ScreenMangerGameplayBonusScreen : ScreenManagerBase {
 		ScreenManagerBase.changeGUIObjectTexture(rightPanelBounusIcon, bounusKeyToTextureName[Facades<PlayerIncentiveFacade>.Instance.NextIncentiveName.Split('_')[0]]);
 
 
-		Texture title1 = Resources.Load( PANEL_BACKGROUND_RESOURCES_LOCATION ) as Texture2D;
+		Texture panelBackgroundTexture = Resources.Load( PANEL_BACKGROUND_RESOURCES_LOCATION ) as Texture2D;
 		
-		ScreenManagerBase.changeGUIObjectTexture(leftPanelBackgroundObj, title1 );
-		ScreenManagerBase.changeGUIObjectTexture(rightPanelBackgroundObj, title1 );
+		ScreenManagerBase.changeGUIObjectTexture(leftPanelBackgroundObj, panelBackgroundTexture );
+		ScreenManagerBase.changeGUIObjectTexture(rightPanelBackgroundObj, panelBackgroundTexture );
 
 		topBarManager.updateCurrency();
 
 		// 420 seconds is treated as the untouched full timer (see OnNextIncentivePressed). Any
 		// other value means a countdown is running, so the label turns red.
-		bool showRed = (Facades<PlayerIncentiveFacade>.Instance.getSecondsUntilNextUpgrade() != 420);
+		bool showRed = (Facades<PlayerIncentiveFacade>.Instance.getSecondsUntilNextUpgrade() != PlayerIncentiveFacade.SECONDS_BETWEEN_UPGRADES);
 		nextBonusTimeLabelObj.bottomLeft = showRed ? Color.red : Color.white;
 		nextBonusTimeLabelObj.bottomRight = showRed ? Color.red : Color.white;
 		nextBonusTimeLabelObj.topLeft = showRed ? Color.red : Color.white;
@@ -215,7 +215,7 @@ public class ScreenMangerGameplayBonusScreen : ScreenManagerBase {
 		
 		// The timer starts only from its full 420-second value, so pressing wait again while a
 		// countdown runs does not restart it.
-		if (Facades<PlayerIncentiveFacade>.Instance.getSecondsUntilNextUpgrade() == 420){
+		if (Facades<PlayerIncentiveFacade>.Instance.getSecondsUntilNextUpgrade() == PlayerIncentiveFacade.SECONDS_BETWEEN_UPGRADES){
 			Facades<PlayerIncentiveFacade>.Instance.startTimer();
 		}
 		Facades<PlayerIncentiveFacade>.Instance.saveIncentiveData();
@@ -247,8 +247,6 @@ public class ScreenMangerGameplayBonusScreen : ScreenManagerBase {
 		int minutes = Mathf.FloorToInt(totalSeconds / 60) - hours * 60;
 		int seconds = (int)totalSeconds % 60;
 
-		string time = hours.ToString("D2") + ":" + minutes.ToString("D2") + ":" + seconds.ToString("D2");
-		
-		return time;
+		return hours.ToString("D2") + ":" + minutes.ToString("D2") + ":" + seconds.ToString("D2");
 	}
 }
