@@ -31,7 +31,7 @@ public class ScreenManagerBase : MonoBehaviour
 	}
 
 	protected DeepThought.Neuron screenVisibilityNeuron;
-	protected TopBarManager dd;
+	protected TopBarManager topBarManager;
 
 	protected bool isVisible = false;
 	protected bool isInitialised = false;
@@ -73,8 +73,8 @@ public class ScreenManagerBase : MonoBehaviour
 		if(isInitialised == false){
 			realInit();
 		}
-		if(dd != null){
-			dd.updateCurrency();
+		if(topBarManager != null){
+			topBarManager.updateCurrency();
 		}
 		// The fade-in is requested before onShow, so subclasses see the fade already queued.
 		showFadeIn();
@@ -173,8 +173,8 @@ public class ScreenManagerBase : MonoBehaviour
 		PostLoginPressed();
 	}
 	private void PostLoginPressed(){
-		if(dd != null){
-			dd.updateCurrency();
+		if(topBarManager != null){
+			topBarManager.updateCurrency();
 		}
 		
 		// An empty scene name makes the loading screen skip its unload and load chain on show.
@@ -199,8 +199,8 @@ public class ScreenManagerBase : MonoBehaviour
 		if(Facades<FlowFacade>.Instance.CurrentLocation == "BuildingScreen"){
 			Facades<FlowFacade>.Instance.GoBack(string.Empty);
 		}
-		if(dd != null){
-			dd.updateCurrency();
+		if(topBarManager != null){
+			topBarManager.updateCurrency();
 		}
 		ResumeAfterLogin();
 	}

@@ -214,7 +214,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		charStatsPanel = new VisibilityGroup(_screen.GetGUIObject("charStatsPanel"));
 		weaponDisplayPanel = new VisibilityGroup(_screen.GetGUIObject("WeaponDisplayPanel"));
 		
-		dd = new TopBarManager(_screen.GetGUIObject("titleBar"));
+		topBarManager = new TopBarManager(_screen.GetGUIObject("titleBar"));
 		
 		// Get the UI component responsible for displaying the on-screen XP.
 		xpBarElement = _screen.GetGUIObject("charStatsPanel/bigHDevice/xpBar");
@@ -498,7 +498,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		weaponEffectDisplayManager.displayWeaponEffects(currentWeapon.rangedAttack);
 		
 		// Show the blob to indicate the currency to the user.
-		dd.updateCurrency();
+		topBarManager.updateCurrency();
 		
 		int availibleCurrency = Facades<PlayerDataFacade>.Instance.getCurrency();
 		bool free = currentWeapon.currencyValue == 0;
@@ -539,7 +539,7 @@ public class ScreenManagerCustomiseHero : ScreenManagerBase
 		currencyValueTextObj.PollTextProperties();		
 		
 		// Show the blob to indicate the currency to the user.
-		dd.updateCurrency();	
+		topBarManager.updateCurrency();	
 		
 		// Setup the player level and rank text.
 		playerLevelTextObj.textid = displayLevel.ToString("D2");

@@ -51,8 +51,8 @@ public class ScreenManagerGameMenu : ScreenManagerBase
 		
 		backBtnObj = _screen.GetGUIObject("BackButton");
 		
-		// dd holds the top bar, whose currency is refreshed on each show.
-		dd = new TopBarManager( _screen.GetGUIObject("titleBar") );
+		// topBarManager holds the top bar, whose currency is refreshed on each show.
+		topBarManager = new TopBarManager( _screen.GetGUIObject("titleBar") );
 		
 		// Disable the GameMenu camera for cost saving.
 		
@@ -99,7 +99,7 @@ public class ScreenManagerGameMenu : ScreenManagerBase
 			gameMenuCamera.enabled = false;
 		}
 		
-		dd.updateCurrency();
+		topBarManager.updateCurrency();
 		
 		gameMenuCamera.enabled = true;
 		

@@ -58,8 +58,8 @@ public class ScreenManagerHUD : ScreenManagerBase
 
     private List<GUIObjectMover> movableObjects;
     private GUIObjectMover playerHud;
-    private GUIObjectMover rightStick;
     private GUIObjectMover leftStick;
+    private GUIObjectMover rightStick;
     private GUIObjectMover bottomBar;
     private GUIObjectMover mainAllyHud;
     private GUIObjectMover waveInfo;
@@ -73,8 +73,8 @@ public class ScreenManagerHUD : ScreenManagerBase
 
     private const float WAVE_INFO_TIME = 2f;
     private GUIEd_Object waveInfoVisibilityObj;
+    private GUIEd_Object waveNumberVisibilityObj;
     private GUIEd_Object waveLabelVisibilityObj;
-    private GUIEd_Object waveEnemyVisibilityObj;
     
 
     private static bool doShowWaveNumberOnShow = false;
@@ -147,10 +147,8 @@ public class ScreenManagerHUD : ScreenManagerBase
         crossHairsObj = _screen.GetGUIObject("fireIcon");
 
         waveInfoVisibilityObj = _screen.GetGUIObject("WaveInfoPanel");
-        // The label and number objects are wired crosswise to their field names, but all three are
-        // always switched together.
-        waveLabelVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_NUMBER_LABEL);
-        waveEnemyVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_LABEL);
+        waveNumberVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_NUMBER_LABEL);
+        waveLabelVisibilityObj = _screen.GetGUIObject(PATH_TO_WAVE_NUMBER_LABEL);
 
         itemButton = new ButtonManager(_screen.GetGUIObject("BottomMenuBar/ItemMenuButton"));
         itemIcon = new ItemIcon(_screen.GetGUIObject("BottomMenuBar/ItemIcon"));
@@ -203,13 +201,11 @@ public class ScreenManagerHUD : ScreenManagerBase
         playerHud = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_VISIBILITY_NEURON));
         movableObjects.Add(playerHud);
 
-        // The left pad object is wrapped as rightStick and the right pad as leftStick. Mind the
-        // swap when addressing them by name.
-        rightStick = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_LEFT_PAD));
-        movableObjects.Add(rightStick);
-
-        leftStick = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_RIGHT_PAD));
+        leftStick = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_LEFT_PAD));
         movableObjects.Add(leftStick);
+
+        rightStick = new GUIObjectMover(_screen.GetGUIObject(PATH_TO_RIGHT_PAD));
+        movableObjects.Add(rightStick);
 
         bottomBar = new GUIObjectMover(_screen.GetGUIObject("BottomMenuBar"));
         movableObjects.Add(bottomBar);
@@ -397,8 +393,8 @@ public class ScreenManagerHUD : ScreenManagerBase
                     Debug.Log("Wave Number Hidden.");
 
             waveInfoVisibilityObj.isActive = false;
+            waveNumberVisibilityObj.isActive = false;
             waveLabelVisibilityObj.isActive = false;
-            waveEnemyVisibilityObj.isActive = false;
         }
 
         // Touches from before hiding are dropped, so a finger held across a hide cannot trigger
@@ -421,8 +417,8 @@ public class ScreenManagerHUD : ScreenManagerBase
         waveInfoTime = WAVE_INFO_TIME;
         
         waveInfoVisibilityObj.isActive = true;
+        waveNumberVisibilityObj.isActive = true;
         waveLabelVisibilityObj.isActive = true;
-        waveEnemyVisibilityObj.isActive = true;
         waveNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/Wave");
         waveNumberTextObj.PollTextProperties();
 
@@ -457,8 +453,8 @@ public class ScreenManagerHUD : ScreenManagerBase
         waveInfoTime = WAVE_INFO_TIME;
         
         waveInfoVisibilityObj.isActive = true;
+        waveNumberVisibilityObj.isActive = true;
         waveLabelVisibilityObj.isActive = true;
-        waveEnemyVisibilityObj.isActive = true;
 
         waveNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/Wave");
         waveNumberTextObj.PollTextProperties();
@@ -478,8 +474,8 @@ public class ScreenManagerHUD : ScreenManagerBase
         waveInfoTime = WAVE_INFO_TIME;
         
         waveInfoVisibilityObj.isActive = true;
+        waveNumberVisibilityObj.isActive = true;
         waveLabelVisibilityObj.isActive = true;
-        waveEnemyVisibilityObj.isActive = true;
 
         waveNumberTextObj.textid = Facades<LocalisationFacade>.Instance.GetString("Game/Wave");
         waveNumberTextObj.PollTextProperties();
@@ -567,8 +563,8 @@ public class ScreenManagerHUD : ScreenManagerBase
             if (waveInfoTime <= 0f)
             {
                 waveInfoVisibilityObj.isActive = false;
+                waveNumberVisibilityObj.isActive = false;
                 waveLabelVisibilityObj.isActive = false;
-                waveEnemyVisibilityObj.isActive = false;
             }
         }
 

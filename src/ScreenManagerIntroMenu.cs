@@ -59,7 +59,7 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 
 		upgradeButtonLabel			= _screen.GetGUIObject("UpgradeButton/Label");
 
-		dd							= new TopBarManager(_screen.GetGUIObject("titleBar"));
+		topBarManager				= new TopBarManager(_screen.GetGUIObject("titleBar"));
 
 		brainImageObject				= _screen.GetGUIObject("BrainAttack");
 		legoBanerObject					= _screen.GetGUIObject("HeroFactory");
@@ -84,7 +84,7 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 			UnityEngine.Debug.Log("Intro Screen Shown!");
 		}
 
-		dd.updateCurrency();
+		topBarManager.updateCurrency();
 
 		setButtons(Facades<BrainUserAccountFacade>.Instance.isSignedIn);
 
@@ -119,7 +119,7 @@ public class ScreenManagerIntroMenu : ScreenManagerBase
 
 	public void UpdateCurrency()
 	{
-		dd.updateCurrency();
+		topBarManager.updateCurrency();
 	}
 
 

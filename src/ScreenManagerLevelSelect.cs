@@ -63,7 +63,7 @@ public class ScreenManagerLevelSelect : ScreenManagerBase
         List<string> levels = Facades<LevelSettingsFacade>.Instance.getLevelNames(string.Empty);
         levelAreas = new LevelSelectArea[levels.Count];
 
-        this.dd = new TopBarManager(_screen.GetGUIObject("titleBar"));
+        this.topBarManager = new TopBarManager(_screen.GetGUIObject("titleBar"));
 
         for (int i = 0; i < levelAreas.Length; i++)
         {
@@ -84,7 +84,7 @@ public class ScreenManagerLevelSelect : ScreenManagerBase
         // Held false until updateScreen has applied the lock states, which happens on the first
         // frame after this show.
         this.isScreenActive = false;
-        this.dd.updateCurrency();
+        this.topBarManager.updateCurrency();
         this.enterCodeButton.isVisible = GameFacade.DO_ENABLE_SIGN_IN;
 		this.enterCodeDisabledButton.isVisible = false;
 
